@@ -1,0 +1,8 @@
+namespace Cybelor.PriroDor.Mobile.Common.View.Printing
+{
+    public enum PrintRenderTypes
+    {
+        Graphics=1,
+        Text=2,
+    }
+}

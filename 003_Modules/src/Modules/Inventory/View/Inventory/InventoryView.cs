@@ -1,0 +1,3 @@
+namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory
+{
+}

@@ -1,0 +1,11 @@
+namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Controller {
+    using MobileFX.MVC.Patterns;
+    public class PrintInventoryNotification : Notification {
+        public const string NAME = @"Inventory/Print_Inventory";
+
+        public PrintInventoryNotification(object body)
+            : base(NAME, body) {
+            
+        }
+    }
+}

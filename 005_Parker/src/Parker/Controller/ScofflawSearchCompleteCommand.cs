@@ -1,0 +1,53 @@
+using Cybelor.PriroDor.Mobile.Common;
+using Cybelor.PriroDor.Mobile.Common.Model.Proxy;
+using Cybelor.PriroDor.Mobile.Common.View;
+using Cybelor.EvraRen.MVC.Interfaces;
+using Cybelor.EvraRen.MVC.Patterns;
+using Cybelor.PriroDor.Mobile.Modules.Parker.View.Scofflaw;
+
+namespace Cybelor.PriroDor.Mobile.Modules.Parker.Controller
+{
+    class ScofflawSearchCompleteCommand : SimpleCommand
+    {
+
+        public override void Execute(INotification notification)
+        {
+            base.Execute(notification);
+
+            var inventoryState = ((ScofflawSearchCompleteNotification)notification).InventoryState;
+            var scofflaw = inventoryState.ScofflawInfo;
+
+            if (scofflaw != null)
+            {
+                var actionsProxy = Facade.RetrieveProxy<ActionsProxy>();
+                if (actionsProxy == null)
+                {
+                    actionsProxy = new ActionsProxy();
+                    Facade.RegisterProxy(actionsProxy);
+                }
+                var description = actionsProxy.GetActionById(scofflaw.ActionID);
+                if (description != null)
+                {
+                    var mdtr = Facade.RetrieveMediator<ScofflawMediator>();
+                    
+                    if (mdtr == null)
+                    {
+                        mdtr = new ScofflawMediator();
+                        Facade.RegisterMediator(mdtr);
+                    }
+                    inventoryState.ScofflawInfo = scofflaw;
+                    mdtr.InventoryState = inventoryState;
+                    mdtr.Scofflaw = scofflaw;
+                    mdtr.Description = description.Description;
+                    SendNotification(new ShellNavigateForwardNotification(mdtr));
+                    SendNotification(new ShellLoadingNotification(false));
+                    return;
+                }
+            }
+            
+            SendNotification(new ShellLoadingNotification(false));
+            SendNotification(CommonNotifications.ISSUE_NOTICE, inventoryState);
+
+        }
+    }
+}

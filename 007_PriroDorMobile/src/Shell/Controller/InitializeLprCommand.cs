@@ -1,0 +1,14 @@
+using Cybelor.PriroDor.Mobile.Common.Controller.Services;
+using Cybelor.PriroDor.Mobile.Common.Model.Proxy;
+using Cybelor.EvraRen.MVC.Interfaces;
+using Cybelor.EvraRen.MVC.Patterns;
+
+namespace Cybelor.PriroDor.Mobile.Shell.Controller
+{
+    public class InitializeLprCommand : SimpleCommand
+    {
+        public override void Execute(INotification notification)
+        {
+        }
+    }
+}
