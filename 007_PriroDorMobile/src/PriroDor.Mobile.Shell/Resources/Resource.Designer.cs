@@ -651,6 +651,21 @@ namespace Cybelor.PriroDor.Mobile.Shell {
 			// aapt resource value: 0x7f080019
 			public const int textView2 = 2131230745;
 			
+			// aapt resource value: 0x7f080057
+			public const int menu_reset_license = 2131230807;
+			
+			// aapt resource value: 0x7f080058
+			public const int shell_lst_next = 2131230808;
+			
+			// aapt resource value: 0x7f080059
+			public const int shell_lst_network = 2131230809;
+			
+			// aapt resource value: 0x7f08005a
+			public const int shell_lb_device_id = 2131230810;
+			
+			// aapt resource value: 0x7f08005b
+			public const int shell_lb_device_id_value = 2131230811;
+			
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -725,6 +740,9 @@ namespace Cybelor.PriroDor.Mobile.Shell {
 			// aapt resource value: 0x7f030014
 			public const int VehicleView = 2130903060;
 			
+			// aapt resource value: 0x7f030015
+			public const int main = 2130903061;
+			
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -741,6 +759,9 @@ namespace Cybelor.PriroDor.Mobile.Shell {
 			
 			// aapt resource value: 0x7f070001
 			public const int MainMenu = 2131165185;
+			
+			// aapt resource value: 0x7f070002
+			public const int shellMenu = 2131165186;
 			
 			static Menu() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();

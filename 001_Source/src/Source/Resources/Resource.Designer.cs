@@ -1,0 +1,56 @@
+#pragma warning disable 1591
+
+namespace Cybelor.EvraRen {
+	
+	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "1.0.0.0")]
+	public partial class Resource {
+		
+		static Resource() {
+			global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+		}
+		
+		public partial class Id {
+			
+			static Id() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Id() {
+			}
+			
+			public static int PropertyName;
+			
+			public static int PropertyValue;
+			
+			public static int propertyItem;
+		}
+		
+		public partial class Layout {
+			
+			static Layout() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Layout() {
+			}
+			
+			public static int PropertyItem;
+		}
+		
+		public partial class String {
+			
+			static String() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private String() {
+			}
+			
+			public static int ApplicationName;
+			
+			public static int Hello;
+		}
+		
+	}
+}
+#pragma warning restore 1591
