@@ -34,9 +34,9 @@ namespace Cybelor.PriroDor.Mobile.Shell
         //---------------------
         public static void Create()
         {
-            MobileFX.MVC.Core.View.Reset();
-            MobileFX.MVC.Core.Model.Reset();
-            MobileFX.MVC.Core.Controller.Reset();
+            Cybelor.EvraRen.MVC.Core.View.Reset();
+            Cybelor.EvraRen.MVC.Core.Model.Reset();
+            Cybelor.EvraRen.MVC.Core.Controller.Reset();
 
             m_instance = new ApplicationFacade();
         }

@@ -81,13 +81,13 @@ namespace Cybelor.PriroDor.Mobile.Shell.View.KeyInput
             InputText = new EditText(Activity) { Text = Text };
             switch (Configuration.InputType)
             {
-                case MobileFX.CustomUI.Controls.InputType.Numeric:
+                case Cybelor.EvraRen.CustomUI.Controls.InputType.Numeric:
                     InputText.InputType = InputTypes.NumberFlagDecimal;
                     break;
-                case MobileFX.CustomUI.Controls.InputType.Decimal:
+                case Cybelor.EvraRen.CustomUI.Controls.InputType.Decimal:
                     InputText.InputType = InputTypes.TextVariationUri;
                     break;
-                case MobileFX.CustomUI.Controls.InputType.Text:
+                case Cybelor.EvraRen.CustomUI.Controls.InputType.Text:
                 default:
                     InputText.InputType = InputTypes.TextFlagCapCharacters;
                     break;

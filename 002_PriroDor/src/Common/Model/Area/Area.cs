@@ -3,7 +3,6 @@ using Cybelor.EvraRen.Services;
 using Cybelor.EvraRen.Tracing;
 using System.Xml;
 using Cybelor.EvraRen.Utility;
-using Cybelor.PriroDor.Mobile.Common.Proxy;
 
 namespace Cybelor.PriroDor.Mobile.Common.Model
 {

@@ -1,6 +1,5 @@
 using System;
 using Cybelor.EvraRen.MVC.Patterns;
-using Cybelor.PriroDor.Mobile.Common.Proxy;
 using Cybelor.PriroDor.Mobile.Common.Controller;
 using Cybelor.EvraRen.Utility;
 using Num = Cybelor.EvraRen.Utility.NumberTransformations;

@@ -5,7 +5,7 @@ using Cybelor.EvraRen.MVC.Patterns;
 
 namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
 {
-    public class SerialPortProxy : Proxy
+    public class SerialPortProxy : EvraRen.MVC.Patterns.Proxy
     {
         public class PortInfo
         {

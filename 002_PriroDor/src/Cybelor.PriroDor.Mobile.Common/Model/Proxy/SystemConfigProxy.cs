@@ -4,7 +4,7 @@ using Cybelor.EvraRen.Utility;
 
 namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
 {
-    public class SystemConfigProxy : Proxy
+    public class SystemConfigProxy : EvraRen.MVC.Patterns.Proxy
     {
         public override void OnRegister()
         {

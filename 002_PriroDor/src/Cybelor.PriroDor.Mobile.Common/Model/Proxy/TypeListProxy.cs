@@ -9,7 +9,7 @@ using Cybelor.PriroDor.Mobile.Common.View;
 
 namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
 {
-    public class TypeListProxy : Proxy
+    public class TypeListProxy : EvraRen.MVC.Patterns.Proxy
     {
         private readonly Cybelor.PriroDor.Mobile.Common.Model.Rpc.ZestClient _zest_CheckTypeListsXml;
         private List<TypeList> _typeLists;
@@ -89,7 +89,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
             catch (WebException ex)
             {
                 if (NetworkProxy.SetNetworkStatus(false))
-                    MobileFX.Diagnostics.DebugLog.WriteException(ex);
+                    Cybelor.EvraRen.Diagnostics.DebugLog.WriteException(ex);
 
                 if (ex.Unauthorized())
                 {
@@ -97,7 +97,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
                     return;
                 }
                 
-                MobileFX.Diagnostics.DebugLog.WriteException(ex);
+                Cybelor.EvraRen.Diagnostics.DebugLog.WriteException(ex);
 
                 //
                 // try to load cached data

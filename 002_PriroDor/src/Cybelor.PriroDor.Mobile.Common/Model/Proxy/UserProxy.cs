@@ -9,7 +9,7 @@ using Cybelor.PriroDor.Mobile.Common.View;
 
 namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
 {
-    public class UserProxy : Proxy
+    public class UserProxy : EvraRen.MVC.Patterns.Proxy
     {
         private readonly Cybelor.PriroDor.Mobile.Common.Model.Rpc.ZestClient _zest_CheckUsersXml;
         private List<User> _users;
@@ -101,7 +101,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
             catch (WebException ex)
             {
                 if (NetworkProxy.SetNetworkStatus(false))
-                    MobileFX.Diagnostics.DebugLog.WriteException(ex);
+                    Cybelor.EvraRen.Diagnostics.DebugLog.WriteException(ex);
 
                 if (ex.Unauthorized())
                 {
@@ -109,7 +109,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
                     return;
                 }
                 
-                MobileFX.Diagnostics.DebugLog.WriteException(ex);
+                Cybelor.EvraRen.Diagnostics.DebugLog.WriteException(ex);
 
                 //
                 // try to load cached data

@@ -5,7 +5,7 @@ using System.Threading;
 using Cybelor.EvraRen.BinaryFile;
 using Cybelor.EvraRen.MVC.Patterns;
 using Cybelor.EvraRen.Utility;
-using Cybelor.PriroDor.Mobile.Common.CommonNotifications;
+using static Cybelor.PriroDor.Mobile.Common.CommonNotifications;
 using Cybelor.PriroDor.Mobile.Common.Model.Proxy.Delegates;
 using Cybelor.PriroDor.Mobile.Common.Model.VO;
 using Cybelor.PriroDor.Mobile.Common.View;

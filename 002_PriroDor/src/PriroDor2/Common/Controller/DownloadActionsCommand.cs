@@ -3,7 +3,6 @@ using Cybelor.EvraRen.MVC.Patterns;
 using Cybelor.PriroDor.Mobile.Common.Model.Proxy;
 using Cybelor.EvraRen.Utility;
 using Cybelor.PriroDor.Mobile.Common.Model;
-using Cybelor.PriroDor.Mobile.Common.Proxy;
 
 
 namespace Cybelor.PriroDor.Mobile.Common.Controller

@@ -1,7 +1,7 @@
 using Cybelor.EvraRen.MVC.Interfaces;
 using Cybelor.EvraRen.MVC.Patterns;
 using Cybelor.PriroDor.Mobile.Common.Model.Proxy;
-using Cybelor.PriroDor.Mobile.Common.Model.Proxy.NetworkProxy;
+using static Cybelor.PriroDor.Mobile.Common.Model.Proxy.NetworkProxy;
 
 namespace Cybelor.PriroDor.Mobile.Common.Controller
 {

@@ -22,7 +22,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
         { }
     }
 
-    public class PermitProxy : MobileFX.MVC.Patterns.Proxy
+    public class PermitProxy : Cybelor.EvraRen.MVC.Patterns.Proxy
     {
         private readonly ZestClient _zestCheckPermit;
 
@@ -63,7 +63,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
         }
     }
 
-    public class PPAccountProxy : MobileFX.MVC.Patterns.Proxy
+    public class PPAccountProxy : Cybelor.EvraRen.MVC.Patterns.Proxy
     {
         private readonly ZestClient _zest_VerifyAccount;
 

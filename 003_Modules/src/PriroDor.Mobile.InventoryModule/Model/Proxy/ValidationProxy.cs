@@ -10,7 +10,7 @@ using System.Net;
 
 namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
 {
-    public class ValidationProxy : MobileFX.MVC.Patterns.Proxy
+    public class ValidationProxy : Cybelor.EvraRen.MVC.Patterns.Proxy
     {
         private readonly ZestClient _zest_VerifyValidation;
 

@@ -6,7 +6,7 @@ using Cybelor.EvraRen.Diagnostics;
 using Cybelor.EvraRen.FluidUI.Controls;
 using Cybelor.EvraRen.MVC.Interfaces;
 using Cybelor.EvraRen.MVC.Patterns;
-using Cybelor.PriroDor.Mobile.Common.CommonNotifications.Sync;
+using static Cybelor.PriroDor.Mobile.Common.CommonNotifications.Sync;
 using Cybelor.PriroDor.Mobile.Common.View;
 using Cybelor.PriroDor.Mobile.Common.Model.Proxy;
 using Cybelor.PriroDor.Mobile.Modules.Notice.Model;

@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using Cybelor.EvraRen.Diagnostics;
 using Cybelor.EvraRen.MVC.Patterns;
 using Cybelor.PriroDor.Mobile.Common.Model;
-using Cybelor.PriroDor.Mobile.Common.Model.Location;
+using static Cybelor.PriroDor.Mobile.Common.Model.Location;
 using Cybelor.PriroDor.Mobile.Common.Model.Proxy;
 using Cybelor.PriroDor.Mobile.Common.View;
 using Cybelor.PriroDor.Mobile.Modules.Notice.Model;

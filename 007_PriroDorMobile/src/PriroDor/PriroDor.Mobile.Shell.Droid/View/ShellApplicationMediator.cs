@@ -13,7 +13,7 @@ using Cybelor.EvraRen.FluidUI.Controls;
 using Cybelor.EvraRen.Threading;
 using Cybelor.PriroDor.Mobile.Common;
 using Cybelor.PriroDor.Mobile.Common.Controller;
-using Cybelor.PriroDor.Mobile.Common.Model.Proxy.GpsProxy;
+using static Cybelor.PriroDor.Mobile.Common.Model.Proxy.GpsProxy;
 using Cybelor.PriroDor.Mobile.Common.View;
 using Cybelor.PriroDor.Mobile.Common.Vo;
 using Cybelor.PriroDor.Mobile.Shell.View.KeyInput;

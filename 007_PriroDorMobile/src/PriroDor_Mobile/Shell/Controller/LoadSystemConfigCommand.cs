@@ -10,7 +10,7 @@ namespace Cybelor.PriroDor.Mobile.Shell.Controller
 {
     class LoadSystemConfigCommand : SimpleCommand
     {
-        public override void Execute(MobileFX.MVC.Interfaces.INotification notification)
+        public override void Execute(Cybelor.EvraRen.MVC.Interfaces.INotification notification)
         {
             var systemConfigProxy = Facade.RetrieveProxy<SystemConfigProxy>();
 

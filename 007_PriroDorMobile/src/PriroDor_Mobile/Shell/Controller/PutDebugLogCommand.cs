@@ -9,7 +9,7 @@ namespace Cybelor.PriroDor.Mobile.Shell.Controller
 {
     public class PutDebugLogCommand : SimpleCommand
     {
-        public override void Execute(MobileFX.MVC.Interfaces.INotification notification)
+        public override void Execute(Cybelor.EvraRen.MVC.Interfaces.INotification notification)
         {
             var debugFiles = DebugLog.DebugFiles;
 

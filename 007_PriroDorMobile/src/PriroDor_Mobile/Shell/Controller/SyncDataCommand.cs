@@ -1,7 +1,7 @@
 using System.Threading;
 using Cybelor.EvraRen.MVC.Interfaces;
 using Cybelor.EvraRen.MVC.Patterns;
-using Cybelor.PriroDor.Mobile.Common.CommonNotifications.Sync;
+using static Cybelor.PriroDor.Mobile.Common.CommonNotifications.Sync;
 using Cybelor.PriroDor.Mobile.Common.Model.Proxy;
 using Cybelor.PriroDor.Mobile.Common.View;
 

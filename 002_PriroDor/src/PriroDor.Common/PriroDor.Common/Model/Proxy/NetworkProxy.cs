@@ -13,7 +13,7 @@ using Cybelor.EvraRen.Gps;
 
 namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
 {
-    public class NetworkProxy : MobileFX.MVC.Patterns.Proxy
+    public class NetworkProxy : Cybelor.EvraRen.MVC.Patterns.Proxy
     {
         private const int DEFAULT_TIMEOUT = 10000;
         private const int INITIAL_TEST_DELAY = 5;
@@ -117,7 +117,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
 
         public static Boolean SetNetworkStatus(Boolean status)
         {
-            NetworkProxy network = MobileFX.MVC.Patterns.Facade.Instance.RetrieveProxy<NetworkProxy>();
+            NetworkProxy network = Cybelor.EvraRen.MVC.Patterns.Facade.Instance.RetrieveProxy<NetworkProxy>();
             if (network != null && network.HasHttpAccess != status)
             {
                 network.SetStatus(status);
@@ -130,7 +130,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
 
         public static Boolean GetNetworkStatus()
         {
-            NetworkProxy network = MobileFX.MVC.Patterns.Facade.Instance.RetrieveProxy<NetworkProxy>();
+            NetworkProxy network = Cybelor.EvraRen.MVC.Patterns.Facade.Instance.RetrieveProxy<NetworkProxy>();
             return (network != null && network.HasHttpAccess);
         }
 
@@ -333,7 +333,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
             }
         }
 
-        private void OnExit(object sender, MobileFX.FluidUI.Classes.DialogEventArgs e)
+        private void OnExit(object sender, Cybelor.EvraRen.FluidUI.Classes.DialogEventArgs e)
         {
             SendNotification("Shell/Application_Close");
         }

@@ -17,9 +17,9 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
         {
             DateTime? dt;
 
-            if (!MobileFX.Utility.DateHelper.TryParseOffsetNullable(PaymentValidUntil, out dt))
+            if (!Cybelor.EvraRen.Utility.DateHelper.TryParseOffsetNullable(PaymentValidUntil, out dt))
             {
-                MobileFX.Utility.DateHelper.TryParseDateTime(PaymentValidUntil, ref dt);
+                Cybelor.EvraRen.Utility.DateHelper.TryParseDateTime(PaymentValidUntil, ref dt);
             }
 
             return dt;

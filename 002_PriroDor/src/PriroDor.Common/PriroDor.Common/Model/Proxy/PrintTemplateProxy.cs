@@ -11,7 +11,7 @@ using Cybelor.PriroDor.Mobile.Common.Model.Rpc;
 
 namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
 {
-    public class PrintTemplateProxy : MobileFX.MVC.Patterns.Proxy
+    public class PrintTemplateProxy : Cybelor.EvraRen.MVC.Patterns.Proxy
     {
         #region Constants
 

@@ -14,6 +14,26 @@ namespace Cybelor.PriroDor.Mobile.Common.View
         CameraStamps,
         ScreenTitle,
         LoadingScreen,
-        InventoryTemplateItem
+        InventoryTemplateItem,
+        InputText,
+        InventoryRows,
+        InventoryRowsHeader,
+        MediumFont,
+        SmallBoldFont,
+        SmallButton,
+        SmallFont,
+        ReportTextFont,
+        TotalPriceFont,
+        ReleaseButtonFont,
+        ReleaseButtonTextFont,
+        DefaultButtonFont = SmallButton,
+        DefaultDescriptionFont = Default,
+        MenuSecondTitleFont = SmallBoldFont,
+        MenuFirstTitleFont = InventoryRowsHeader,
+        ProceedButtonFont = InputText,
+        DefaultPotraitFont = InventoryRows,
+        ReportHeadFont = MediumFont,
+        ReportTipFont = SmallFont,
+        ParkingSpaceAvailableFont = Small
     }
 }

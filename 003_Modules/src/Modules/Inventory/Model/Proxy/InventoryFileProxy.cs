@@ -7,7 +7,7 @@ using Cybelor.EvraRen.MVC.Interfaces;
 using Cybelor.EvraRen.MVC.Patterns;
 using Cybelor.EvraRen.Utility;
 using Cybelor.PriroDor.Mobile.Common;
-using Cybelor.PriroDor.Mobile.Common.CommonNotifications.Sync;
+using static Cybelor.PriroDor.Mobile.Common.CommonNotifications.Sync;
 using Cybelor.PriroDor.Mobile.Common.Model;
 using Cybelor.PriroDor.Mobile.Common.Model.Proxy;
 using Cybelor.PriroDor.Mobile.Common.View;

@@ -58,7 +58,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory
             InventoryView.KeyPress +=
                 new KeyPressEventHandler(OnKeyPress);
             InventoryView.ButtonClick +=
-                new EventHandler<MobileFX.FluidUI.Controls.CommandEventArgs>(OnInventoryButtonClick);
+                new EventHandler<Cybelor.EvraRen.FluidUI.Controls.CommandEventArgs>(OnInventoryButtonClick);
 
             Activity.Add(ActivityType.InventoryListView,
                 _currentLocation.LocationID);
@@ -102,7 +102,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory
                 new KeyPressEventHandler(OnKeyPress);
         }
 
-        void OnInventoryButtonClick(object sender, MobileFX.FluidUI.Controls.CommandEventArgs e)
+        void OnInventoryButtonClick(object sender, Cybelor.EvraRen.FluidUI.Controls.CommandEventArgs e)
         {
             var p = (Cybelor.PriroDor.Mobile.Modules.Inventory.Model.InventoryPackage)e.Data;
             _invProxy.SetCurrentIndexLocation(p.DisplayListIndex);
@@ -204,7 +204,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory
                 MenuContextName = "Inventory",
                 NextButtonAction = OnFilter,
                 NextButtonLabel = "",
-                NextButtonShape = MobileFX.FluidUI.Controls.ButtonShape.Star
+                NextButtonShape = Cybelor.EvraRen.FluidUI.Controls.ButtonShape.Star
             };
         }
     }

@@ -12,7 +12,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory
     {
         private InventoryListBox _inventoryItems;
 
-        public event EventHandler<MobileFX.FluidUI.Controls.CommandEventArgs> ButtonClick;
+        public event EventHandler<Cybelor.EvraRen.FluidUI.Controls.CommandEventArgs> ButtonClick;
         public event Action<object, bool> ShowScrollButtons;
 
         public IList DataSource
@@ -72,7 +72,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory
             }
         }
 
-        public void OnButtonClick(object sender, MobileFX.FluidUI.Controls.CommandEventArgs e)
+        public void OnButtonClick(object sender, Cybelor.EvraRen.FluidUI.Controls.CommandEventArgs e)
         {
             if (ButtonClick != null)
             {

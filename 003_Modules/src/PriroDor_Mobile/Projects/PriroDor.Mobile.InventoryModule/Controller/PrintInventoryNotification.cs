@@ -1,5 +1,5 @@
 namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Controller {
-    using MobileFX.MVC.Patterns;
+    using Cybelor.EvraRen.MVC.Patterns;
     public class PrintInventoryNotification : Notification {
         public const string NAME = @"Inventory/Print_Inventory";
 

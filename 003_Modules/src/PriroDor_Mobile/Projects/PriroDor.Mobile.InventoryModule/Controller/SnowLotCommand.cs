@@ -1,6 +1,6 @@
 namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Controller {
-    using MobileFX.MVC.Interfaces;
-    using MobileFX.MVC.Patterns;
+    using Cybelor.EvraRen.MVC.Interfaces;
+    using Cybelor.EvraRen.MVC.Patterns;
     using PriroDor.Mobile.Modules.Inventory.Model.Proxy;
     using System.Threading;
 

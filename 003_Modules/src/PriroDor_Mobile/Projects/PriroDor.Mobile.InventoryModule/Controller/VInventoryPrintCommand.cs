@@ -1,9 +1,9 @@
 namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Controller {
-    using MobileFX.Diagnostics;
-    using MobileFX.MVC.Interfaces;
-    using MobileFX.MVC.Patterns;
-    using MobileFX.Printing;
-    using MobileFX.Utility;
+    using Cybelor.EvraRen.Diagnostics;
+    using Cybelor.EvraRen.MVC.Interfaces;
+    using Cybelor.EvraRen.MVC.Patterns;
+    using Cybelor.EvraRen.Printing;
+    using Cybelor.EvraRen.Utility;
     using PriroDor.Mobile.Common.CommonNotifications;
     using PriroDor.Mobile.Common.Model;
     using PriroDor.Mobile.Common.Model.Proxy;

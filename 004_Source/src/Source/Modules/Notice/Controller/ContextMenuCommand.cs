@@ -15,7 +15,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Controller
         /// Executes the specified notification.
         /// </summary>
         /// <param name="notification">The notification.</param>
-        public override void Execute(MobileFX.MVC.Interfaces.INotification notification)
+        public override void Execute(Cybelor.EvraRen.MVC.Interfaces.INotification notification)
         {
             var cmn = (ContextMenuNotification) notification;
             ICollection<ContextMenuItem> items = cmn.MenuItems;

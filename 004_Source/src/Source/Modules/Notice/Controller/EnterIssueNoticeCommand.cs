@@ -16,8 +16,8 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Controller
     using Cybelor.PriroDor.Mobile.Modules.Notice.Model.Proxy;
     using Cybelor.PriroDor.Mobile.Modules.Notice.View;
 
-    using MobileFX.Collections;
-    using MobileFX.Utility;
+    using Cybelor.EvraRen.Collections;
+    using Cybelor.EvraRen.Utility;
 
     /// <summary>
     /// The enter issue notice command. Will create the notice context and switch to the data entry screen.

@@ -15,7 +15,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Controller
         /// Executes the command.
         /// </summary>
         /// <param name="notification">The notification object</param>
-        public override void Execute(MobileFX.MVC.Interfaces.INotification notification)
+        public override void Execute(Cybelor.EvraRen.MVC.Interfaces.INotification notification)
         {
             base.Execute(notification);
 

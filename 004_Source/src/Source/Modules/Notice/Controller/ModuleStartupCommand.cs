@@ -2,12 +2,12 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Controller
 {
     using System.Xml.Serialization;
 
-    using MobileFX.MVC.Interfaces;
-    using MobileFX.MVC.Patterns;
-    using MobileFX.Serialization.Controlled;
-    using MobileFX.Serialization.Controlled.Formatting;
-    using MobileFX.Serialization.Controlled.Formatting.Decorators;
-    using MobileFX.Utility;
+    using Cybelor.EvraRen.MVC.Interfaces;
+    using Cybelor.EvraRen.MVC.Patterns;
+    using Cybelor.EvraRen.Serialization.Controlled;
+    using Cybelor.EvraRen.Serialization.Controlled.Formatting;
+    using Cybelor.EvraRen.Serialization.Controlled.Formatting.Decorators;
+    using Cybelor.EvraRen.Utility;
 
     using Common.Model.Facade;
     using Common.Model.Proxy;

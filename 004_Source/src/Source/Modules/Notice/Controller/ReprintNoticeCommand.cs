@@ -5,13 +5,13 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Controller
     using Common;
     using Common.View;
 
-    using MobileFX.MVC.Interfaces;
-    using MobileFX.MVC.Patterns;
+    using Cybelor.EvraRen.MVC.Interfaces;
+    using Cybelor.EvraRen.MVC.Patterns;
 
     using Model.Proxy;
 
     using Common.Model;
-    using MobileFX.CustomUI.Controls;
+    using Cybelor.EvraRen.CustomUI.Controls;
     using Notice.Model;
 
     /// <summary>

@@ -3,7 +3,7 @@ using Cybelor.EvraRen.Diagnostics;
 using Cybelor.EvraRen.FluidUI.Classes;
 using Cybelor.EvraRen.MVC.Interfaces;
 using Cybelor.EvraRen.MVC.Patterns;
-using Cybelor.PriroDor.Mobile.Common.Model.Location;
+using static Cybelor.PriroDor.Mobile.Common.Model.Location;
 using Cybelor.PriroDor.Mobile.Common.Model.Proxy;
 using Cybelor.PriroDor.Mobile.Common.View;
 

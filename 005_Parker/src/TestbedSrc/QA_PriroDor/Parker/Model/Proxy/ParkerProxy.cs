@@ -7,7 +7,7 @@ using System.Xml.Serialization;
 using Cybelor.EvraRen.Diagnostics;
 using Cybelor.EvraRen.MVC.Patterns;
 using Cybelor.EvraRen.Utility;
-using Cybelor.PriroDor.Mobile.Common.Model.Location;
+using static Cybelor.PriroDor.Mobile.Common.Model.Location;
 using Cybelor.PriroDor.Mobile.Common.Model.Proxy;
 using Cybelor.PriroDor.Mobile.Common.Model.Rpc;
 using Cybelor.PriroDor.Mobile.Common.View;

@@ -14,7 +14,7 @@ using Cybelor.EvraRen.Printing;
 using Cybelor.EvraRen.Diagnostics;
 
 using Cybelor.PriroDor.Mobile.Common;
-using Cybelor.PriroDor.Mobile.Common.CommonNotifications;
+using static Cybelor.PriroDor.Mobile.Common.CommonNotifications;
 using Cybelor.PriroDor.Mobile.Common.View;
 namespace Cybelor.PriroDor.Mobile.Shell.View.Printing
 {
@@ -81,7 +81,7 @@ namespace Cybelor.PriroDor.Mobile.Shell.View.Printing
             SendNotification(new ShellModalDialogNotification(dlg));
         }
 
-        private void ProcessNotification(object sender, MobileFX.FluidUI.Classes.DialogEventArgs e)
+        private void ProcessNotification(object sender, Cybelor.EvraRen.FluidUI.Classes.DialogEventArgs e)
         {
             if (e.Result == System.Windows.Forms.DialogResult.Cancel)
             {

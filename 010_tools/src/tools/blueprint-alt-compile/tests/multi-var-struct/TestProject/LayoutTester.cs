@@ -10,7 +10,7 @@ using Java.Lang;
 using Cybelor.PriroDor.Mobile.Printers.Epson;
 using Cybelor.EvraRen.MVC.Patterns;
 using Cybelor.PriroDor.Mobile.Common.Model;
-using Cybelor.PriroDor.Mobile.Common.CommonNotifications;
+using static Cybelor.PriroDor.Mobile.Common.CommonNotifications;
 using Cybelor.EvraRen.MVC.Interfaces;
 using Cybelor.PriroDor.Mobile.Common.View.Payment;
 using Android.Provider;

@@ -14,7 +14,7 @@ using Cybelor.EvraRen.MVC.Patterns;
 using Cybelor.EvraRen.Printing;
 using Cybelor.EvraRen.Utility;
 using Cybelor.PriroDor.Mobile.Common;
-using Cybelor.PriroDor.Mobile.Common.CommonNotifications;
+using static Cybelor.PriroDor.Mobile.Common.CommonNotifications;
 using Cybelor.PriroDor.Mobile.Common.Model;
 using Cybelor.PriroDor.Mobile.Common.Model.Proxy;
 using Cybelor.PriroDor.Mobile.Common.View;

@@ -6,7 +6,7 @@ using Cybelor.PriroDor.Mobile.Common.View.WidgetList;
 using Cybelor.PriroDor.Mobile.Common.Model;
 using Cybelor.PriroDor.Mobile.Common.View;
 using Cybelor.PriroDor.Mobile.Printers;
-using Cybelor.PriroDor.Mobile.Common.CommonNotifications;
+using static Cybelor.PriroDor.Mobile.Common.CommonNotifications;
 using Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory;
 using Cybelor.PriroDor.Mobile.Common.Model.Proxy;
 using Cybelor.EvraRen.Utility;
