@@ -16,6 +16,17 @@ namespace Cybelor.PriroDor.Mobile.Common.Model
 		LargeTimeAdjustment,
 		InventoryCommitted,
 		InventoryStarted,
-		InventoryEnded
+		InventoryEnded,
+		InventoryListView,
+		ExitInventoryListView,
+		AppStarted = ApplicationStartup,
+		AppStopped = ApplicationShutdown,
+		AppExit = ApplicationShutdown,
+		LocationChanged = UserEnteredLocation,
+		LocationExit = UserExitedLocation,
+		ExitLocation = UserExitedLocation,
+		InventoryStart = InventoryStarted,
+		InventoryEnd = InventoryEnded,
+		IssueNotice = NoticeIssued
 	}
 }

@@ -7,6 +7,11 @@ namespace Cybelor.PriroDor.Mobile.Common.View
         NextButtonLabel,
         TitleButtonLabel,
         LeftBottomLabel,
-        CenterBottomLabel
+        CenterBottomLabel,
+        SubHeader,
+        Next = NextButtonLabel,
+        NextButton = NextButtonLabel,
+        Title = ScreenTitle,
+        TITLE_BUTTON_LABEL = TitleButtonLabel
     }
 }
