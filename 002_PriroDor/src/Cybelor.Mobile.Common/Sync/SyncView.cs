@@ -28,7 +28,7 @@ namespace Cybelor.PriroDor.Mobile.Common.View.Sync
 
         public void AddProgress(string name, string label)
         {
-            var progview = LayoutInflater.Inflate(Resource.Id.ProgressIndicator, null);
+            var progview = LayoutInflater.Inflate(Resource.Layout.ProgressIndicator, null);
             var labelView = progview.FindViewById<TextView>(Resource.Id.ProgressLabel);
             labelView.Text = label;
             var bar = progview.FindViewById<ProgressBar>(Resource.Id.ProgressBar);

@@ -379,6 +379,9 @@ namespace Cybelor.PriroDor.Mobile.Shell {
 			// aapt resource value: 0x7f020037
 			public const int zero = 2130837559;
 			
+			// aapt resource value: 0x7f020038
+			public const int _1_action_alert_4 = 2130837560;
+			
 			static Drawable() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -666,6 +669,27 @@ namespace Cybelor.PriroDor.Mobile.Shell {
 			// aapt resource value: 0x7f08005b
 			public const int shell_lb_device_id_value = 2131230811;
 			
+			// aapt resource value: 0x7f08005c
+			public const int GridSearchItems = 2131230812;
+			
+			// aapt resource value: 0x7f08005d
+			public const int GridLayout = 2131230813;
+			
+			// aapt resource value: 0x7f08005e
+			public const int PropertyViewList = 2131230814;
+			
+			// aapt resource value: 0x7f08005f
+			public const int CheckerNotesDescription = 2131230815;
+			
+			// aapt resource value: 0x7f080060
+			public const int CameraView = 2131230816;
+			
+			// aapt resource value: 0x7f080061
+			public const int flashButton = 2131230817;
+			
+			// aapt resource value: 0x7f080062
+			public const int cameraButton = 2131230818;
+			
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -743,6 +767,18 @@ namespace Cybelor.PriroDor.Mobile.Shell {
 			// aapt resource value: 0x7f030015
 			public const int main = 2130903061;
 			
+			// aapt resource value: 0x7f030016
+			public const int activity_select_list = 2130903062;
+			
+			// aapt resource value: 0x7f030017
+			public const int Diagnostics_Portrait = 2130903063;
+			
+			// aapt resource value: 0x7f030018
+			public const int CameraCapture_Portrait = 2130903064;
+			
+			// aapt resource value: 0x7f030019
+			public const int Waiting = 2130903065;
+			
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -799,6 +835,9 @@ namespace Cybelor.PriroDor.Mobile.Shell {
 			
 			// aapt resource value: 0x7f060001
 			public const int SwitchboardButton = 2131099649;
+			
+			// aapt resource value: 0x7f060003
+			public const int ButtonSwitchboardItem = 2131099651;
 			
 			static Style() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();

@@ -121,7 +121,7 @@ namespace Cybelor.PriroDor.Mobile.Common.View
       var mediatorName = Intent.Extras.GetString("Mediator Name");
       _mediator = Facade.Instance.RetrieveMediator<MicroFormMediator>(mediatorName);
       SetCurrentViewContent();
-      _mediator.ViewComponent = this;
+      ((Mediator)_mediator).ViewComponent = this;
       _menuItems = _mediator.GetContextMenuData();
       _mediator.OnViewCreated();
       _mediator.OnShowComplete();
