@@ -38,7 +38,7 @@ namespace Cybelor.PriroDor.Mobile.Shell.Controller
 
         private void OkActuallyExitAlready(bool commitInventory)
         {
-            Activity.Add(ActivityType.LocationExit, referenceKeyID: Location.Current.LocationID, referenceKeyDescription: Location.Current.Name);
+            Activity.Add(ActivityType.LocationExit, null, Location.Current.LocationID, Location.Current.Name);
 
             var proxy = Facade.RetrieveProxy<LocationProxy>();
             proxy.SetLocation(null, commitInventory);
