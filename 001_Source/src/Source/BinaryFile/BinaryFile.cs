@@ -389,7 +389,7 @@ namespace Cybelor.EvraRen.BinaryFile
 
                 _txOwner = Thread.CurrentThread;
                 _txImages = new Dictionary<int, byte[]>();
-                _journal = new FileStream(JournalPath, FileMode.Create, FileAccess.Write, FileShare.None);
+                _journal = new FileStream(JournalPath, FileMode.Create, FileAccess.Write, FileShare.Read);
             }
         }
 
