@@ -43,7 +43,7 @@ namespace Cybelor.EvraRen.BinaryFile
         /// <summary>Stored in the file (otherwise kept in memory only).</summary>
         public bool IsPersistent { get; set; }
 
-        /// <summary>Forced through to the disk whenever it is written.</summary>
+        /// <summary>Flush() forces the file through to the disk.</summary>
         public bool IsSafe { get; set; }
     }
 

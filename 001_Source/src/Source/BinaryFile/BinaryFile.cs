@@ -209,7 +209,7 @@ namespace Cybelor.EvraRen.BinaryFile
             }
         }
 
-        /// <summary>Writes the header and passes everything on to the system.</summary>
+        /// <summary>Writes the header and passes everything on to the system (through to the disk for a file with a safe header).</summary>
         public void Flush()
         {
             lock (this)
@@ -217,7 +217,7 @@ namespace Cybelor.EvraRen.BinaryFile
                 if (_stream == null)
                     return;
                 WriteHeader();
-                _stream.Flush();
+                _stream.Flush(_safe);
             }
         }
 
@@ -741,8 +741,6 @@ namespace Cybelor.EvraRen.BinaryFile
 
             _stream.Position = 0;
             _stream.Write(buffer, 0, buffer.Length);
-            if (_safe)
-                _stream.Flush(true);
         }
 
         /// <summary>Reads the header and the meta blocks; false when the file is empty or of another layout.</summary>
