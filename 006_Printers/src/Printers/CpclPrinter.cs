@@ -118,12 +118,12 @@ namespace Cybelor.PriroDor.Mobile.Printers
                     // Iterate each line
                     for (int y = 0; y < unmanagedImage.Height; y++)
                     {
-                        byte *imageLine = (byte *)((int)pImageData + y * unmanagedImage.Stride);
+                        byte *imageLine = (byte *)((long)pImageData + y * unmanagedImage.Stride);
 
                         // Copy line by line
                         for (int x = 0; x < unmanagedImage.Stride; x++)
                         {
-                            lineBuffer[x] = *((byte*)((int)imageLine + x));
+                            lineBuffer[x] = *((byte*)((long)imageLine + x));
                         }
 
                         Write(lineBuffer, 0, unmanagedImage.Stride);

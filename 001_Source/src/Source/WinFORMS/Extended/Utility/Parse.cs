@@ -5,7 +5,7 @@ using System.Xml;
 
 namespace Cybelor.EvraRen.Utility
 {
-  public class Parse
+  public static class Parse
   {
     public static bool IsTrue(string value)
     {
@@ -104,6 +104,17 @@ namespace Cybelor.EvraRen.Utility
         return valueIfNot;
       }
 		}
+		public static T IfPossible<T>(object value, T valueIfNot)
+		{
+			XmlAttribute xAttribute = value as XmlAttribute;
+			if (xAttribute != null)
+				value = xAttribute.InnerText;
+			if (typeof(T) == typeof(int))
+				return (T)(object)IfPossible(value, (int)(object)valueIfNot);
+			if (typeof(T) == typeof(bool))
+				return (T)(object)IfPossible(value, (bool)(object)valueIfNot);
+			throw new NotSupportedException(typeof(T).Name);
+		}
 		public static double IfPossible(string value, double valueIfNot)
 		{
 			try
@@ -126,7 +137,7 @@ namespace Cybelor.EvraRen.Utility
 				return valueIfNot;
 			}
 		}
-		public static string TranslateCString(string s)
+		public static string TranslateCString(this string s)
 		{
 			StringBuilder builder = new StringBuilder();
 

@@ -4,5 +4,6 @@ namespace Cybelor.PriroDor.Mobile.Common.View.Printing
     {
         Graphics=1,
         Text=2,
+        Image=Graphics, LOW_RES=Graphics, HIGH_RES=Text,
     }
 }
