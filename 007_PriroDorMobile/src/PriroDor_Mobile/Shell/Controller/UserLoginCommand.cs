@@ -136,21 +136,9 @@ namespace Cybelor.PriroDor.Mobile.Shell.Controller
             });
         }
 
-        /// <summary>
-        /// The routes the user may pick: those of the user's route list, in its sort order, or all routes when
-        /// the list names none of them.
-        /// </summary>
         private IList<Route> GetRoutes(User user)
         {
-            var routes = Facade.RetrieveProxy<RouteProxy>().Routes ?? new List<Route>();
-
-            var userRoutes = user.RouteList
-                .OrderBy(entry => entry.SortOrder)
-                .Select(entry => routes.FirstOrDefault(route => route.RouteID == entry.RouteID))
-                .Where(route => route != null)
-                .ToList();
-
-            return userRoutes.Count > 0 ? userRoutes : routes;
+            return Facade.RetrieveProxy<RouteProxy>().Routes ?? new List<Route>();
         }
 
         private void Login(User user, Route route)
