@@ -11,7 +11,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 
-using Cybelor.EvraRen.Collection;
 using Cybelor.EvraRen.CustomUI.Events;
 using Cybelor.EvraRen.Diagnostics;
 using Cybelor.EvraRen.FluidUI.Classes;

@@ -18,7 +18,6 @@ using Cybelor.PriroDor.Mobile.Shell.View.Camera;
 using Cybelor.PriroDor.Mobile.Shell.View.Printing;
 using Cybelor.PriroDor.Mobile.Shell.View.Switchboard;
 using PriroDor.Common.Model;
-using Cybelor.PriroDor.Mobile.Common.Controller.Services;
 
 //=====================
 namespace Cybelor.PriroDor.Mobile.Shell

@@ -13,7 +13,6 @@ using Android.Bluetooth;
 using Android.Content;
 using Cybelor.EvraRen.Diagnostics;
 using Cybelor.EvraRen.FluidUI.Controls;
-using Cybelor.EvraRen.Graphic;
 using Cybelor.EvraRen.Imaging;
 using Cybelor.EvraRen.Imaging.Filters;
 using Cybelor.EvraRen.Printing;

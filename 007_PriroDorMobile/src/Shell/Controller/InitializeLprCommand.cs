@@ -1,4 +1,3 @@
-using Cybelor.PriroDor.Mobile.Common.Controller.Services;
 using Cybelor.PriroDor.Mobile.Common.Model.Proxy;
 using Cybelor.EvraRen.MVC.Interfaces;
 using Cybelor.EvraRen.MVC.Patterns;

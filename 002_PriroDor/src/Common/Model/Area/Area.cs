@@ -1,6 +1,4 @@
 using System;
-using Cybelor.EvraRen.Services;
-using Cybelor.EvraRen.Tracing;
 using System.Xml;
 using Cybelor.EvraRen.Utility;
 

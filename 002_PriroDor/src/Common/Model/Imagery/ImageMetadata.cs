@@ -1,6 +1,4 @@
 using System;
-using Num = Cybelor.EvraRen.Utility.NumberTransformations;
-using Cybelor.EvraRen.Drawing;
 
 
 namespace Cybelor.PriroDor.Mobile.Common.Model

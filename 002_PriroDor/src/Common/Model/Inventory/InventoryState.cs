@@ -2,7 +2,6 @@ using System;
 using Cybelor.EvraRen.MVC.Patterns;
 using Cybelor.PriroDor.Mobile.Common.Controller;
 using Cybelor.EvraRen.Utility;
-using Num = Cybelor.EvraRen.Utility.NumberTransformations;
 using Cybelor.EvraRen.Printing;
 
 namespace Cybelor.PriroDor.Mobile.Common.Model

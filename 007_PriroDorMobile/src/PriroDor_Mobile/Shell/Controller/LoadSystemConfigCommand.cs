@@ -1,6 +1,5 @@
 using System;
 using System.Xml;
-using Cybelor.EvraRen.Config;
 using Cybelor.EvraRen.Diagnostics;
 using Cybelor.EvraRen.MVC.Patterns;
 using Cybelor.PriroDor.Mobile.Common.Model.Proxy;

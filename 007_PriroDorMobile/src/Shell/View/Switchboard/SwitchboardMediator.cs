@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Threading;
 using System.Linq;
 
-using Cybelor.PriroDor.Mobile.Common.Controller.Services;
 using Cybelor.PriroDor.Mobile.Common.Model;
 using Cybelor.PriroDor.Mobile.Common.Model.Proxy;
 using Cybelor.PriroDor.Mobile.Common.View;

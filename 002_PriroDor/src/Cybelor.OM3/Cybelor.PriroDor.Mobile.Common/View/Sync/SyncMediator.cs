@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Cybelor.EvraRen.FluidUI.Controls;
-using Cybelor.EvraRen.Globalization;
 using Cybelor.EvraRen.MVC.Interfaces;
 using Cybelor.EvraRen.MVC.Patterns;
 using Cybelor.PriroDor.Mobile.Common.Model.Proxy;

@@ -9,7 +9,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using Cybelor.EvraRen.CustomUI;
-using Cybelor.EvraRen.CustomUI.Annotations;
 using Cybelor.EvraRen.CustomUI.Events;
 using Cybelor.EvraRen.Diagnostics;
 using Cybelor.EvraRen.FluidUI.Classes;

@@ -7,7 +7,6 @@ using Cybelor.EvraRen.MVC.Interfaces;
 using Cybelor.EvraRen.MVC.Patterns;
 using Cybelor.EvraRen.Utility;
 using Cybelor.PriroDor.Mobile.Common.Model.Proxy;
-using Cybelor.PriroDor.Mobile.Common.Model.Business;
 using Cybelor.PriroDor.Mobile.Common.View.Printing;
 using System.Drawing;
 using Cybelor.EvraRen.Printing;

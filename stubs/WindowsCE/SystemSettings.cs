@@ -1,0 +1,28 @@
+// Stand-in for Microsoft.WindowsCE.Forms (Windows Mobile): only the screen orientation the key pads read.
+using System.Windows.Forms;
+
+namespace Microsoft.WindowsCE.Forms
+{
+    public enum ScreenOrientation
+    {
+        Angle0,
+        Angle90,
+        Angle180,
+        Angle270
+    }
+
+    public static class SystemSettings
+    {
+        /// <summary>
+        /// The screen's rotation: a screen wider than it is tall is turned by 90 degrees.
+        /// </summary>
+        public static ScreenOrientation ScreenOrientation
+        {
+            get
+            {
+                var bounds = Screen.PrimaryScreen.Bounds;
+                return bounds.Width > bounds.Height ? ScreenOrientation.Angle90 : ScreenOrientation.Angle0;
+            }
+        }
+    }
+}
