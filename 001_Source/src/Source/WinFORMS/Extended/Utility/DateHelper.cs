@@ -141,7 +141,7 @@ namespace Cybelor.EvraRen.Utility
     /// <summary>
     /// Tries to parse the string into a date time.
     /// </summary>
-    public static DateTime? TryParseDateTimeToLocal(string dateTime)
+    public static DateTime? TryParseDateTimeToLocal(this string dateTime)
     {
       try
       {
@@ -160,7 +160,7 @@ namespace Cybelor.EvraRen.Utility
     /// <summary>
     /// Tries to parse the string into a date time.
     /// </summary>
-    public static bool TryParseDateTime(string dateTime, out DateTime? result)
+    public static bool TryParseDateTime(string dateTime, ref DateTime? result)
     {
       try
       {

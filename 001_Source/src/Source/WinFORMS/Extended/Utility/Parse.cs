@@ -5,7 +5,7 @@ using System.Xml;
 
 namespace Cybelor.EvraRen.Utility
 {
-  public class Parse
+  public static class Parse
   {
     public static bool IsTrue(string value)
     {
@@ -126,7 +126,7 @@ namespace Cybelor.EvraRen.Utility
 				return valueIfNot;
 			}
 		}
-		public static string TranslateCString(string s)
+		public static string TranslateCString(this string s)
 		{
 			StringBuilder builder = new StringBuilder();
 

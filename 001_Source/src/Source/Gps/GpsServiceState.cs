@@ -1,0 +1,11 @@
+namespace Cybelor.EvraRen.Gps
+{
+  /// <summary>
+  /// Whether the location provider is available.
+  /// </summary>
+  public enum GpsServiceState
+  {
+    Disconnected,
+    Connected
+  }
+}
