@@ -23,7 +23,7 @@ namespace Cybelor.PriroDor.Mobile.Shell.View.SelectList
             return (long) position;
         }
 
-        public override View GetView(int position, View convertView, ViewGroup parent)
+        public override Android.Views.View GetView(int position, Android.Views.View convertView, ViewGroup parent)
         {
             var data = _items[position];
 
