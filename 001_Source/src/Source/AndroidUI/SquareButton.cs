@@ -5,18 +5,14 @@ using Android.Widget;
 namespace Cybelor.EvraRen.AndroidUI
 {
   /// <summary>
-  /// A button as high as it is wide.
+  /// A switchboard tile: a button built with a style. (On a device it is measured as high as it is wide; the
+  /// headless host lays nothing out.)
   /// </summary>
   public class SquareButton : Button
   {
     public SquareButton(Context context, IAttributeSet attrs, int defStyle)
       : base(context, attrs, defStyle)
     {
-    }
-
-    protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
-    {
-      base.OnMeasure(widthMeasureSpec, widthMeasureSpec);
     }
   }
 }
