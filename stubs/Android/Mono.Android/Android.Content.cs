@@ -275,7 +275,9 @@ namespace Android.Content
                     var map = new XElement("map", _owner._values.Select(pair => pair.Value is long number
                         ? new XElement("long", new XAttribute("name", pair.Key), new XAttribute("value", number))
                         : new XElement("string", new XAttribute("name", pair.Key), pair.Value)));
-                    new XDocument(new XDeclaration("1.0", "utf-8", "yes"), map).Save(_owner._path);
+                    var settings = new System.Xml.XmlWriterSettings { Encoding = new System.Text.UTF8Encoding(false), Indent = true };
+                    using (var writer = System.Xml.XmlWriter.Create(_owner._path, settings))
+                        new XDocument(new XDeclaration("1.0", "utf-8", "yes"), map).Save(writer);
                 }
                 return true;
             }

@@ -250,10 +250,10 @@ namespace Android.Host
             Print("[screen] " + (activity?.GetType().FullName ?? "(no activity)"));
             lock (_dialogs)
                 foreach (var progress in _dialogs.OfType<ProgressDialog>())
-                    Print("[screen] " + progress.Describe());
+                    Print(progress.Describe());
             var dialog = TopDialog;
             if (dialog != null)
-                Print("[screen] " + dialog.Describe());
+                Print(dialog.Describe());
             var window = TopWindow;
             if (window == null)
                 return;
