@@ -15,7 +15,7 @@ namespace Cybelor.PriroDor.Mobile.Shell.Controller
 
         public override void Execute(INotification notification)
         {
-            IList locations = Route.Current.LocationList;
+            IList locations = (IList)Route.Current.LocationList;
             if (locations == null || locations.Count == 0)
             {
                 return;
