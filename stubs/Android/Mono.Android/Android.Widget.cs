@@ -351,7 +351,7 @@ namespace Android.Widget
 
         public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(context, text);
 
-        public void Show() => _context.Device.Print("[toast] " + _text);
+        public void Show() => (_context?.Device ?? Android.Host.Device.Current).Print("[toast] " + _text);
     }
 }
 
