@@ -1,7 +1,6 @@
 // Stand-in for Xamarin's Mono.Android: Android.OS, Android.Runtime, Android.Util, Android.Net, Android.Resource and empty namespaces.
 using System;
 using System.Collections.Generic;
-using System.Threading;
 using Android.Host;
 
 namespace Android.OS
