@@ -23,7 +23,11 @@ namespace Cybelor.EvraRen.Utility
         return false;
       }
 
-      _onBack();
+      if (e.Action == KeyEventActions.Up)
+      {
+        _onBack();
+      }
+
       return true;
     }
   }
