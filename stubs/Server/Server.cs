@@ -27,10 +27,10 @@ namespace PriroDorServer
 
             new LoaderServices(this).Register();
             new CommonServices(this).Register();
-            //P new ParkerServices(this).Register();
-            //I new InventoryServices(this).Register();
-            //N new NoticeServices(this).Register();
-            //L new LprService(this).Register();
+            new ParkerServices(this).Register();
+            new InventoryServices(this).Register();
+            new NoticeServices(this).Register();
+            new LprService(this).Register();
         }
 
         /// <summary>The base URI the client uses as <c>server@baseUri</c>, ending in "/".</summary>
