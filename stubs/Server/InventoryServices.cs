@@ -308,9 +308,16 @@ namespace PriroDorServer
         /// <summary>The Items of an uploaded JSON ArrayOf…VO.</summary>
         private static IEnumerable<JToken> Items(byte[] json)
         {
-            var token = JToken.Parse(System.Text.Encoding.UTF8.GetString(json));
+            var token = ParseJson(System.Text.Encoding.UTF8.GetString(json));
             var items = token.Type == JTokenType.Array ? token : token["Items"];
             return items == null || items.Type != JTokenType.Array ? Enumerable.Empty<JToken>() : items.Children();
+        }
+
+        /// <summary>JSON as sent, dates left as the strings the client wrote.</summary>
+        internal static JToken ParseJson(string json)
+        {
+            using (var reader = new Newtonsoft.Json.JsonTextReader(new StringReader(json)) { DateParseHandling = Newtonsoft.Json.DateParseHandling.None })
+                return JToken.ReadFrom(reader);
         }
 
         /// <summary>An uploaded JSON InventoryVO as the XML element XmlSerializer reads back (nulls left out).</summary>
@@ -326,7 +333,7 @@ namespace PriroDorServer
                 switch (field[1])
                 {
                     case "date":
-                        DateTime? date = token.Type == JTokenType.Date ? (DateTime)token : ParseDate((string)token);
+                        DateTime? date = ParseDate((string)token);
                         if (date == null)
                             continue;
                         value = XmlConvert.ToString(date.Value, XmlDateTimeSerializationMode.RoundtripKind);
@@ -338,7 +345,7 @@ namespace PriroDorServer
                         value = Convert.ToString(((JValue)token).Value, CultureInfo.InvariantCulture);
                         break;
                     default:
-                        value = token.Type == JTokenType.Date ? FormatOffset((DateTime)token) : (string)token;
+                        value = (string)token;
                         break;
                 }
                 vo.Add(new XElement(field[0], value));

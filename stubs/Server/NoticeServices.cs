@@ -63,7 +63,7 @@ namespace PriroDorServer
         /// a byte array) also written out as the image file. Answers "true".</summary>
         private void PutNoticeImage(Exchange x)
         {
-            var image = JObject.Parse(x.BodyText);
+            var image = (JObject)InventoryServices.ParseJson(x.BodyText);
             string noticeId = (string)image["NoticeID"] ?? "unknown";
             string name = Path.GetFileName((string)image["ImageName"] ?? (string)image["NoticeImageID"] ?? _server.UploadName(".jpg"));
             var data = image["ImageData"];
@@ -133,7 +133,7 @@ namespace PriroDorServer
         /// <summary>text/json (gzip) string[] of notice numbers → ArrayOfString of those the server does not hold.</summary>
         private void ReturnMissingNoticeNums(Exchange x)
         {
-            var asked = JToken.Parse(x.BodyText).Select(t => (string)t).ToList();
+            var asked = InventoryServices.ParseJson(x.BodyText).Select(t => (string)t).ToList();
             XElement missing;
             lock (_server.DataLock)
                 missing = new XElement("ArrayOfString", asked.Where(n => !File.Exists(_server.DataPath("notices", Path.GetFileName(n ?? "") + ".xml")))
