@@ -38,7 +38,10 @@ namespace PriroDor.Tests
         {
             var panel = new FluidPanel(0, 0, 100, 60) { BackColor = Color.White };
             panel.Controls.Add(new FluidLabel("WWWW", 0, 0, 100, 30) { ForeColor = Color.Black, Font = new Font(FontFamily.GenericSansSerif, 14f) });
-            panel.Controls.Add(new FluidButton("", 0, 30, 100, 30) { BackColor = Color.Red });
+            var buffered = new FluidPanel(0, 30, 100, 30) { EnableDoubleBuffer = true, GradientFill = true, ForeColor = Color.Blue };
+            buffered.Controls.Add(new FluidButton("", 0, 0, 100, 30) { BackColor = Color.Red });
+            panel.Controls.Add(buffered);
+            panel.Refresh();
 
             using (var bitmap = new Bitmap(100, 60))
             {
