@@ -428,7 +428,7 @@ namespace Cybelor.PriroDor.Mobile.Common.View.Printing
 
 		protected Bitmap GenerateTestImage()
 		{
-			var img = Bitmap.CreateBitmap(150, 40);
+			var img = new Bitmap(150, 40);
 			string str = DateTime.UtcNow.ToString(CultureInfo.InvariantCulture);
 
 			using (Graphics g = Graphics.FromImage(img))
@@ -474,7 +474,7 @@ namespace Cybelor.PriroDor.Mobile.Common.View.Printing
 			var monochrome = new FloydSteinbergDithering();
 			UnmanagedImage monochromeImage;
 			UnmanagedImage grayscaleImage;
-			using (var unmanagedImage = UnmanagedImage.FromManagedImage(source.B))
+			using (var unmanagedImage = UnmanagedImage.FromManagedImage(source))
 			{
 				grayscaleImage = Grayscale.CommonAlgorithms.RMY.Apply(unmanagedImage);
 			}

@@ -6,7 +6,6 @@ using Android.Widget;
 using Cybelor.EvraRen.CustomUI.Controls;
 using PriroDor.Common;
 using PriroDor.Common.View.Sync;
-using Skin = Cybelor.EvraRen.CustomUI.Controls.Skin;
 
 namespace Cybelor.PriroDor.Mobile.Common.View.Sync
 {

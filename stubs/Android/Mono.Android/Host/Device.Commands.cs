@@ -255,10 +255,13 @@ namespace Android.Host
             if (dialog != null)
                 Print(dialog.Describe());
             var window = TopWindow;
-            if (window == null)
-                return;
-            foreach (var child in window.Children.ToList())
-                PrintView(child, 0);
+            if (window != null)
+                foreach (var child in window.Children.ToList())
+                    PrintView(child, 0);
+            var drawn = activity?.ToString();
+            if (dialog == null && drawn != null && drawn != activity.GetType().FullName)
+                foreach (var line in drawn.Split('\n'))
+                    Print(line);
         }
 
         void PrintView(View view, int depth)

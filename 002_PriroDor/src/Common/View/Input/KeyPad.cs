@@ -160,8 +160,8 @@ namespace Cybelor.PriroDor.Mobile.Common.View.Input
                 _space.Visible = ShowSpaceButton;
             }
 
-            if (SystemSettings.ScreenOrientation == ScreenOrientation.Angle0 ||
-                SystemSettings.ScreenOrientation == ScreenOrientation.Angle180)
+            if (SystemSettings.ScreenOrientation == Microsoft.WindowsCE.Forms.ScreenOrientation.Angle0 ||
+                SystemSettings.ScreenOrientation == Microsoft.WindowsCE.Forms.ScreenOrientation.Angle180)
             {
                 _numButtons.ControlsPerRow = 7;
                 _letterButtons.Bounds = new Rectangle(0, 0, Width, Height/3*2);

@@ -233,8 +233,8 @@ namespace Cybelor.PriroDor.Mobile.Shell.View.Switchboard
         void HandleStartupComplete(INotification notification)
         {
             var proxy = Facade.RetrieveProxy<DeviceProxy>();
-            _items = proxy.SwitchboardItems;
-            _states = proxy.SwitchboardStates;
+            _items = proxy.SwitchboardItems.ToList();
+            _states = proxy.SwitchboardStates.ToList();
 
             LoadSwitchboardData();
 

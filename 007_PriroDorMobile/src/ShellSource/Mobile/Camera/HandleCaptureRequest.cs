@@ -3,6 +3,7 @@ using System.Drawing;
 using Android.Content;
 using Framework.Utility;
 using Cybelor.EvraRen.Diagnostics;
+using Cybelor.EvraRen.FluidUI.Drawing.GdiPlus;
 using Cybelor.EvraRen.MVC.Interfaces;
 using Cybelor.EvraRen.MVC.Patterns;
 using Cybelor.PriroDor.Mobile.Common.Model.Proxy;
@@ -131,7 +132,7 @@ namespace Cybelor.PriroDor.Mobile.Shell.View.Camera
             var gpsColor = Skin.Current.GetColor(SkinColor.LightText);
             Android.Graphics.Paint gpsPaint = new Android.Graphics.Paint { Color = gpsColor.ToAColor() };
             
-            System.Drawing.Graphics.ApplyFontToPaint(gpsFont, gpsPaint);
+            GdiExt.ApplyFontToPaint(gpsFont, gpsPaint);
             var gpsOverlaySize = gpsPaint.MeasureText(gpsOverlay);
 
             var keyWidth = image.Width < 640 ? 10 : (image.Width - 10 - gpsOverlaySize);
@@ -152,10 +153,10 @@ namespace Cybelor.PriroDor.Mobile.Shell.View.Camera
             var nDateFont = Skin.GetFont(System.Drawing.FontFamily.GenericSansSerif, oldFontSize, smallFont.Style);
 
             // Set the size of the timestamp font for the device's image size
-            nDateFont.Size = Math.Min(image.Height, image.Width)/30f;
+            nDateFont = new Font(nDateFont.FontFamily, Math.Min(image.Height, image.Width)/30f, nDateFont.Style);
 
             Android.Graphics.Paint nDatePaint = new Android.Graphics.Paint() {Color = smallFontColor.ToAColor()};
-            System.Drawing.Graphics.ApplyFontToPaint(nDateFont, nDatePaint);
+            GdiExt.ApplyFontToPaint(nDateFont, nDatePaint);
 
             // Create the timestamp string
             var strDate = DateTime.Now.ToString("g");
