@@ -17,7 +17,7 @@ namespace PriroDor.Tests
 
                 Assert.Contains("shell_lst_next Button Next", screen);
                 Assert.Contains("shell_lst_network Button Network", screen);
-                Assert.Contains("shell_lb_device_id_value TextView (invisible)", screen);
+                Assert.Matches(@"shell_lb_device_id_value TextView\s*\(invisible\)", screen);
             }
         }
 

@@ -16,7 +16,7 @@ namespace Cybelor.PriroDor.Mobile.Shell.View.Loader
     {
         public const string APK_FILE_NAME = "PriroDor.apk";
 
-        public static string ServerUri = "http://devices.example:8580/opdvc/";
+        public static string ServerUri = Environment.GetEnvironmentVariable("PRIRODOR_SERVER_URI") ?? "http://devices.example:8580/opdvc/";
 
         public static string InstallerPath
         {
