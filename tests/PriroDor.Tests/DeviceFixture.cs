@@ -62,6 +62,38 @@ namespace PriroDor.Tests
             return device;
         }
 
+        /// <summary>
+        /// Starts the app behind the licence check: places system.config where the app reads it (pointing at the
+        /// server stand-in) and calls what Shell.StartUp calls after the check, then waits for the switchboard.
+        /// </summary>
+        public static Device StartApp(Func<string, string> editConfig = null)
+        {
+            var device = StartLoader();
+            var config = System.Xml.Linq.XDocument.Load(Path.Combine(ServerData, "system.config"));
+            config.Root.Element("server").SetAttributeValue("baseUri", Prefix);
+            config.Root.Element("lpr")?.SetAttributeValue("serverUri", Prefix + "lpr/process");
+            config.Descendants("module").Where(m => Type.GetType((string)m.Attribute("type")) == null).ToList().ForEach(m => m.Remove());
+            File.WriteAllText(Cybelor.EvraRen.Utility.FileSystemHelper.MainAppConfigFilePath, editConfig == null ? config.ToString() : editConfig(config.ToString()));
+
+            Cybelor.PriroDor.Mobile.Shell.ApplicationFacade.Create();
+            Cybelor.PriroDor.Mobile.Shell.ApplicationFacade.GetInstance().Startup();
+            WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Shell.View.Switchboard.SwitchboardView);
+            return device;
+        }
+
+        /// <summary>Waits, with the device idle, until the condition holds (the app works on threads of its own too).</summary>
+        public static void WaitFor(Device device, Func<bool> condition, int seconds = 30)
+        {
+            var until = DateTime.UtcNow.AddSeconds(seconds);
+            device.WaitIdle();
+            while (!condition())
+            {
+                Assert.True(DateTime.UtcNow < until, "timed out waiting; last output:\n" + string.Join("\n", device.Lines.Reverse().Take(20).Reverse()));
+                System.Threading.Thread.Sleep(100);
+                device.WaitIdle();
+            }
+        }
+
         public static string Preferences(string name)
         {
             var path = Path.Combine(DeviceData, "shared_prefs", name + ".xml");

@@ -321,14 +321,15 @@ namespace Cybelor.PriroDor.Mobile.Shell.View
 
         private void ShowDialog(MessageDialog dialog)
         {
-            _currentActivity.RunOnUiThread(() =>
+            Activity current = _navIndex < 0 ? AppForm : _currentActivity;
+            current.RunOnUiThread(() =>
                 {
                     try
                     {
                         // If the dialog goes to the second level, its already on screen.
-                        if (!_currentActivity.IsFinishing)
+                        if (!current.IsFinishing)
                         {
-                            dialog.ShowModal(_currentActivity.FragmentManager);
+                            dialog.ShowModal(current.FragmentManager);
                         }
                         else
                         {
