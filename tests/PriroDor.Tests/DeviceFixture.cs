@@ -16,7 +16,10 @@ namespace PriroDor.Tests
     {
         static readonly string Root = Path.Combine(Path.GetTempPath(), "prirodor-tests-" + Guid.NewGuid().ToString("N"));
 
-        public static readonly string DeviceData = Path.Combine(Root, "device");
+        /// <summary>The device storage of the last start: each start gets a fresh one, as the apps of earlier tests keep theirs open.</summary>
+        public static string DeviceData { get; private set; }
+
+        static int _starts;
 
         public static readonly string ServerData = Path.Combine(Root, "server");
 
@@ -27,7 +30,6 @@ namespace PriroDor.Tests
         static DeviceFixture()
         {
             CopyDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data"), ServerData);
-            Environment.SetEnvironmentVariable("ANDROID_HOST_DATA", DeviceData);
             Environment.SetEnvironmentVariable("PRIRODOR_SERVER_URI", Prefix);
         }
 
@@ -52,10 +54,8 @@ namespace PriroDor.Tests
         public static Device StartLoader()
         {
             StartServer();
-            if (Directory.Exists(Path.Combine(DeviceData, "shared_prefs")))
-            {
-                Directory.Delete(Path.Combine(DeviceData, "shared_prefs"), true);
-            }
+            DeviceData = Path.Combine(Root, "device" + ++_starts);
+            Environment.SetEnvironmentVariable("ANDROID_HOST_DATA", DeviceData);
 
             var device = Device.Start(typeof(Cybelor.PriroDor.Mobile.Shell.Shell));
             device.Out = TextWriter.Null;
@@ -79,6 +79,29 @@ namespace PriroDor.Tests
             Cybelor.PriroDor.Mobile.Shell.ApplicationFacade.GetInstance().Startup();
             WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Shell.View.Switchboard.SwitchboardView);
             return device;
+        }
+
+        /// <summary>Logs award/1111 in on the first route through the switchboard, and waits for state "NoLocation".</summary>
+        public static void LogIn(Device device)
+        {
+            device.Run("item GridLayout 0");
+            device.Run("item GridSearchItems 0");
+            device.Run("text #0 1111");
+            device.Run("dialog Ok");
+            device.Run("item GridSearchItems 0");
+            WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Shell.View.Switchboard.SwitchboardView && device.TopActivity.Title == "Alice Ward");
+        }
+
+        /// <summary>Enters the first location of the route and its first area, and waits for the area (state "InLocation").</summary>
+        public static void EnterLocation(Device device)
+        {
+            device.Run("item GridLayout 0");
+            device.Run("item GridSearchItems 0");
+            device.Run("dialog Yes");
+            device.Run("item GridSearchItems 0");
+            device.Run("dialog Yes");
+            WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Shell.View.Switchboard.SwitchboardView
+                && Cybelor.EvraRen.MVC.Patterns.Facade.Instance.RetrieveProxy<Cybelor.PriroDor.Mobile.Common.Model.Proxy.LocationProxy>().CurrentArea != null);
         }
 
         /// <summary>Waits, with the device idle, until the condition holds (the app works on threads of its own too).</summary>

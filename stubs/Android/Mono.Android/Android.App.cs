@@ -207,6 +207,8 @@ namespace Android.App
 
         public void Show(FragmentManager manager, string tag)
         {
+            if (Dialog?.IsShowing == true)
+                return;
             Activity = manager.Activity;
             Dialog = OnCreateDialog(null);
             Dialog.Fragment = this;
