@@ -3,6 +3,7 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using Cybelor.EvraRen.AndroidUI;
+using Cybelor.EvraRen.FluidUI.Drawing.GdiPlus;
 using Cybelor.PriroDor.Mobile.Common.View;
 using Cybelor.PriroDor.Mobile.Modules.Notice.Model;
 
@@ -18,7 +19,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.View
             return position;
         }
 
-        public override View GetView(int position, View convertView, ViewGroup parent)
+        public override Android.Views.View GetView(int position, Android.Views.View convertView, ViewGroup parent)
         {
             var item = _items[position];
             if (item.IsViolation)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Android.App;
-using Cybelor.PriroDor.Mobile.Common.Model.CustomUI;
 using Cybelor.PriroDor.Mobile.Common.View;
 using Cybelor.PriroDor.Mobile.Modules.Notice.Model;
 using Cybelor.PriroDor.Mobile.Modules.Notice.Model.VO;

@@ -1,7 +1,8 @@
 namespace Cybelor.EvraRen.CustomUI.Controls
 {
   /// <summary>
-  /// How a form field is edited.
+  /// How a form field is edited. The field names (NoticeScreenData) and the input names
+  /// (IssueNoticeMediator.OpenInputScreen) are one set: each input name is its field's value.
   /// </summary>
   public enum ControlType
   {
@@ -10,10 +11,10 @@ namespace Cybelor.EvraRen.CustomUI.Controls
     NumericField,
     AutoCompleteField,
     AddressPopup,
-    Alpha,
-    Numeric,
-    SelectionList,
-    Predefined,
-    MultiLineText
+    Alpha = TextField,
+    Numeric = NumericField,
+    SelectionList = DropDownList,
+    Predefined = AutoCompleteField,
+    MultiLineText = AddressPopup
   }
 }

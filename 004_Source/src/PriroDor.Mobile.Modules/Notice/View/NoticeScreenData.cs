@@ -28,7 +28,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.View
                 Facade.Instance.RegisterProxy(typeListProxy);
             }
 
-            _lists = typeListProxy.TypeLists;
+            _lists = (List<TypeList>)typeListProxy.TypeLists;
 
             NoticeProxy noticeProxy = Facade.Instance.RetrieveProxy<NoticeProxy>();
             if (noticeProxy == null)

@@ -8,8 +8,8 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Model.Proxy
     using System.Text;
     using System.Threading;
     using System.Xml;
-    using Cybelor.PriroDor.Mobile.Common.CommonNotifications;
-    using Cybelor.PriroDor.Mobile.Common.CommonNotifications.Sync;
+    using static Cybelor.PriroDor.Mobile.Common.CommonNotifications;
+    using static Cybelor.PriroDor.Mobile.Common.CommonNotifications.Sync;
     using Controller;
     using Cybelor.EvraRen.Diagnostics;
     using global::PriroDor.Common.Model.Rpc;
@@ -605,7 +605,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Model.Proxy
             {
                 DebugLog.WriteException(e);
                 NetworkProxy.SetNetworkStatus(false);
-                return new string[0];
+                throw;
             }
         }
     }

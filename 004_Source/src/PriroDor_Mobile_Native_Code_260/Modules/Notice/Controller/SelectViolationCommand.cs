@@ -40,7 +40,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Controller
                                                        DataSource = proxy.AvailableViolations,
                                                        ScreenTitle = "Select Violation",
                                                        SubmitDelegate = new Action<object, object>(OnViolationAdded),
-                                                       CancelDelegate = new Action(OnViolationCancel)
+                                                       CancelDelegate = new System.Action(OnViolationCancel)
                                                    };
 
             this.SendNotification(note);

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 
 using Cybelor.EvraRen.Diagnostics;
-using Cybelor.EvraRen.FluidUI.Windows;
 using Cybelor.EvraRen.MVC.Interfaces;
 using Cybelor.EvraRen.MVC.Patterns;
 

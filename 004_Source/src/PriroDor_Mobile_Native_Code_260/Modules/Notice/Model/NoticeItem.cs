@@ -114,7 +114,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Model
 		/// <summary>
 		/// Specifies a handler to be called when this item is clicked
 		/// </summary>
-        public Action ClickHandler { get; set; }
+        public System.Action ClickHandler { get; set; }
 
 
     	///<summary>

@@ -10,7 +10,6 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Controller
     using Cybelor.EvraRen.MVC.Interfaces;
     using Cybelor.EvraRen.MVC.Patterns;
     using Cybelor.PriroDor.Mobile.Common.Model.Proxy;
-    using Cybelor.PriroDor.Mobile.Common.View.Notifications;
     using Cybelor.PriroDor.Mobile.Common.View;
 
     /// <summary>

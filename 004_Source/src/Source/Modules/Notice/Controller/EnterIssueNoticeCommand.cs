@@ -16,7 +16,6 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Controller
     using Cybelor.PriroDor.Mobile.Modules.Notice.Model.Proxy;
     using Cybelor.PriroDor.Mobile.Modules.Notice.View;
 
-    using Cybelor.EvraRen.Collections;
     using Cybelor.EvraRen.Utility;
 
     /// <summary>

@@ -4,12 +4,8 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Controller
 
     using Cybelor.EvraRen.MVC.Interfaces;
     using Cybelor.EvraRen.MVC.Patterns;
-    using Cybelor.EvraRen.Serialization.Controlled;
-    using Cybelor.EvraRen.Serialization.Controlled.Formatting;
-    using Cybelor.EvraRen.Serialization.Controlled.Formatting.Decorators;
     using Cybelor.EvraRen.Utility;
 
-    using Common.Model.Facade;
     using Common.Model.Proxy;
     using Common.View;
 

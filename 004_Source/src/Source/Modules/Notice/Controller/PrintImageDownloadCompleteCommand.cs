@@ -6,7 +6,6 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Controller
     using Cybelor.EvraRen.MVC.Patterns;
     using Cybelor.PriroDor.Mobile.Common;
     using Cybelor.PriroDor.Mobile.Common.View;
-    using Cybelor.PriroDor.Mobile.Common.View.Notifications;
     using Cybelor.PriroDor.Mobile.Modules.Notice.Model;
 
     /// <summary>
@@ -73,7 +72,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Controller
         /// </summary>
         /// <param name="errorMessage">The error message.</param>
         /// <param name="noticePrintImage">The notice print image.</param>
-        public PrintImageDownloadCompleteNotification(string errorMessage, EnumerableFile noticePrintImage) :
+        public PrintImageDownloadCompleteNotification(string errorMessage, EnumerableFile noticePrintImage = null) :
             base(NAME)
         {
             this.ErrorMessage = errorMessage;

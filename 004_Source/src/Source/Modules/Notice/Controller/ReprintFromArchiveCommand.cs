@@ -8,7 +8,6 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Controller
     using Cybelor.PriroDor.Mobile.Common;
     using Cybelor.PriroDor.Mobile.Common.View;
     using Cybelor.PriroDor.Mobile.Common.View.Input;
-    using Cybelor.PriroDor.Mobile.Common.View.Notifications;
     using Cybelor.PriroDor.Mobile.Modules.Notice.Model.Proxy;
 
     /// <summary>

@@ -35,7 +35,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Controller
 
             SaveNoticePackage savePack = (SaveNoticePackage)notification.Body;
 
-            NoticeProxy noticeProxy = (NoticeProxy)base.Facade.RetrieveProxy(NoticeProxy.NAME);
+            NoticeProxy noticeProxy = base.Facade.RetrieveProxy<NoticeProxy>();
 
             // Create it if it doesn't already exist
             if (noticeProxy == null)
@@ -44,8 +44,8 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Controller
                 base.Facade.RegisterProxy(noticeProxy);
             }
 
-            FileSystemProxy fileSystemProxy = (FileSystemProxy)base.Facade.RetrieveProxy(FileSystemProxy.NAME);
-            UserProxy userProxy = (UserProxy)base.Facade.RetrieveProxy(UserProxy.NAME);
+            FileSystemProxy fileSystemProxy = base.Facade.RetrieveProxy<FileSystemProxy>();
+            UserProxy userProxy = base.Facade.RetrieveProxy<UserProxy>();
             Guid noticeID = Guid.NewGuid();
             long noticeNum;
 
@@ -550,11 +550,11 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Controller
                 if (gpsProxy != null && gpsProxy.Position != null)
                 {
                     var xlat = notice.CreateElement("latitude");
-                    xlat.InnerXml = gpsProxy.Position.Latitude.ToString("{0:0.##}");
+                    xlat.InnerXml = gpsProxy.Position.Latitude.ToString("0.##");
                     gps.AppendChild(xlat);
 
                     var xlon = notice.CreateElement("longitude");
-                    xlon.InnerXml = gpsProxy.Position.Longitude.ToString("{0:0.##}");
+                    xlon.InnerXml = gpsProxy.Position.Longitude.ToString("0.##");
                     gps.AppendChild(xlon);
                 }
 
