@@ -35,9 +35,13 @@ namespace PriroDor.Tests
                 _out.WriteLine(device.Run("item GridLayout 2"));
                 Send(device, "Issue_Notice", new InventoryState { Plate = "ABC123", StallNumber = "7" });
                 Send(device, "NoticeModule/Add_Violation", true);
-                foreach (var c in new[] { "screen", "item GridSearchItems 0", "screen", "item NoticeListView 2", "screen" })
+                foreach (var c in new[] { "item GridSearchItems 0", "item NoticeListView 3", "screen", "item GridSearchItems 0", "item NoticeListView 4", "item GridSearchItems 0", "item NoticeListView 5", "item GridSearchItems 0", "item NoticeListView 6", "item GridSearchItems 0", "screen", "menu ActionBarNext", "item GridSearchItems 0", "screen" })
                     _out.WriteLine("> " + c + "\n" + device.Run(c));
+                System.Threading.Thread.Sleep(3000);
+                _out.WriteLine(device.Run("screen"));
             }
+            foreach (var f in Directory.GetFiles(DeviceFixture.DeviceData, "*", SearchOption.AllDirectories)) _out.WriteLine(f);
+            foreach (var f in Directory.GetFiles(DeviceFixture.ServerData, "*", SearchOption.AllDirectories))  _out.WriteLine(f);
         }
     }
 }

@@ -313,7 +313,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
             var sb = new StringBuilder();
 
             // position to LayoutXML of current template
-            if (!reader.ReadToFollowing("LayoutXML"))
+            if (!reader.ReadToFollowing("root"))
                 return null;
 
             do

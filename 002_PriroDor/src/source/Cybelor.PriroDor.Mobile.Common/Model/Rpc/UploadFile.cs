@@ -44,7 +44,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Rpc
           /// <param name="fieldName">The name of the form field.</param>
           /// <param name="contentType">The content-type of the form field.</param>
           public UploadFile(byte[] sourceBytes, string fieldName, string contentType)
-               : this(sourceBytes, fieldName, fieldName, contentType)
+               : this(new MemoryStream(sourceBytes), fieldName, fieldName, contentType)
           { }
 
           /// <summary>
@@ -191,7 +191,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Rpc
           /// <param name="fieldName">The name of the form field.</param>
           /// <param name="contentType">The content-type of the form field.</param>
           public GZipUploadFile(byte[] sourceBytes, string fieldName, string contentType)
-               : this(sourceBytes, fieldName, fieldName, contentType)
+               : this(new MemoryStream(sourceBytes), fieldName, fieldName, contentType)
           { }
 
           /// <summary>
