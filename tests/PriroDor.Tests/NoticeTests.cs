@@ -13,12 +13,26 @@ namespace PriroDor.Tests
     /// Notice module (004) jobs, behind the licence, logged in and in a location. The plate search (Parker) and the
     /// plate check (Inventory) are not in this build, so the tests send what they would send: Issue_Notice, Add_Violation.
     /// </summary>
-    public class NoticeTests
+    public sealed class NoticeSession : System.IDisposable
     {
+        public readonly Device Device = NoticeTests.InLocation();
+
+        public void Dispose() => Device.Dispose();
+    }
+
+    public class NoticeTests : IClassFixture<NoticeSession>
+    {
+        readonly Device _device;
+
+        public NoticeTests(NoticeSession session)
+        {
+            _device = session.Device;
+        }
+
         static readonly string Data = Path.Combine(DeviceFixture.DeviceData, "sdcard", "PriroDor", "data", "Notices");
         static readonly string Backup = Path.Combine(DeviceFixture.DeviceData, "sdcard", "PriroDor", "Backup", "Notices");
 
-        static Device InLocation()
+        internal static Device InLocation()
         {
             var device = DeviceFixture.StartApp();
             foreach (var c in new[] { "item GridLayout 0", "item GridSearchItems 0", "text #0 1111", "dialog Ok", "dialog Cancel", "item GridSearchItems 0",
@@ -48,7 +62,7 @@ namespace PriroDor.Tests
         [Fact]
         public void IssueSavePrintAndUploadANotice()
         {
-            using (var device = InLocation())
+            var device = _device;
             {
                 SetBook(500, 520, 50, 40);
                 device.Run("item GridLayout 2");                           // Issue Notice: space and book checked
@@ -76,6 +90,54 @@ namespace PriroDor.Tests
                 Assert.Contains(">ABC123</Plate>", File.ReadAllText(ServerNotice("520")));
                 DeviceFixture.WaitFor(device, () => !File.Exists(Path.Combine(Data, "Xmls", "520.xml")));
                 Assert.Equal(521, NoticeNumberBook.Instance.NoticeNumber);
+            }
+        }
+
+        [Fact]
+        public void ExhaustedBookReordersFromTheServerAndWithoutServerTheNoticeIsRefused()
+        {
+            var device = _device;
+            {
+                SetBook(500, 550, 50, 40);                                  // start + size <= current: exhausted
+                var proxy = Facade.Instance.RetrieveProxy<NoticeProxy>() ?? new NoticeProxy();
+                Assert.True(proxy.CanIssueNotice());                         // waits for ReorderNoticeBookNumbers
+                long first = NoticeNumberBook.Instance.NoticeNumber;
+                Assert.Equal(first, proxy.GetNextNoticeNumber());
+                Assert.Equal(first + 1, NoticeNumberBook.Instance.NoticeNumber);
+
+                SetBook(500, 550, 50, 40);
+                DeviceFixture.StopServer();
+                try
+                {
+                    Assert.Contains("No Available Notice Numbers", device.Run("item GridLayout 2"));
+                }
+                finally
+                {
+                    DeviceFixture.StartServer();
+                }
+            }
+        }
+
+        [Fact]
+        public void SyncUploadsPendingNoticesAndKeepsBackupsWhenTheServerCannotAnswer()
+        {
+            var device = _device;
+            {
+                Directory.CreateDirectory(Path.Combine(Data, "Xmls"));
+                Directory.CreateDirectory(Path.Combine(Backup, "Xmls"));
+                File.WriteAllText(Path.Combine(Data, "Xmls", "900.xml"), "<root><Notice><NoticeNum>900</NoticeNum></Notice></root>");
+                File.WriteAllText(Path.Combine(Backup, "Xmls", "901.xml"), "<root><Notice><NoticeNum>901</NoticeNum></Notice></root>");
+                var proxy = Facade.Instance.RetrieveProxy<NoticeProxy>() ?? new NoticeProxy();
+                DeviceFixture.StopServer();
+                Assert.Throws<System.Net.WebException>(() => proxy.ReturnMissingNotices(new[] { "901" }));
+                Send(device, "Notices/EnsureNoticesUploaded", null);
+                Assert.True(File.Exists(Path.Combine(Backup, "Xmls", "901.xml")));  // a failed call deletes no backup
+                DeviceFixture.StartServer();
+
+                device.Post(() => Cybelor.PriroDor.Mobile.Common.Model.Proxy.NetworkProxy.SetNetworkStatus(true));
+                Send(device, "Sync_Module_Data", null);                         // 901 restored from backup, both sent
+                DeviceFixture.WaitFor(device, () => File.Exists(ServerNotice("900")) && File.Exists(ServerNotice("901")));
+                DeviceFixture.WaitFor(device, () => !Directory.EnumerateFiles(Path.Combine(Data, "Xmls")).Any());
             }
         }
     }
