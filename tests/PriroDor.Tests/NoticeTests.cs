@@ -29,15 +29,14 @@ namespace PriroDor.Tests
             _device = session.Device;
         }
 
-        static readonly string Data = Path.Combine(DeviceFixture.DeviceData, "sdcard", "PriroDor", "data", "Notices");
-        static readonly string Backup = Path.Combine(DeviceFixture.DeviceData, "sdcard", "PriroDor", "Backup", "Notices");
+        static string Data => Path.Combine(DeviceFixture.DeviceData, "sdcard", "PriroDor", "data", "Notices");
+        static string Backup => Path.Combine(DeviceFixture.DeviceData, "sdcard", "PriroDor", "Backup", "Notices");
 
         internal static Device InLocation()
         {
             var device = DeviceFixture.StartApp();
-            foreach (var c in new[] { "item GridLayout 0", "item GridSearchItems 0", "text #0 1111", "dialog Ok", "dialog Cancel", "item GridSearchItems 0",
-                "item GridLayout 0", "item GridSearchItems 0", "dialog Yes", "item GridSearchItems 0", "dialog Yes" })
-                device.Run(c);
+            DeviceFixture.LogIn(device);
+            DeviceFixture.EnterLocation(device);
             return device;
         }
 
@@ -114,6 +113,8 @@ namespace PriroDor.Tests
                 finally
                 {
                     DeviceFixture.StartServer();
+                    device.Post(() => Cybelor.PriroDor.Mobile.Common.Model.Proxy.NetworkProxy.SetNetworkStatus(true));
+                    device.WaitIdle();
                 }
             }
         }
