@@ -90,14 +90,17 @@ namespace Android.Widget
     {
         public Button(Context context) : base(context)
         {
+            Clickable = true;
         }
 
         public Button(Context context, IAttributeSet attrs) : base(context)
         {
+            Clickable = true;
         }
 
         public Button(Context context, IAttributeSet attrs, int defStyle) : base(context)
         {
+            Clickable = true;
         }
     }
 
@@ -263,6 +266,12 @@ namespace Android.Widget
         internal void PerformItemClick(int position)
         {
             var view = RawAdapter.GetView(position, null, this);
+            // a clickable row (a button) takes the touch itself, as on a device
+            if (view.Clickable)
+            {
+                view.PerformClick();
+                return;
+            }
             ItemClick?.Invoke(this, new ItemClickEventArgs(this, view, position, RawAdapter.GetItemId(position)));
         }
 
