@@ -68,6 +68,8 @@ namespace PriroDor.Tests
         /// </summary>
         public static Device StartApp(Func<string, string> editConfig = null)
         {
+            // an app started before exits as it does on the device, closing its files
+            Cybelor.PriroDor.Mobile.Shell.ApplicationFacade.GetInstance()?.SendNotification(Cybelor.PriroDor.Mobile.Common.CommonNotifications.APP_EXIT);
             var device = StartLoader();
             var config = System.Xml.Linq.XDocument.Load(Path.Combine(ServerData, "system.config"));
             config.Root.Element("server").SetAttributeValue("baseUri", Prefix);

@@ -144,7 +144,7 @@ namespace PriroDor.Tests
                 Assert.False(File.Exists(path));
 
                 // a known bitmap: 400x2, left half black
-                File.Delete(PrinterFile);
+                int before = Printed().Length;
                 using (var known = new Bitmap(400, 2))
                 {
                     using (var g = Graphics.FromImage(known))
@@ -157,8 +157,8 @@ namespace PriroDor.Tests
                 Send(device, new PrintImageNotification(path));
                 device.Run("dialog Ok");
                 string row = new string('\xFF', 25) + new string('\0', 25);
-                DeviceFixture.WaitFor(device, () => Printed().Length >= 112);
-                Assert.Equal("CG 50 2 0 0 " + row + row, Printed());
+                DeviceFixture.WaitFor(device, () => Printed().Length >= before + 112);
+                Assert.Equal("CG 50 2 0 0 " + row + row, Printed().Substring(before));
             }
         }
 
@@ -180,6 +180,17 @@ namespace PriroDor.Tests
                 DeviceFixture.WaitFor(device, () => Printed().Contains(text) && Printed().Contains(commands));
                 Assert.StartsWith(type.StartsWith("Cpcl") ? "! " : type == "ZebraRW420" ? "! 140" : "Begin Test Print", Printed(), StringComparison.Ordinal);
             }
+        }
+
+        [Fact]
+        public void RasterEncodersGiveKnownBytes()
+        {
+            // Extech/Printek lines: ESC v height width, then runs (257-n copies) and literals (n+1 bytes)
+            Assert.Equal(new byte[] { 0x1B, 0x76, 1, 5, 0xFE, 0xAA, 0x01, 0x01, 0x02 },
+                RleEncoder.Encode(5, 1, new byte[] { 0xAA, 0xAA, 0xAA, 0x01, 0x02 }));
+            // O'Neil: ESC B, 'A' n blank lines, 'G' (byte, count) runs, ESC E
+            Assert.Equal(new byte[] { 0x1B, 0x42, 0x41, 1, 0x47, 0x11, 2, 0x1B, 0x45 },
+                RleONeilEncoder.Encode(2, 2, new byte[] { 0, 0, 0x11, 0x11 }));
         }
 
         [Fact]
