@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Text.RegularExpressions;
+using Cybelor.EvraRen.CustomUI.Controls;
+using Cybelor.EvraRen.FluidUI.Controls;
+using Cybelor.PriroDor.Mobile.Common.View;
+using Cybelor.PriroDor.Mobile.Common.View.Input;
+using Microsoft.WindowsCE.Forms;
+using Xunit;
+
+namespace PriroDor.Tests
+{
+    /// <summary>
+    /// The Windows Mobile views the Android build carries (issue 10). Nothing in the running app shows the key pads,
+    /// the error panel or the multiline key input, so these drive the views the program creates, by points.
+    /// </summary>
+    public class FluidJobsTests
+    {
+        public FluidJobsTests()
+        {
+            if (Skin.Current == null)
+                Skin.Current = new Cybelor.PriroDor.Mobile.Skins.DarkGlass.DarkGlassSkin();
+        }
+
+        /// <summary>The centre of the control the screen dump lists with this type and text.</summary>
+        internal static Point Find(object screen, string type, string text)
+        {
+            var m = Regex.Match(screen.ToString(), @"^\s*" + type + (text.Length > 0 ? " " + Regex.Escape(text) : "") + @" @(\d+),(\d+) (\d+)x(\d+)\r?$", RegexOptions.Multiline);
+            Assert.True(m.Success, type + " " + text + " is not on the screen:\n" + screen);
+            int N(int i) => int.Parse(m.Groups[i].Value);
+            return new Point(N(1) + N(3) / 2, N(2) + N(4) / 2);
+        }
+
+        static void Tap(FluidPanel screen, string type, string text)
+        {
+            var p = Find(screen, type, text);
+            screen.OnClick(new PointEventArgs(p.X, p.Y));
+        }
+
+        static string Typed(AKeyInput pad, FluidPanel screen, params string[] keys)
+        {
+            var typed = "";
+            pad.InsertChar += (s, e) => typed += e.KeyChar;
+            pad.BackspaceClick += (s, e) => typed = typed.Substring(0, typed.Length - 1);
+            foreach (var key in keys)
+                Tap(screen, "FlatButton", key);
+            return typed;
+        }
+
+        static FluidPanel Screen(AKeyInput pad)
+        {
+            var screen = new FluidPanel(0, 0, 480, 300);
+            screen.Controls.Add(pad);
+            pad.Bounds = new Rectangle(0, 0, 480, 300);
+            return screen;
+        }
+
+        static bool Portrait => SystemSettings.ScreenOrientation == ScreenOrientation.Angle0 || SystemSettings.ScreenOrientation == ScreenOrientation.Angle180;
+
+        [Fact]
+        public void KeyPadTypesLettersDigitsAndSpaceAndBackspaceRemovesOne()
+        {
+            var pad = new KeyPad { ShowSpaceButton = true };
+            var screen = Screen(pad);
+
+            Assert.Equal("AB 7", Typed(pad, screen, "A", "B", "C", "Backspace", "SP", "7"));
+            var one = Find(screen, "FlatButton", "1");
+            Assert.True(Portrait ? one.Y > 200 : one.X > 336, "the digits sit below (portrait) or right of (landscape) the letters:\n" + screen);
+        }
+
+        [Fact]
+        public void NumPadTypesDigitsAndDecimalPointAndItsImageKeyIsBackspace()
+        {
+            var pad = new NumPad();
+            var screen = Screen(pad);
+
+            Assert.Equal("1.", Typed(pad, screen, "1", ".", "0", ""));
+        }
+
+        [Fact]
+        public void PlateKeyPadTypesAPlateLaysOutForTheOrientationAndItsPermitKeyRaisesPermitButtonClick()
+        {
+            var pad = new PlateKeyPad();
+            var screen = Screen(pad);
+            int permits = 0;
+            pad.PermitButtonClick += (s, e) => permits++;
+
+            Assert.Equal("XY9", Typed(pad, screen, "X", "Y", "Z", "Backspace", "9", "Permit"));
+            Assert.Equal(1, permits);
+            var zero = Find(screen, "FlatButton", "0");
+            Assert.True(Portrait ? zero.Y > 200 : zero.X > 336, screen.ToString());
+            Assert.Equal(Portrait ? 2 : 0, Regex.Matches(screen.ToString(), @"FlatButton @").Count);
+        }
+    }
+}
