@@ -1,7 +1,11 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using Cybelor.EvraRen.CustomUI.Controls;
+using Cybelor.EvraRen.FluidUI.Classes;
 using Cybelor.EvraRen.FluidUI.Controls;
 using Cybelor.PriroDor.Mobile.Common.View;
 using Cybelor.PriroDor.Mobile.Common.View.Input;
@@ -90,6 +94,78 @@ namespace PriroDor.Tests
             var zero = Find(screen, "FlatButton", "0");
             Assert.True(Portrait ? zero.Y > 200 : zero.X > 336, screen.ToString());
             Assert.Equal(Portrait ? 2 : 0, Regex.Matches(screen.ToString(), @"FlatButton @").Count);
+        }
+
+        [Fact]
+        public void ErrorPanelShowsItsMessageAtTheHeightItMeasuresAndClosesOnAClick()
+        {
+            var screen = new FluidPanel(0, 0, 480, 300);
+            var panel = new ErrorPanel { Visible = false };
+            screen.Controls.Add(panel);
+            panel.Bounds = new Rectangle(0, 200, 480, 20);
+
+            panel.ErrorMessages = "Invalid Entry";
+            panel.Show(ShowTransition.Slide);
+
+            int measured;
+            using (var g = panel.CreateGraphics())
+                measured = (int)g.MeasureString("Invalid Entry", Skin.Current.GetFont(SkinFont.Default)).Height + 10;
+            Assert.Equal(measured, panel.Height);
+            Assert.Contains($"FluidLabel Invalid Entry @0,205 480x{measured - 5}", screen.ToString());
+            using (var bitmap = new Bitmap(480, 300))
+            {
+                using (var g = Graphics.FromImage(bitmap))
+                    screen.OnPaint(new FluidPaintEventArgs(g, new Rectangle(0, 0, 480, 300)));
+                var red = false;
+                for (int x = 0; x < 480 && !red; x++)
+                    for (int y = 205; y < 200 + measured && !red; y++)
+                        red = bitmap.GetPixel(x, y).ToArgb() == Skin.Current.GetColor(SkinColor.ErrorColor).ToArgb();
+                Assert.True(red, "the message is not painted in the skin's error colour");
+            }
+
+            Tap(screen, "FluidLabel", "Invalid Entry");
+            Assert.False(panel.Visible);
+            Assert.DoesNotContain("Invalid Entry", screen.ToString());
+        }
+
+        [Fact]
+        public void MultilineKeyInputTakesTypedLinesRefusesAnInvalidEntryAndSubmitsToItsTarget()
+        {
+            // As UIShowMultilineKeyInputCommand creates it (the command is registered by nothing).
+            var shell = typeof(MicroFormView).Assembly;
+            var view = (MicroFormView)Activator.CreateInstance(shell.GetType("Cybelor.PriroDor.Mobile.Shell.View.KeyInput.MultilineKeyInputView"), true);
+            var target = new DefaultInput("NOTE");
+            string submitted = null;
+            var note = new ShellShowMultilineKeyInputNotification
+            {
+                Target = target,
+                ValidationRegex = new Regex("^[A-Z ]+$"),
+                SubmitDelegate = (text, state) => submitted = text,
+                RemoveSelf = false
+            };
+            var mediator = (MicroFormMediator)Activator.CreateInstance(shell.GetType("Cybelor.PriroDor.Mobile.Shell.View.KeyInput.MultilineKeyInputMediator"),
+                BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { view, note }, null);
+            mediator.OnShowBegin();
+            view.Bounds = new Rectangle(0, 0, 480, 700);
+            var input = (MultilineTextBox)view.GetType().GetField("InputText").GetValue(view);
+            int oneLine = input.DisplayHeight;
+
+            foreach (var key in Enumerable.Repeat(new[] { "SP", "W" }, 30).SelectMany(k => k))
+                Tap(view, "FlatButton", key);
+            Assert.True(input.DisplayHeight > oneLine, "the typed text does not wrap onto a second line");
+            Tap(view, "FlatButton", "7");
+            mediator.ConfigureShell().NextButtonAction(view, EventArgs.Empty);
+
+            var error = (ErrorPanel)view.GetType().GetField("ErrorPanel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
+            Assert.True(error.Visible);
+            Assert.Contains("FluidLabel Invalid Entry", error.ToString());
+            Assert.Null(submitted);
+
+            Tap(view, "FlatButton", "Backspace");
+            Assert.False(error.Visible);
+            mediator.ConfigureShell().NextButtonAction(view, EventArgs.Empty);
+            Assert.Equal("NOTE" + string.Concat(Enumerable.Repeat(" W", 30)), submitted);
+            Assert.Equal(submitted, target.Text);
         }
     }
 }
