@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using Cybelor.EvraRen.CustomUI.Controls.Buttons;
 using Cybelor.EvraRen.FluidUI.Drawing.GdiPlus;
 using Cybelor.PriroDor.Mobile.Common;
-using Cybelor.PriroDor.Mobile.Common.Services;
 using Cybelor.PriroDor.Mobile.Modules.Inventory.Model;
 
 

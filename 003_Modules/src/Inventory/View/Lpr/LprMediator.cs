@@ -129,7 +129,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Lpr
 						   	inventory.Dirty = true;
                             _inventoryProxy.Save(inventory);
 
-                            InventoryState state = new InventoryState()
+                            Common.Model.InventoryState state = new Common.Model.InventoryState()
                             {
                                 Plate = plate
                             };

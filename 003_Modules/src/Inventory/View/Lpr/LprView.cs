@@ -153,7 +153,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Lpr
             var preview = FindViewById<SurfaceView>(Resource.Id.LprSurfacePreview);
 			_previewHolder = preview.Holder;
 			
-            _previewHolder.AddCallback(new SurfaceHolderCallback
+            _previewHolder.AddCallback(new Shell.View.Camera.LightCameraView.SurfaceHolderCallback
 			{
 				OnSurfaceChanged = OnSurfaceChanged
 			});

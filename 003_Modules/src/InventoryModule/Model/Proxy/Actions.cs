@@ -1,5 +1,4 @@
 using System;
-using Cybelor.PriroDor.Mobile.Common.Interfaces.Proxy;
 
 namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
 {

@@ -7,7 +7,6 @@ using Android.Views;
 using Android.Widget;
 using Cybelor.EvraRen.FluidUI.Controls;
 using Cybelor.PriroDor.Mobile.Common;
-using Cybelor.PriroDor.Mobile.Modules.Inventory.ActivityControllers;
 using Cybelor.PriroDor.Mobile.Modules.Inventory.Controller;
 using Cybelor.PriroDor.Mobile.Modules.Inventory.Model;
 using System;

@@ -11,9 +11,7 @@ using Android.Widget;
 using Cybelor.EvraRen.FluidUI.Controls;
 using Cybelor.PriroDor.Mobile.Common;
 using Cybelor.PriroDor.Mobile.Common.View;
-using Cybelor.PriroDor.Mobile.Modules.Inventory.ActivityControllers;
 using Cybelor.PriroDor.Mobile.Modules.Inventory.Model;
-using Cybelor.PriroDor.Model;
 using System;
 using System.Collections;
 

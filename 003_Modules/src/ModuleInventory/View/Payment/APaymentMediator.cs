@@ -154,7 +154,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Payment
 			ViewComponent.PaymentButtonInfos[ViewComponent.ButtonPaymentCustom2].Name = location.CustomPmt2ButtonCaption;
 			ViewComponent.PaymentButtonInfos[ViewComponent.ButtonPaymentValid].Name = location.ValidationButtonCaption;
 
-			ViewComponent.DefaultPayType = location.DefaultPayType;
+			ViewComponent.DefaultPayType = (PaymentTypes?)location.DefaultPayType;
 			ViewComponent.EnableMultiplePayTypes = location.EnableMultiplePayTypes;
 		    ViewComponent.NoStallMode = InventoryProxy.NoStallMode;
 			ViewComponent.ResetForm();

@@ -4,21 +4,20 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model
     using Android.Content;
 
     using Cybelor.EvraRen.FluidUI.Controls;
-    using Cybelor.PriroDor.Mobile.Common.Constants;
-    using Cybelor.PriroDor.Mobile.Common.Model.Data;
     using Cybelor.PriroDor.Mobile.Common.Model.Proxy;
     using Cybelor.PriroDor.Mobile.Common.View.Input;
-    using Cybelor.PriroDor.Mobile.Framework;
 
     using ParkingLib;
 
 
+#if false
     public enum CardProcessStatus
     {
         Approved,
         Declined,
         Error, 
     }
+#endif
 
     public enum CardProcessRequestTypes
     {

@@ -32,10 +32,12 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model
         public Guid? Key { get; set; }
     }
 
+#if false
     public enum CardProcessRequestTypes
     {
         luflow
     }
+#endif
 
     public class CardProcessResponse
     {

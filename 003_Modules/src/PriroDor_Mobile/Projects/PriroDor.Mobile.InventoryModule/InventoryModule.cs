@@ -2,7 +2,7 @@ using Cybelor.PriroDor.Mobile.Modules.Inventory.Controller;
 using Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy;
 using Cybelor.EvraRen.MVC.Interfaces;
 using Cybelor.EvraRen.MVC.Patterns;
-using static Cybelor.PriroDor.Mobile.Common.CommonNotifications;
+using Cybelor.PriroDor.Mobile.Common;
 using Cybelor.PriroDor.Mobile.Common.Controller;
 
 namespace Cybelor.PriroDor.Mobile.Modules.Inventory {

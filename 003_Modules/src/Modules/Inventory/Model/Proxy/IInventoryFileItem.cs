@@ -4,12 +4,9 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
 
     using Cybelor.EvraRen.BinaryFile;
     using Cybelor.EvraRen.FluidUI.Controls;
-    using Cybelor.PriroDor.Mobile.Common.Constants;
-    using Cybelor.PriroDor.Mobile.Common.Model.Data;
     using Cybelor.PriroDor.Mobile.Common.Model.Proxy;
     using Cybelor.PriroDor.Mobile.Common.View;
     using Cybelor.PriroDor.Mobile.Common.View.Input;
-    using Cybelor.PriroDor.Mobile.Framework;
     using Cybelor.PriroDor.Mobile.Modules.Inventory.Model.VO;
 
     using ParkingLib;
@@ -21,6 +18,9 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
         Processing,
         Dirty,
         Ready,
+        Updating,
+        Normal,
+        Committed,
     }
 
     public enum InventoryFileActions

@@ -28,7 +28,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
     /// <summary>
     /// Proxy class responsible for the core handling of the Inventory collection
     /// </summary>
-    public class InventoryFileProxy : Proxy
+    public class InventoryFileProxy : Cybelor.EvraRen.MVC.Patterns.Proxy
     {
         #region Public Constants
 
@@ -421,8 +421,8 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
                                 Custom1Total = r.Custom1Total,
                                 Custom2Total = r.Custom2Total,
                                 UserID = r.UserID,
-                                PaymentsRecorded = r.PaymentsRecorded,
-                                VehiclesRecorded = r.VehiclesRecorded,
+                                PaymentsRecorded = (int)r.PaymentsRecorded,
+                                VehiclesRecorded = (int)r.VehiclesRecorded,
                                 OldMoney = r.OldMoney
                             };
 

@@ -6,14 +6,10 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory
     using Android.Views;
     using Android.Widget;
 
-    using Cybelor.PriroDor.Mobile.Common.Constants;
-    using Cybelor.PriroDor.Mobile.Common.View.LeftList;
-    using Cybelor.PriroDor.Mobile.Framework;
     using Cybelor.PriroDor.Mobile.Modules.Inventory.Model;
     using Cybelor.PriroDor.Mobile.Modules.Inventory.Model.VO;
 
     using ParkingLib;
-    using ParkingLib.Entities;
 
 
     public interface IAutoDrawable

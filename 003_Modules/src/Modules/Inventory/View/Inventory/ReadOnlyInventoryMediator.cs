@@ -4,7 +4,6 @@ using System.Windows.Forms;
 
 using Cybelor.EvraRen.MVC.Interfaces;
 using Cybelor.EvraRen.MVC.Patterns;
-using Cybelor.EvraRen.Patterns;
 using Cybelor.PriroDor.Mobile.Common;
 using Cybelor.PriroDor.Mobile.Common.Model;
 using Cybelor.PriroDor.Mobile.Common.Model.Proxy;
@@ -123,7 +122,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory
 
         void ReloadInventory(INotification notification)
         {
-            InvokeUIThread(new Action(
+            InvokeUIThread(new System.Action(
                 () =>
                 {
                     int top = InventoryView.GetTopOffset();
@@ -184,7 +183,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory
                     }
                 }
             }
-            InvokeUIThread(new Action(
+            InvokeUIThread(new System.Action(
                 () =>
                 {
                     InventoryView.DataSource = filteredList;

@@ -6,7 +6,6 @@ using Cybelor.EvraRen.CustomUI.Controls.Buttons;
 using Cybelor.EvraRen.FluidUI.Controls;
 using Cybelor.EvraRen.FluidUI.Drawing.GdiPlus;
 using Cybelor.PriroDor.Mobile.Common;
-using Cybelor.PriroDor.Mobile.Common.FluidUI.Controls;
 using Cybelor.PriroDor.Mobile.Common.View;
 using Cybelor.PriroDor.Mobile.Modules.Inventory.Model;
 
@@ -256,7 +255,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory
             if (ParentBox.ClickedItemIndex == ItemIndex)
             {
                 var bounds = e.ControlBounds;
-                var endColor = ColorConverter.AlphaBlendColor(ClickedBackColor, Skin.Current.GetColor(SkinColor.InventoryGradientBackColor), 100);
+                var endColor = Cybelor.EvraRen.FluidUI.Drawing.GdiPlus.ColorConverter.AlphaBlendColor(ClickedBackColor, Skin.Current.GetColor(SkinColor.InventoryGradientBackColor), 100);
                 GdiExt.GradientFill(e.Graphics, bounds, ClickedBackColor, endColor, GdiExt.FillDirection.Vertical);
             }
         }

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Windows.Forms;
 
 using Cybelor.EvraRen.FluidUI.Classes;
-using Cybelor.PriroDor.Mobile.Common.FluidUI.Controls;
 using Cybelor.PriroDor.Mobile.Common.View;
 
 namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory

@@ -20,8 +20,6 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Vehicle
     using Cybelor.EvraRen.FluidUI.Controls;
     using Cybelor.PriroDor.Mobile.Common.View;
     using Cybelor.PriroDor.Mobile.Common.View.Input;
-    using Cybelor.PriroDor.Mobile.Common.Constants;
-    using Cybelor.PriroDor.Mobile.Framework;
 
     [Activity(Label = "Vehicle", ScreenOrientation = ScreenOrientation.Portrait)]			
     public class VehicleView : MicroFormView

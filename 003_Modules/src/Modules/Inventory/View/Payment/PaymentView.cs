@@ -3,22 +3,15 @@ using System.Collections.Generic;
 using System.Drawing;
 using Android.App;
 using Android.Content;
-using Cybelor.Common.BusinessLogic;
-using Cybelor.Common.Configuration.CarPark;
 using Cybelor.EvraRen.CustomUI.Controls.Buttons;
 using Cybelor.EvraRen.FluidUI.Controls;
-using Cybelor.EvraRen.Interface;
-using Cybelor.PriroDor.Mobile.Common.Log;
 using Cybelor.PriroDor.Mobile.Common.View;
-using Cybelor.PriroDor.Mobile.Common.View.Dialog;
-using Cybelor.PriroDor.Mobile.Modules.Inventory.BusinessLogic;
 using Cybelor.PriroDor.Mobile.Modules.Inventory.Model;
 using Button = Android.Widget.Button;
 using TextView = Android.Widget.TextView;
 using ControlEventArgs = Cybelor.EvraRen.FluidUI.Controls.ControlEventArgs;
 using Cybelor.EvraRen.Utility;
 using View = Android.Views.View;
-using Cybelor.PriroDor.Mobile.Common.View.Misc;
 using System.Linq;
 
 

@@ -11,7 +11,6 @@ using Cybelor.EvraRen.MVC.Patterns;
 using Cybelor.PriroDor.Mobile.Common.Model.Proxy;
 using Cybelor.EvraRen.Utility;
 using Cybelor.EvraRen.Diagnostics;
-using ParkingLib.Services;
 using Cybelor.PriroDor.Mobile.Common.View;
 using ParkingLib.Stalls;
 using Cybelor.PriroDor.Mobile.Common.Model.VO;

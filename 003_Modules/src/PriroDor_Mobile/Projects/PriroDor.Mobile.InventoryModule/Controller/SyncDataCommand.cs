@@ -1,7 +1,7 @@
 namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Controller {
     using Cybelor.EvraRen.MVC.Interfaces;
     using Cybelor.EvraRen.MVC.Patterns;
-    using PriroDor.Mobile.Common.CommonNotifications.Sync;
+    using static PriroDor.Mobile.Common.CommonNotifications.Sync;
     using PriroDor.Mobile.Modules.Inventory.Model.Proxy;
 
     class SyncDataCommand : SimpleCommand {

@@ -4,7 +4,8 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Controller {
     using Cybelor.EvraRen.MVC.Patterns;
     using Cybelor.EvraRen.Printing;
     using Cybelor.EvraRen.Utility;
-    using PriroDor.Mobile.Common.CommonNotifications;
+    using static PriroDor.Mobile.Common.CommonNotifications;
+    using PriroDor.Mobile.Common;
     using PriroDor.Mobile.Common.Model;
     using PriroDor.Mobile.Common.Model.Proxy;
     using PriroDor.Mobile.Common.View;

@@ -20,7 +20,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Controller
 			InventoryProxy inventoryProxy = Facade.RetrieveProxy<InventoryProxy>();
 
 			if ((inventoryProxy != null && (inventoryProxy.IsFileStoreNull
-					|| inventoryProxy.InventoryHeader.InventoryState != (char)InventoryState.Pending))
+					|| inventoryProxy.InventoryHeader.InventoryState != (char)Model.Proxy.InventoryState.Pending))
 					|| inventoryProxy == null)
 			{
 				MessageDialog mustBeClosedInventoryMessageBox = new MessageDialog();
@@ -33,7 +33,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Controller
 
 				this.SendNotification(new ShellModalDialogNotification(mustBeClosedInventoryMessageBox));
 			}
-			else if (inventoryProxy.InventoryHeader.InventoryState == (char)InventoryState.Pending)
+			else if (inventoryProxy.InventoryHeader.InventoryState == (char)Model.Proxy.InventoryState.Pending)
 			{
 				MessageDialog messageDialog = new MessageDialog();
 

@@ -6,7 +6,6 @@ using Cybelor.EvraRen.FluidUI.Classes;
 using Cybelor.EvraRen.MVC.Interfaces;
 using Cybelor.EvraRen.MVC.Patterns;
 using Cybelor.EvraRen.Utility;
-using Cybelor.Common.Utility;
 
 using Cybelor.PriroDor.Mobile.Common;
 using Cybelor.PriroDor.Mobile.Common.Controller;

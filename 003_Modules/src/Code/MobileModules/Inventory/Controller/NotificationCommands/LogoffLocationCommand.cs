@@ -4,7 +4,6 @@ using Cybelor.EvraRen.FluidUI.Classes;
 using Cybelor.PriroDor.Mobile.Common.Model;
 using Cybelor.PriroDor.Mobile.Common.Model.Proxy;
 using Cybelor.PriroDor.Mobile.Common.View;
-using Cybelor.PriroDor.Mobile.Common.Controller.NotificationCommands;
 using Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy;
 
 namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Controller

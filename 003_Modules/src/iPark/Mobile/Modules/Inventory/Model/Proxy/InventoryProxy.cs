@@ -820,6 +820,11 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
         /// <param name="displayListIndex">Index in the display list to replace, or negative to add at the end</param> 
         /// <param name="stallDetail">Stall of the new record, could be null</param> 
         /// <returns>A New InventoryPackage object corresponding to the created InventoryPackage.</returns>
+        public InventoryPackage NewRecord(int displayListIndex)
+        {
+            return NewRecord(displayListIndex, null);
+        }
+
         public InventoryPackage NewRecord(int displayListIndex, ParkingLib.Stalls.StallNumber stallDetail)
         {
             InventoryPackage package = new InventoryPackage()

@@ -10,7 +10,6 @@ using Cybelor.EvraRen.FluidUI.Controls;
 using Cybelor.PriroDor.Mobile.Common;
 using Cybelor.PriroDor.Mobile.Common.Model;
 using System.Windows.Forms;
-using Cybelor.PriroDor.Mobile.Modules.Common;
 
 namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory
 {
