@@ -7,6 +7,7 @@ using System.Text.RegularExpressions;
 using Cybelor.EvraRen.CustomUI.Controls;
 using Cybelor.EvraRen.FluidUI.Classes;
 using Cybelor.EvraRen.FluidUI.Controls;
+using Cybelor.PriroDor.Mobile.Common;
 using Cybelor.PriroDor.Mobile.Common.View;
 using Cybelor.PriroDor.Mobile.Common.View.Input;
 using Microsoft.WindowsCE.Forms;
@@ -29,7 +30,7 @@ namespace PriroDor.Tests
         /// <summary>The centre of the control the screen dump lists with this type and text.</summary>
         internal static Point Find(object screen, string type, string text)
         {
-            var m = Regex.Match(screen.ToString(), @"^\s*" + type + (text.Length > 0 ? " " + Regex.Escape(text) : "") + @" @(\d+),(\d+) (\d+)x(\d+)\r?$", RegexOptions.Multiline);
+            var m = Regex.Match(screen.ToString(), @"^\s*" + type + (text.Length > 0 ? " " + Regex.Escape(text) : "") + @" @(-?\d+),(-?\d+) (\d+)x(\d+)\r?$", RegexOptions.Multiline);
             Assert.True(m.Success, type + " " + text + " is not on the screen:\n" + screen);
             int N(int i) => int.Parse(m.Groups[i].Value);
             return new Point(N(1) + N(3) / 2, N(2) + N(4) / 2);
@@ -166,6 +167,71 @@ namespace PriroDor.Tests
             mediator.ConfigureShell().NextButtonAction(view, EventArgs.Empty);
             Assert.Equal("NOTE" + string.Concat(Enumerable.Repeat(" W", 30)), submitted);
             Assert.Equal(submitted, target.Text);
+        }
+
+        /// <summary>
+        /// A second location on the first route, with vehicle registration (a read-only inventory file) and three
+        /// records on the server; only this test enters it.
+        /// </summary>
+        static void AddVehicleRegistrationLocation()
+        {
+            DeviceFixture.StartServer();
+            var d = DeviceFixture.ServerData;
+            const string id = "33333333-0000-0000-0000-000000000002";
+            var routes = System.IO.Path.Combine(d, "Routes.xml");
+            System.IO.File.WriteAllText(routes, System.IO.File.ReadAllText(routes).Replace("x-serial=\"201\"", "x-serial=\"202\"")
+                .Replace("EnableVehicleRegistration=\"0\" />\n  </Route>", "EnableVehicleRegistration=\"0\" />\n    <Location LocationID=\"" + id + "\" Name=\"Harbour Permits\" NickName=\"Harbour\" SortOrder=\"2\" EnableVehicleRegistration=\"1\" />\n  </Route>"));
+            var main = System.IO.File.ReadAllText(System.IO.Path.Combine(d, "Locations", "33333333-0000-0000-0000-000000000001.xml"));
+            System.IO.File.WriteAllText(System.IO.Path.Combine(d, "Locations", id + ".xml"), main.Replace("33333333-0000-0000-0000-000000000001", id).Replace("Main Street Lot", "Harbour Permits").Replace("x-serial=\"601\"", "x-serial=\"611\""));
+            var until = DateTime.Now.AddHours(2).ToString("yyyy/MM/dd HH:mm:ss tt K", System.Globalization.CultureInfo.InvariantCulture);
+            string Vo(string stall, string plate, string permit) => $"<InventoryVO><InventoryID>{Guid.NewGuid()}</InventoryID><LocationID>{id}</LocationID><AreaID>44444444-0000-0000-0000-000000000001</AreaID><Stall>{stall}</Stall><Plate>{plate}</Plate><SecondaryTag>{permit}</SecondaryTag><Cash>2</Cash><TotalPaid>2</TotalPaid><ParkingExpiresOn>{until}</ParkingExpiresOn></InventoryVO>";
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(d, "inventory"));
+            System.IO.File.WriteAllText(System.IO.Path.Combine(d, "inventory", id + ".xml"), "<Inventory>" + Vo("1", "ABC123", "P1001") + Vo("2", "XYZ789", "") + Vo("3", "KLM456", "P2002") + "</Inventory>");
+        }
+
+        [Fact]
+        public void ReadOnlyInventoryOpensForAVehicleRegistrationLocationTypingFiltersAndARowButtonSendsItsCommand()
+        {
+            AddVehicleRegistrationLocation();
+            using (var device = DeviceFixture.StartApp())
+            {
+                var facade = Cybelor.PriroDor.Mobile.Shell.ApplicationFacade.GetInstance();
+                var user = facade.RetrieveProxy<Cybelor.PriroDor.Mobile.Common.Model.Proxy.UserProxy>().Users.Cast<Cybelor.PriroDor.Mobile.Common.Model.User>().First();
+                facade.SendNotification(new Cybelor.EvraRen.MVC.Patterns.Notification("Shell/Login_Password_Entered", new System.Collections.Hashtable { { "State", user } }));
+                DeviceFixture.WaitFor(device, () => Cybelor.PriroDor.Mobile.Common.Model.Route.Current != null);
+                foreach (var command in new[] { "item GridLayout 0", "item GridSearchItems 1", "dialog Yes", "item GridSearchItems 0", "dialog Yes" })
+                {
+                    device.Run("screen");
+                    device.Run(command);
+                }
+                DeviceFixture.WaitFor(device, () => device.Run("screen").Contains("[0] Inventory"));
+                device.Run("item GridLayout 0");
+                DeviceFixture.WaitFor(device, () => device.Run("screen").Contains("[3] KLM456"));
+
+                var screen = device.Run("key P2");
+                screen = device.Run("screen");
+                Assert.Contains("[1] KLM456 | ¤2.00 | P2002 | 3", screen);
+                Assert.DoesNotContain("ABC123", screen);
+                device.Run("key \b");
+                Assert.Contains("[2] KLM456", device.Run("screen"));
+
+                var sent = new List<object>();
+                facade.RegisterCommand(CommonNotifications.INVENTORY_NOTICE_CLICKED, typeof(Record));
+                Record.Sent = sent;
+                device.Run("touch 100 260");
+                screen = device.Run("screen");
+                var button = Find(screen, "AdvancedButton", "Notice");
+                device.Run($"touch {Math.Max(2, button.X)} {button.Y}");
+                DeviceFixture.WaitFor(device, () => sent.Count > 0);
+                Assert.Equal("KLM456", ((Cybelor.PriroDor.Mobile.Modules.Inventory.Model.InventoryPackage)sent[0]).Inventory.PrimaryTag);
+            }
+        }
+
+        public class Record : Cybelor.EvraRen.MVC.Patterns.SimpleCommand
+        {
+            public static List<object> Sent;
+
+            public override void Execute(Cybelor.EvraRen.MVC.Interfaces.INotification notification) => Sent.Add(notification.Body);
         }
     }
 }

@@ -135,6 +135,8 @@ namespace Android.App
 
         public virtual bool DispatchTouchEvent(MotionEvent ev) => false;
 
+        public virtual bool DispatchKeyEvent(KeyEvent e) => false;
+
         internal void Create(Bundle state) => OnCreate(state);
         internal void Start() => OnStart();
         internal void Restart() => OnRestart();

@@ -378,9 +378,17 @@ namespace Android.Views
             KeyCode = code;
         }
 
+        /// <summary>A key that types a character (the host's <c>key</c> command).</summary>
+        internal KeyEvent(KeyEventActions action, char c) : this(action, 0)
+        {
+            UnicodeChar = c;
+        }
+
         public KeyEventActions Action { get; }
 
         public Keycode KeyCode { get; }
+
+        public int UnicodeChar { get; }
     }
 
     public enum MotionEventActions

@@ -1,4 +1,4 @@
-// Stand-in for Xamarin's Mono.Android: the device's text driver (tap, text, item, menu, dialog, back, gps, photo, touch, screen, quit).
+// Stand-in for Xamarin's Mono.Android: the device's text driver (tap, text, item, menu, dialog, back, gps, photo, touch, key, screen, quit).
 using System;
 using System.Globalization;
 using System.IO;
@@ -49,6 +49,11 @@ namespace Android.Host
                     break;
                 case "touch":
                     Touch(args);
+                    break;
+                case "key":
+                    foreach (var c in rest)
+                        foreach (var action in new[] { KeyEventActions.Down, KeyEventActions.Up })
+                            TopActivity?.DispatchKeyEvent(new KeyEvent(action, c));
                     break;
                 case "screen":
                     Screen();

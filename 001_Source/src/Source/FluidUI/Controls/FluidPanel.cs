@@ -346,6 +346,17 @@ namespace Cybelor.EvraRen.FluidUI.Controls
       return handled;
     }
 
+    /// <summary>The host's keys: a key going down that types a character raises KeyPress with it.</summary>
+    public override bool DispatchKeyEvent(KeyEvent e)
+    {
+      if (e.Action != KeyEventActions.Down || e.UnicodeChar == 0)
+        return false;
+      var args = new KeyPressEventArgs((char)e.UnicodeChar);
+      OnKeyPress(args);
+      Refresh();
+      return args.Handled;
+    }
+
     public event KeyPressEventHandler KeyPress;
 
     protected virtual void OnKeyPress(KeyPressEventArgs e)

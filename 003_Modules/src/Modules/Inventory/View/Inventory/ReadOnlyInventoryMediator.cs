@@ -45,9 +45,9 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory
             InventoryView.SetSelectedIndex((int)notification.Body);
         }
 
-        public override void OnRegister()
+        public override void OnViewCreated()
         {
-            base.OnRegister();
+            base.OnViewCreated();
 
             _currentLocation = Facade.RetrieveProxy<LocationProxy>().CurrentLocation;
             _invProxy = Facade.RetrieveProxy<InventoryProxy>();
