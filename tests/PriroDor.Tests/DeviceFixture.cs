@@ -16,7 +16,11 @@ namespace PriroDor.Tests
     {
         static readonly string Root = Path.Combine(Path.GetTempPath(), "prirodor-tests-" + Guid.NewGuid().ToString("N"));
 
-        public static readonly string DeviceData = Path.Combine(Root, "device");
+        /// <summary>The device storage of the device started last: each start gets a fresh one, as the app a test
+        /// before started still holds its binary files open in this process.</summary>
+        public static string DeviceData { get; private set; } = Path.Combine(Root, "device");
+
+        static int _starts;
 
         public static readonly string ServerData = Path.Combine(Root, "server");
 
@@ -52,6 +56,8 @@ namespace PriroDor.Tests
         public static Device StartLoader()
         {
             StartServer();
+            DeviceData = Path.Combine(Root, "device" + ++_starts);
+            Environment.SetEnvironmentVariable("ANDROID_HOST_DATA", DeviceData);
             if (Directory.Exists(Path.Combine(DeviceData, "shared_prefs")))
             {
                 Directory.Delete(Path.Combine(DeviceData, "shared_prefs"), true);
