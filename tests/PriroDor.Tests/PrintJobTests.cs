@@ -21,7 +21,7 @@ namespace PriroDor.Tests
     /// </summary>
     public class PrintJobTests
     {
-        static readonly string PrinterFile = Path.Combine(DeviceFixture.DeviceData, "bluetooth", "Printer.bin");
+        static string PrinterFile => Path.Combine(DeviceFixture.DeviceData, "bluetooth", "Printer.bin");
 
         static string Printed()
         {

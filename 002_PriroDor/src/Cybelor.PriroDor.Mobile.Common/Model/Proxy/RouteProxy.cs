@@ -59,9 +59,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
             var fileSys = facade.RetrieveProxy<FileSystemProxy>();
 
             long lastKnownVersion = fileSys.GetFileVersion(@"Routes.xml");
-            _rpcContext_GetRoutesXml = _zest_CheckRoutesXml.SendAsync(new { x_serial = lastKnownVersion });
-
-            return _rpcContext_GetRoutesXml;
+            return _rpcContext_GetRoutesXml = _zest_CheckRoutesXml.SendAsync(new { x_serial = lastKnownVersion });
         }
 
         private void LoadRoutesComplete(ZestClient zest)

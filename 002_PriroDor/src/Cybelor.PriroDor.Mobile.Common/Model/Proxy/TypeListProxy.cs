@@ -47,9 +47,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
             var fileSys = facade.RetrieveProxy<FileSystemProxy>();
 
             long lastKnownVersion = fileSys.GetFileVersion(@"TypeLists.xml");
-            _rpcContext_GetTypeListsXml = _zest_CheckTypeListsXml.SendAsync(new { x_serial = lastKnownVersion });
-
-            return _rpcContext_GetTypeListsXml;
+            return _rpcContext_GetTypeListsXml = _zest_CheckTypeListsXml.SendAsync(new { x_serial = lastKnownVersion });
         }
 
         private void LoadTypeListsComplete(ZestClient zest)

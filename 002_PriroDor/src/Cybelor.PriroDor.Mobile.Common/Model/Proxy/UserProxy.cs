@@ -59,9 +59,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
             var fileSys = facade.RetrieveProxy<FileSystemProxy>();
 
             long lastKnownVersion = fileSys.GetFileVersion(@"Users.xml");
-            _rpcContext_GetUsersXml = _zest_CheckUsersXml.SendAsync(new { x_serial = lastKnownVersion });
-
-            return _rpcContext_GetUsersXml;
+            return _rpcContext_GetUsersXml = _zest_CheckUsersXml.SendAsync(new { x_serial = lastKnownVersion });
         }
 
         private void LoadUsersComplete(ZestClient zest)

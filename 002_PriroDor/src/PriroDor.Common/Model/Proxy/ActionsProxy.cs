@@ -40,8 +40,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
 
             long serial = fs.GetFileVersion(ACTIONS_FILE);
 
-            _rpcContext_CheckActionsXml = _zest_CheckActionsXml.SendAsync(new { _serial = serial });
-            return _rpcContext_CheckActionsXml;
+            return _rpcContext_CheckActionsXml = _zest_CheckActionsXml.SendAsync(new { _serial = serial });
         }
 
         public void DownloadActions_Complete(ZestClient zest)

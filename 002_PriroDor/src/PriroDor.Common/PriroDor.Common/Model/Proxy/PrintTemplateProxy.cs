@@ -121,9 +121,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
 
             var fileSystemProxy = Facade.RetrieveProxy<FileSystemProxy>();
             var serial = fileSystemProxy.GetFileVersion(PATH);
-            _rpcContext_LoadPrintTemplatesComplete = _zest_DownloadPrintTemplates.SendAsync(new { x_serial = serial });
-
-            return _rpcContext_LoadPrintTemplatesComplete;
+            return _rpcContext_LoadPrintTemplatesComplete = _zest_DownloadPrintTemplates.SendAsync(new { x_serial = serial });
         }
 
         private void LoadPrintTemplatesComplete(ZestClient zest)
