@@ -31,6 +31,10 @@ namespace PriroDor.Tests
         {
             CopyDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data"), ServerData);
             Environment.SetEnvironmentVariable("PRIRODOR_SERVER_URI", Prefix);
+
+            // each app started in this process keeps its proxies' worker loops on pool threads, as it would for its
+            // lifetime on a device: enough threads for the apps of all tests, so that none starves the next
+            System.Threading.ThreadPool.SetMinThreads(200, 200);
         }
 
         public static void StartServer()
