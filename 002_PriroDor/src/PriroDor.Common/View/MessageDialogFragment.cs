@@ -92,7 +92,7 @@ namespace Cybelor.PriroDor.Mobile.Common.View
       }
       if (CustomText != null)
       {
-        b.SetPositiveButton(CustomText, OnCustomClick);
+        b.SetNeutralButton(CustomText, OnCustomClick);
 
       }
 

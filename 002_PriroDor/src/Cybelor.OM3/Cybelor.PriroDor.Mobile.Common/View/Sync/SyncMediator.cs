@@ -101,6 +101,7 @@ namespace Cybelor.PriroDor.Mobile.Common.View.Sync
             {
                 ViewComponent.UpdateProgress(item.Key, item.Value);
             }
+            BroadcastSync();
         }
 
         public override bool KeepRegistered
@@ -138,7 +139,6 @@ namespace Cybelor.PriroDor.Mobile.Common.View.Sync
                 }
                 else
                 {
-                    BroadcastSync();
                     SendNotification(new ShellNavigateForwardNotification(this));
                 }
             }
