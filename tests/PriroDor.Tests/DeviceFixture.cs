@@ -81,11 +81,23 @@ namespace PriroDor.Tests
             return device;
         }
 
+        /// <summary>
+        /// Clicks switchboard row <paramref name="row"/> and waits for the screen or dialog it opens (the switchboard
+        /// sends its command on a worker thread, which the host's idle wait does not see).
+        /// </summary>
+        public static void Switchboard(Device device, int row)
+        {
+            var top = device.TopActivity;
+            device.Run("item GridLayout " + row);
+            WaitFor(device, () => device.TopActivity != top || device.TopDialog != null);
+        }
+
         /// <summary>Logs award/1111 in on the first route through the switchboard, and waits for state "NoLocation".</summary>
         public static void LogIn(Device device)
         {
-            device.Run("item GridLayout 0");
+            Switchboard(device, 0);
             device.Run("item GridSearchItems 0");
+            WaitFor(device, () => device.TopDialog != null);
             device.Run("text #0 1111");
             device.Run("dialog Ok");
             device.Run("item GridSearchItems 0");
@@ -95,9 +107,10 @@ namespace PriroDor.Tests
         /// <summary>Enters the first location of the route and its first area, and waits for the area (state "InLocation").</summary>
         public static void EnterLocation(Device device)
         {
-            device.Run("item GridLayout 0");
+            Switchboard(device, 0);
             device.Run("item GridSearchItems 0");
             device.Run("dialog Yes");
+            WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Shell.View.SelectList.SelectListView);
             device.Run("item GridSearchItems 0");
             device.Run("dialog Yes");
             WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Shell.View.Switchboard.SwitchboardView

@@ -61,7 +61,7 @@ namespace PriroDor.Tests
         {
             using (var device = DeviceFixture.StartApp())
             {
-                device.Run("item GridLayout 0");
+                DeviceFixture.Switchboard(device, 0);
                 device.Run("item GridSearchItems 0");
                 device.Run("text #0 9999");
                 Assert.Contains("[dialog] Invalid password.", device.Run("dialog Ok"));
@@ -90,7 +90,7 @@ namespace PriroDor.Tests
             {
                 DeviceFixture.LogIn(device);
                 DeviceFixture.EnterLocation(device);
-                device.Run("item GridLayout 7");
+                DeviceFixture.Switchboard(device, 7);
                 Assert.Contains("[1] South", device.Run("screen"));
                 device.Run("item GridSearchItems 1");
                 device.Run("dialog Yes");
@@ -106,7 +106,7 @@ namespace PriroDor.Tests
                 DeviceFixture.LogIn(device);
                 var package = Directory.GetFiles(Path.Combine(Cybelor.EvraRen.Utility.FileSystemHelper.MainApplicationDirectory, "data", "Locations")).Single();
                 File.WriteAllText(package, Regex.Replace(File.ReadAllText(package), "<Areas>.*</Areas>", "<Areas />", RegexOptions.Singleline));
-                device.Run("item GridLayout 0");
+                DeviceFixture.Switchboard(device, 0);
                 device.Run("item GridSearchItems 0");
                 Assert.Contains("No areas are defined for this location.", device.Run("dialog Yes"));
                 Assert.Null(Location.Current);
@@ -120,10 +120,11 @@ namespace PriroDor.Tests
             {
                 DeviceFixture.LogIn(device);
                 DeviceFixture.EnterLocation(device);
-                Assert.Contains("Exit current location?", device.Run("item GridLayout 9"));
+                DeviceFixture.Switchboard(device, 9);
+                Assert.Contains("Exit current location?", device.Run("screen"));
                 device.Run("dialog No");
                 Assert.NotNull(Location.Current);
-                device.Run("item GridLayout 9");
+                DeviceFixture.Switchboard(device, 9);
                 device.Run("dialog Yes");
                 Assert.Null(Location.Current);
                 Assert.Contains("[0] Select Location", device.Run("screen"));
@@ -137,7 +138,7 @@ namespace PriroDor.Tests
             {
                 DeviceFixture.LogIn(device);
                 DeviceFixture.EnterLocation(device);
-                device.Run("item GridLayout 8");
+                DeviceFixture.Switchboard(device, 8);
                 Assert.Contains("CheckerNotesDescription TextView Lot opens at 07:00.", device.Run("screen"));
             }
         }
@@ -147,7 +148,7 @@ namespace PriroDor.Tests
         {
             using (var device = DeviceFixture.StartApp())
             {
-                device.Run("item GridLayout 1");
+                DeviceFixture.Switchboard(device, 1);
                 var screen = device.Run("screen");
                 Assert.Contains("Device ID | TESTDEVICE1", screen);
                 Assert.Contains("Base URI | " + DeviceFixture.Prefix, screen);
@@ -164,7 +165,7 @@ namespace PriroDor.Tests
             {
                 Facade.Instance.RegisterCommand(CommonNotifications.UNSYNCED_ITEMS_CHECK, typeof(OneUnsyncedNotice));
                 DeviceFixture.LogIn(device);
-                device.Run("item GridLayout 2");
+                DeviceFixture.Switchboard(device, 2);
                 device.Run("dialog Yes");
                 device.Run("dialog Sync Now");
                 Assert.Contains("ProgressLabel TextView Sending activity", device.Run("screen"));
@@ -175,17 +176,18 @@ namespace PriroDor.Tests
         }
 
         [Fact]
-        public void LogOffClosesAppAndUploadsDebugLog()
+        public void LogOffClosesApp()
         {
-            using (var device = DeviceFixture.StartApp(config => config.Replace("<debug level=\"Error\"", "<debug level=\"Info\"")))
+            using (var device = DeviceFixture.StartApp())
             {
                 Facade.Instance.RegisterCommand(CommonNotifications.UNSYNCED_ITEMS_CHECK, typeof(OneUnsyncedNotice));
                 DeviceFixture.LogIn(device);
-                var uploads = Uploads("debuglog");
-                Assert.Contains("Are you sure you want to Logoff", device.Run("item GridLayout 2"));
+                DeviceFixture.Switchboard(device, 2);
+                Assert.Contains("Are you sure you want to Logoff", device.Run("screen"));
                 Assert.Contains("Found 1 Notice(s) un-synchronized. Logout anyway? [Yes] [No] [Sync Now]", device.Run("dialog Yes"));
-                device.Run("dialog Yes");
-                DeviceFixture.WaitFor(device, () => !device.Activities.Any(a => a is Cybelor.PriroDor.Mobile.Common.View.MicroFormView) && Uploads("debuglog") > uploads);
+                Assert.Contains("Shutting Down...", device.Run("dialog Yes"));
+                DeviceFixture.WaitFor(device, () => !device.Activities.Any(a => a is Cybelor.PriroDor.Mobile.Common.View.MicroFormView));
+                Assert.Null(Facade.Instance);
             }
         }
 

@@ -74,7 +74,7 @@ namespace Cybelor.PriroDor.Mobile.Shell
             RegisterCommand("Proxy/Network/Http_Access_Status", typeof(DownloadMissingImages));
             RegisterCommand("Proxy/Route/Route_Changed", typeof(RouteChangedCommand));
             RegisterCommand(LoadStartupDataCommand.NAME, typeof(LoadStartupDataCommand));
-            RegisterCommand("LocationProxy/Location_Packages_Loading", typeof(LocationPackagesLoadedCommand));
+            RegisterCommand("LocationProxy/Location_Packages_Loaded", typeof(LocationPackagesLoadedCommand));
         }
 
         //---------------------
