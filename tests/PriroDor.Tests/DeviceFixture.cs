@@ -54,9 +54,14 @@ namespace PriroDor.Tests
             _server = null;
         }
 
-        /// <summary>Starts the app's launcher activity with no licence stored.</summary>
-        public static Device StartLoader()
+        /// <summary>Starts the app's launcher activity with no licence stored, the server serving its own data
+        /// (changed first by editServerData, when given).</summary>
+        public static Device StartLoader(Action<string> editServerData = null)
         {
+            StopServer();
+            Directory.Delete(ServerData, true);
+            CopyDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data"), ServerData);
+            editServerData?.Invoke(ServerData);
             StartServer();
             DeviceData = Path.Combine(Root, "device" + ++_starts);
             Environment.SetEnvironmentVariable("ANDROID_HOST_DATA", DeviceData);
@@ -70,11 +75,9 @@ namespace PriroDor.Tests
         /// Starts the app behind the licence check: places system.config where the app reads it (pointing at the
         /// server stand-in) and calls what Shell.StartUp calls after the check, then waits for the switchboard.
         /// </summary>
-        public static Device StartApp(Func<string, string> editConfig = null)
+        public static Device StartApp(Func<string, string> editConfig = null, Action<string> editServerData = null)
         {
-            // an app started before exits as it does on the device, closing its files
-            Cybelor.PriroDor.Mobile.Shell.ApplicationFacade.GetInstance()?.SendNotification(Cybelor.PriroDor.Mobile.Common.CommonNotifications.APP_EXIT);
-            var device = StartLoader();
+            var device = StartLoader(editServerData);
             var config = System.Xml.Linq.XDocument.Load(Path.Combine(ServerData, "system.config"));
             config.Root.Element("server").SetAttributeValue("baseUri", Prefix);
             config.Root.Element("lpr")?.SetAttributeValue("serverUri", Prefix + "lpr/process");

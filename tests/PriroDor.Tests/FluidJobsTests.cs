@@ -173,10 +173,8 @@ namespace PriroDor.Tests
         /// A second location on the first route, with vehicle registration (a read-only inventory file) and three
         /// records on the server; only this test enters it.
         /// </summary>
-        static void AddVehicleRegistrationLocation()
+        static void AddVehicleRegistrationLocation(string d)
         {
-            DeviceFixture.StartServer();
-            var d = DeviceFixture.ServerData;
             const string id = "33333333-0000-0000-0000-000000000002";
             var routes = System.IO.Path.Combine(d, "Routes.xml");
             System.IO.File.WriteAllText(routes, System.IO.File.ReadAllText(routes).Replace("x-serial=\"201\"", "x-serial=\"202\"")
@@ -192,8 +190,7 @@ namespace PriroDor.Tests
         [Fact]
         public void ReadOnlyInventoryOpensForAVehicleRegistrationLocationTypingFiltersAndARowButtonSendsItsCommand()
         {
-            AddVehicleRegistrationLocation();
-            using (var device = DeviceFixture.StartApp())
+            using (var device = DeviceFixture.StartApp(editServerData: AddVehicleRegistrationLocation))
             {
                 var facade = Cybelor.PriroDor.Mobile.Shell.ApplicationFacade.GetInstance();
                 var user = facade.RetrieveProxy<Cybelor.PriroDor.Mobile.Common.Model.Proxy.UserProxy>().Users.Cast<Cybelor.PriroDor.Mobile.Common.Model.User>().First();
