@@ -224,11 +224,11 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Rpc
                          _http.Headers.Add("X-Service-Version", XServiceVersion.ToString());
                     }
 
-                    _context = new AsyncRpcContext();
-                    lock (_context)
+                    var context = _context = new AsyncRpcContext();
+                    lock (context)
                     {
-                         _context.InnerAsyncResult = _http.BeginGetRequestStream(OnBeginSend, body);
-                         return _context;
+                         context.InnerAsyncResult = _http.BeginGetRequestStream(OnBeginSend, body);
+                         return context;
                     }
                }
                catch

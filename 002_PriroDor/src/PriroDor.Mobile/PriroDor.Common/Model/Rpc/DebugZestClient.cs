@@ -219,14 +219,14 @@ namespace PriroDor.Common.Model.Rpc
           _http.Headers.Add("X-Service-Version", XServiceVersion.ToString());
         }
 
-        _context = new AsyncRpcContext();
+        var context = _context = new AsyncRpcContext();
 
-        lock (_context)
+        lock (context)
         {
-          _context.InnerAsyncResult = _http.BeginGetRequestStream(OnBeginSend, body);
+          context.InnerAsyncResult = _http.BeginGetRequestStream(OnBeginSend, body);
         }
 
-        return _context;
+        return context;
       }
       catch
       {
