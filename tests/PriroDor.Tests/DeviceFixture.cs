@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Android.Host;
 using Xunit;
 
@@ -94,9 +95,11 @@ namespace PriroDor.Tests
         /// Clicks switchboard row <paramref name="row"/> and waits for the screen or dialog it opens (the switchboard
         /// sends its command on a worker thread, which the host's idle wait does not see).
         /// </summary>
-        public static void Switchboard(Device device, int row)
+        public static void Switchboard(Device device, string text)
         {
             var top = device.TopActivity;
+            var row = Regex.Match(device.Run("screen"), @"\[(\d+)\] " + Regex.Escape(text) + "\n").Groups[1].Value;
+            Assert.False(row == "", "no switchboard row " + text);
             device.Run("item GridLayout " + row);
             WaitFor(device, () => device.TopActivity != top || device.TopDialog != null);
         }
@@ -104,7 +107,7 @@ namespace PriroDor.Tests
         /// <summary>Logs award/1111 in on the first route through the switchboard, and waits for state "NoLocation".</summary>
         public static void LogIn(Device device)
         {
-            Switchboard(device, 0);
+            Switchboard(device, "Log In");
             device.Run("item GridSearchItems 0");
             WaitFor(device, () => device.TopDialog != null);
             device.Run("text #0 1111");
@@ -116,7 +119,7 @@ namespace PriroDor.Tests
         /// <summary>Enters the first location of the route and its first area, and waits for the area (state "InLocation").</summary>
         public static void EnterLocation(Device device)
         {
-            Switchboard(device, 0);
+            Switchboard(device, "Select Location");
             device.Run("item GridSearchItems 0");
             device.Run("dialog Yes");
             WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Shell.View.SelectList.SelectListView);

@@ -64,7 +64,7 @@ namespace PriroDor.Tests
             var device = _device;
             {
                 SetBook(500, 520, 50, 40);
-                device.Run("item GridLayout 2");                           // Issue Notice: space and book checked
+                DeviceFixture.Switchboard(device, "Issue Notice");                           // Issue Notice: space and book checked
                 Send(device, "Issue_Notice", new InventoryState { Plate = "ABC123", StallNumber = "7" });
                 Send(device, "NoticeModule/Add_Violation", true);
                 Assert.Contains("[0] Expired Meter", device.Run("screen"));

@@ -23,11 +23,12 @@ namespace PriroDor.Tests
             public override void Execute(INotification notification) => Last = notification;
         }
 
-        /// <summary>Answers the unsynced-items check with one notice, as the Notice module (not built yet) does.</summary>
-        public class OneUnsyncedNotice : SimpleCommand
+        /// <summary>One notice waiting for upload, where the Notice module counts them.</summary>
+        static void OneUnsyncedNotice()
         {
-            public override void Execute(INotification notification) =>
-                SendNotification(CommonNotifications.UNSYNCED_ITEMS_RESPONSE, new List<SyncReportItem> { new SyncReportItem { ItemCount = 1, ItemType = "Notice" } });
+            var folder = Path.Combine(DeviceFixture.DeviceData, "sdcard", "PriroDor", "data", "Notices", "Xmls");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "900.xml"), "<root><Notice><NoticeNum>900</NoticeNum></Notice></root>");
         }
 
         static Device StartAndListen(string name)
@@ -61,7 +62,7 @@ namespace PriroDor.Tests
         {
             using (var device = DeviceFixture.StartApp())
             {
-                DeviceFixture.Switchboard(device, 0);
+                DeviceFixture.Switchboard(device, "Log In");
                 device.Run("item GridSearchItems 0");
                 device.Run("text #0 9999");
                 Assert.Contains("[dialog] Invalid password.", device.Run("dialog Ok"));
@@ -90,7 +91,7 @@ namespace PriroDor.Tests
             {
                 DeviceFixture.LogIn(device);
                 DeviceFixture.EnterLocation(device);
-                DeviceFixture.Switchboard(device, 7);
+                DeviceFixture.Switchboard(device, "Select Area");
                 Assert.Contains("[1] South", device.Run("screen"));
                 device.Run("item GridSearchItems 1");
                 device.Run("dialog Yes");
@@ -106,7 +107,7 @@ namespace PriroDor.Tests
                 DeviceFixture.LogIn(device);
                 var package = Directory.GetFiles(Path.Combine(Cybelor.EvraRen.Utility.FileSystemHelper.MainApplicationDirectory, "data", "Locations")).Single();
                 File.WriteAllText(package, Regex.Replace(File.ReadAllText(package), "<Areas>.*</Areas>", "<Areas />", RegexOptions.Singleline));
-                DeviceFixture.Switchboard(device, 0);
+                DeviceFixture.Switchboard(device, "Select Location");
                 device.Run("item GridSearchItems 0");
                 Assert.Contains("No areas are defined for this location.", device.Run("dialog Yes"));
                 Assert.Null(Location.Current);
@@ -114,18 +115,18 @@ namespace PriroDor.Tests
         }
 
         [Fact]
-        public void ExitLocationNoStaysYesLeaves()
+        public void ExitLocationDontExitStaysExitLeaves()
         {
             using (var device = DeviceFixture.StartApp())
             {
                 DeviceFixture.LogIn(device);
                 DeviceFixture.EnterLocation(device);
-                DeviceFixture.Switchboard(device, 9);
-                Assert.Contains("Exit current location?", device.Run("screen"));
-                device.Run("dialog No");
+                DeviceFixture.Switchboard(device, "Exit Location");
+                Assert.Contains("No changes detected. [Exit] [Don't Exit]", device.Run("screen"));
+                device.Run("dialog Don't Exit");
                 Assert.NotNull(Location.Current);
-                DeviceFixture.Switchboard(device, 9);
-                device.Run("dialog Yes");
+                DeviceFixture.Switchboard(device, "Exit Location");
+                device.Run("dialog Exit");
                 Assert.Null(Location.Current);
                 Assert.Contains("[0] Select Location", device.Run("screen"));
             }
@@ -138,7 +139,7 @@ namespace PriroDor.Tests
             {
                 DeviceFixture.LogIn(device);
                 DeviceFixture.EnterLocation(device);
-                DeviceFixture.Switchboard(device, 8);
+                DeviceFixture.Switchboard(device, "Location Notes");
                 Assert.Contains("CheckerNotesDescription TextView Lot opens at 07:00.", device.Run("screen"));
             }
         }
@@ -148,7 +149,7 @@ namespace PriroDor.Tests
         {
             using (var device = DeviceFixture.StartApp())
             {
-                DeviceFixture.Switchboard(device, 1);
+                DeviceFixture.Switchboard(device, "Diagnostics");
                 var screen = device.Run("screen");
                 Assert.Contains("Device ID | TESTDEVICE1", screen);
                 Assert.Contains("Base URI | " + DeviceFixture.Prefix, screen);
@@ -160,13 +161,11 @@ namespace PriroDor.Tests
         [Fact]
         public void SyncNowShowsProgressAndUploadsActivity()
         {
-            var uploads = Uploads("activity");
             using (var device = DeviceFixture.StartApp())
             {
-                Facade.Instance.RegisterCommand(CommonNotifications.UNSYNCED_ITEMS_CHECK, typeof(OneUnsyncedNotice));
+                var uploads = Uploads("activity");
                 DeviceFixture.LogIn(device);
-                DeviceFixture.Switchboard(device, 2);
-                device.Run("dialog Yes");
+                LogOffWithANoticeTheServerHasNotTaken(device);
                 device.Run("dialog Sync Now");
                 Assert.Contains("ProgressLabel TextView Sending activity", device.Run("screen"));
                 var bar = (Android.Widget.ProgressBar)device.TopActivity.FindViewById(Cybelor.PriroDor.Mobile.Shell.Resource.Id.ProgressBar);
@@ -175,16 +174,30 @@ namespace PriroDor.Tests
             }
         }
 
+        /// <summary>Log Off, Yes, with a notice waiting that the server (down meanwhile) has not taken.</summary>
+        static string LogOffWithANoticeTheServerHasNotTaken(Device device)
+        {
+            DeviceFixture.StopServer();
+            try
+            {
+                OneUnsyncedNotice();
+                DeviceFixture.Switchboard(device, "Log Off");
+                Assert.Contains("Are you sure you want to Logoff", device.Run("screen"));
+                return device.Run("dialog Yes");
+            }
+            finally
+            {
+                DeviceFixture.StartServer();
+            }
+        }
+
         [Fact]
         public void LogOffClosesApp()
         {
             using (var device = DeviceFixture.StartApp())
             {
-                Facade.Instance.RegisterCommand(CommonNotifications.UNSYNCED_ITEMS_CHECK, typeof(OneUnsyncedNotice));
                 DeviceFixture.LogIn(device);
-                DeviceFixture.Switchboard(device, 2);
-                Assert.Contains("Are you sure you want to Logoff", device.Run("screen"));
-                Assert.Contains("Found 1 Notice(s) un-synchronized. Logout anyway? [Yes] [No] [Sync Now]", device.Run("dialog Yes"));
+                Assert.Contains("Found 1 Notice(s) un-synchronized. Logout anyway? [Yes] [No] [Sync Now]", LogOffWithANoticeTheServerHasNotTaken(device));
                 Assert.Contains("Shutting Down...", device.Run("dialog Yes"));
                 DeviceFixture.WaitFor(device, () => !device.Activities.Any(a => a is Cybelor.PriroDor.Mobile.Common.View.MicroFormView));
                 Assert.Null(Facade.Instance);
