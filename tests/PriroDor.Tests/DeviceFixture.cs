@@ -48,10 +48,11 @@ namespace PriroDor.Tests
             _server = null;
         }
 
-        /// <summary>Starts the app's launcher activity with no licence stored.</summary>
+        /// <summary>Starts the app's launcher activity with no licence stored (an app still running exits first, as on Shell/Application_Close).</summary>
         public static Device StartLoader()
         {
             StartServer();
+            Cybelor.PriroDor.Mobile.Shell.ApplicationFacade.GetInstance()?.Shutdown();
             if (Directory.Exists(Path.Combine(DeviceData, "shared_prefs")))
             {
                 Directory.Delete(Path.Combine(DeviceData, "shared_prefs"), true);
@@ -66,7 +67,7 @@ namespace PriroDor.Tests
         /// Starts the app behind the licence check: places system.config where the app reads it (pointing at the
         /// server stand-in) and calls what Shell.StartUp calls after the check, then waits for the switchboard.
         /// </summary>
-        public static Device StartApp(Func<string, string> editConfig = null)
+        public static Device StartApp(Func<string, string> editConfig = null, bool waitForSwitchboard = true)
         {
             var device = StartLoader();
             var config = System.Xml.Linq.XDocument.Load(Path.Combine(ServerData, "system.config"));
@@ -77,7 +78,11 @@ namespace PriroDor.Tests
 
             Cybelor.PriroDor.Mobile.Shell.ApplicationFacade.Create();
             Cybelor.PriroDor.Mobile.Shell.ApplicationFacade.GetInstance().Startup();
-            WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Shell.View.Switchboard.SwitchboardView);
+            if (waitForSwitchboard)
+            {
+                WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Shell.View.Switchboard.SwitchboardView);
+            }
+
             return device;
         }
 

@@ -88,10 +88,10 @@ namespace Cybelor.PriroDor.Mobile.Shell
             RegisterProxy(fileProxy);
             var systemProxy = new SystemConfigProxy();
             RegisterProxy(systemProxy);
-            RegisterProxy(new NetworkProxy());
 
             var gpsProxy = new GpsProxy();
             RegisterProxy(gpsProxy);
+            RegisterProxy(new NetworkProxy());
             var gpsServiceIntent = new Intent(Shell.Instance, typeof(global::PriroDor.Common.Model.GpsService));
             Shell.Instance.StartService(gpsServiceIntent);
 
