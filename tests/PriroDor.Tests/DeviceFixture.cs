@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Android.Host;
 using Xunit;
 
@@ -53,6 +54,12 @@ namespace PriroDor.Tests
         {
             StartServer();
             Cybelor.PriroDor.Mobile.Shell.ApplicationFacade.GetInstance()?.Shutdown();
+
+            // Each start is a new process on the device: the credentials and address the proxies cache start empty.
+            foreach (var name in new[] { "_clientCreds", "_serverBaseUri" })
+            {
+                typeof(Cybelor.PriroDor.Mobile.Common.Model.Proxy.ProxyServiceHelper).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
             if (Directory.Exists(Path.Combine(DeviceData, "shared_prefs")))
             {
                 Directory.Delete(Path.Combine(DeviceData, "shared_prefs"), true);

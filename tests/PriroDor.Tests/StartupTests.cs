@@ -20,11 +20,6 @@ namespace PriroDor.Tests
         [Fact]
         public void StartupCachesTheDataAndASecondStartGets304()
         {
-            if (Directory.Exists(Data))
-            {
-                Directory.Delete(Data, true);
-            }
-
             System.DateTime[] written;
             using (var device = DeviceFixture.StartApp())
             {
@@ -47,7 +42,7 @@ namespace PriroDor.Tests
         [Fact]
         public void AModuleThatDoesNotExistGivesTheLoadError()
         {
-            using (var device = DeviceFixture.StartApp(c => c.Replace("</configuration>", "<modules><module name=\"Bogus\" type=\"No.Such.BogusModule, PriroDor\" /></modules></configuration>"), false))
+            using (var device = DeviceFixture.StartApp(c => c.Replace("</configuration>", "<modules><module name=\"Bogus\" type=\"No.Such.BogusModule, PriroDor\" /></modules></configuration>")))
             {
                 DeviceFixture.WaitFor(device, () => device.Lines.Contains("[dialog] Error: Could not load Bogus module. [Exit]"));
                 Assert.Contains("[progress] Shutting Down...", device.Run("dialog Exit"));
