@@ -17,7 +17,10 @@ namespace PriroDor.Tests
     {
         static readonly string Root = Path.Combine(Path.GetTempPath(), "prirodor-tests-" + Guid.NewGuid().ToString("N"));
 
-        public static readonly string DeviceData = Path.Combine(Root, "device");
+        /// <summary>The device storage of the last start: each start gets a fresh one, as the apps of earlier tests keep theirs open.</summary>
+        public static string DeviceData { get; private set; }
+
+        static int _starts;
 
         public static readonly string ServerData = Path.Combine(Root, "server");
 
@@ -28,7 +31,6 @@ namespace PriroDor.Tests
         static DeviceFixture()
         {
             CopyDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data"), ServerData);
-            Environment.SetEnvironmentVariable("ANDROID_HOST_DATA", DeviceData);
             Environment.SetEnvironmentVariable("PRIRODOR_SERVER_URI", Prefix);
         }
 
@@ -49,20 +51,20 @@ namespace PriroDor.Tests
             _server = null;
         }
 
-        /// <summary>Starts the app's launcher activity with no licence stored (an app still running exits first, as on Shell/Application_Close).</summary>
-        public static Device StartLoader()
+        /// <summary>Starts the app's launcher activity with no licence stored (on the last start's storage if <paramref name="sameStorage"/>).</summary>
+        public static Device StartLoader(bool sameStorage = false)
         {
             StartServer();
-            Cybelor.PriroDor.Mobile.Shell.ApplicationFacade.GetInstance()?.Shutdown();
+            if (!sameStorage)
+            {
+                DeviceData = Path.Combine(Root, "device" + ++_starts);
+                Environment.SetEnvironmentVariable("ANDROID_HOST_DATA", DeviceData);
+            }
 
-            // Each start is a new process on the device: the credentials and address the proxies cache start empty.
+            // each start is a new process on the device: the credentials and address the proxies cache start empty
             foreach (var name in new[] { "_clientCreds", "_serverBaseUri" })
             {
                 typeof(Cybelor.PriroDor.Mobile.Common.Model.Proxy.ProxyServiceHelper).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            }
-            if (Directory.Exists(Path.Combine(DeviceData, "shared_prefs")))
-            {
-                Directory.Delete(Path.Combine(DeviceData, "shared_prefs"), true);
             }
 
             var device = Device.Start(typeof(Cybelor.PriroDor.Mobile.Shell.Shell));
@@ -74,9 +76,11 @@ namespace PriroDor.Tests
         /// Starts the app behind the licence check: places system.config where the app reads it (pointing at the
         /// server stand-in) and calls what Shell.StartUp calls after the check, then waits for the switchboard.
         /// </summary>
-        public static Device StartApp(Func<string, string> editConfig = null, bool waitForSwitchboard = true)
+        public static Device StartApp(Func<string, string> editConfig = null, bool waitForSwitchboard = true, bool sameStorage = false)
         {
-            var device = StartLoader();
+            // an app started before exits as it does on the device, closing its files
+            Cybelor.PriroDor.Mobile.Shell.ApplicationFacade.GetInstance()?.SendNotification(Cybelor.PriroDor.Mobile.Common.CommonNotifications.APP_EXIT);
+            var device = StartLoader(sameStorage);
             var config = System.Xml.Linq.XDocument.Load(Path.Combine(ServerData, "system.config"));
             config.Root.Element("server").SetAttributeValue("baseUri", Prefix);
             config.Root.Element("lpr")?.SetAttributeValue("serverUri", Prefix + "lpr/process");
@@ -91,6 +95,29 @@ namespace PriroDor.Tests
             }
 
             return device;
+        }
+
+        /// <summary>Logs award/1111 in on the first route through the switchboard, and waits for state "NoLocation".</summary>
+        public static void LogIn(Device device)
+        {
+            device.Run("item GridLayout 0");
+            device.Run("item GridSearchItems 0");
+            device.Run("text #0 1111");
+            device.Run("dialog Ok");
+            device.Run("item GridSearchItems 0");
+            WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Shell.View.Switchboard.SwitchboardView && device.TopActivity.Title == "Alice Ward");
+        }
+
+        /// <summary>Enters the first location of the route and its first area, and waits for the area (state "InLocation").</summary>
+        public static void EnterLocation(Device device)
+        {
+            device.Run("item GridLayout 0");
+            device.Run("item GridSearchItems 0");
+            device.Run("dialog Yes");
+            device.Run("item GridSearchItems 0");
+            device.Run("dialog Yes");
+            WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Shell.View.Switchboard.SwitchboardView
+                && Cybelor.EvraRen.MVC.Patterns.Facade.Instance.RetrieveProxy<Cybelor.PriroDor.Mobile.Common.Model.Proxy.LocationProxy>().CurrentArea != null);
         }
 
         /// <summary>Waits, with the device idle, until the condition holds (the app works on threads of its own too).</summary>

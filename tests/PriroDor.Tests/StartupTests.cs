@@ -11,8 +11,6 @@ namespace PriroDor.Tests
     /// </summary>
     public class StartupTests
     {
-        static readonly string Data = Path.Combine(DeviceFixture.DeviceData, "sdcard", "PriroDor", "data");
-
         static readonly string[] Cached = { "Users.xml", "Routes.xml", "TypeLists.xml", "PrintTemplates.xml" };
 
         static string PingEverySecond(string config) => config.Replace("test-frequency=\"60\"", "test-frequency=\"1\"");
@@ -20,6 +18,7 @@ namespace PriroDor.Tests
         [Fact]
         public void StartupCachesTheDataAndASecondStartGets304()
         {
+            string Data() => Path.Combine(DeviceFixture.DeviceData, "sdcard", "PriroDor", "data");
             System.DateTime[] written;
             using (var device = DeviceFixture.StartApp())
             {
@@ -28,13 +27,15 @@ namespace PriroDor.Tests
                 Assert.Contains("[0] Log In", screen);
                 Assert.Contains("[1] Diagnostics", screen);
                 Assert.DoesNotContain("[2]", screen);
-                written = Cached.Select(f => File.GetLastWriteTimeUtc(Path.Combine(Data, f))).ToArray();
-                Assert.All(Cached, f => Assert.True(File.Exists(Path.Combine(Data, f)), f));
+                written = Cached.Select(f => File.GetLastWriteTimeUtc(Path.Combine(Data(), f))).ToArray();
+                Assert.All(Cached, f => Assert.True(File.Exists(Path.Combine(Data(), f)), f));
             }
 
-            using (var device = DeviceFixture.StartApp())
+            // the app exits (as Shell/Application_Close does), closing the files it keeps open, and starts again
+            Cybelor.PriroDor.Mobile.Shell.ApplicationFacade.GetInstance().Shutdown();
+            using (var device = DeviceFixture.StartApp(sameStorage: true))
             {
-                Assert.Equal(written, Cached.Select(f => File.GetLastWriteTimeUtc(Path.Combine(Data, f))));
+                Assert.Equal(written, Cached.Select(f => File.GetLastWriteTimeUtc(Path.Combine(Data(), f))));
                 Assert.Equal(2, Facade.Instance.RetrieveProxy<UserProxy>().Users.Count);
             }
         }
@@ -102,8 +103,7 @@ namespace PriroDor.Tests
                     DeviceFixture.StartServer();
                 }
 
-                DeviceFixture.WaitFor(device, () => network.HasHttpAccess);
-                gps.UploadGpsData();
+                // back online: the Notice module's NetworkRestoredCommand uploads what GpsProxy logged offline
                 DeviceFixture.WaitFor(device, () => Directory.Exists(uploads));
                 Assert.Contains(Directory.GetFiles(uploads), f => File.ReadAllText(f).Contains("\"Latitude\":52.25,\"Longitude\":4.5"));
             }

@@ -135,6 +135,8 @@ namespace Android.App
 
         public virtual bool DispatchTouchEvent(MotionEvent ev) => false;
 
+        public virtual bool DispatchKeyEvent(KeyEvent e) => false;
+
         internal void Create(Bundle state) => OnCreate(state);
         internal void Start() => OnStart();
         internal void Restart() => OnRestart();
@@ -207,6 +209,8 @@ namespace Android.App
 
         public void Show(FragmentManager manager, string tag)
         {
+            if (Dialog?.IsShowing == true)
+                return;
             Activity = manager.Activity;
             Dialog = OnCreateDialog(null);
             Dialog.Fragment = this;

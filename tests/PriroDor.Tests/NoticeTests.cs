@@ -1,0 +1,145 @@
+using System.IO;
+using System.Linq;
+using Android.Host;
+using Cybelor.EvraRen.MVC.Patterns;
+using Cybelor.PriroDor.Mobile.Common.Model;
+using Cybelor.PriroDor.Mobile.Modules.Notice.Model;
+using Cybelor.PriroDor.Mobile.Modules.Notice.Model.Proxy;
+using Xunit;
+
+namespace PriroDor.Tests
+{
+    /// <summary>
+    /// Notice module (004) jobs, behind the licence, logged in and in a location. The plate search (Parker) and the
+    /// plate check (Inventory) are not in this build, so the tests send what they would send: Issue_Notice, Add_Violation.
+    /// </summary>
+    public sealed class NoticeSession : System.IDisposable
+    {
+        public readonly Device Device = NoticeTests.InLocation();
+
+        public void Dispose() => Device.Dispose();
+    }
+
+    public class NoticeTests : IClassFixture<NoticeSession>
+    {
+        readonly Device _device;
+
+        public NoticeTests(NoticeSession session)
+        {
+            _device = session.Device;
+        }
+
+        static string Data => Path.Combine(DeviceFixture.DeviceData, "sdcard", "PriroDor", "data", "Notices");
+        static string Backup => Path.Combine(DeviceFixture.DeviceData, "sdcard", "PriroDor", "Backup", "Notices");
+
+        internal static Device InLocation()
+        {
+            var device = DeviceFixture.StartApp();
+            DeviceFixture.LogIn(device);
+            DeviceFixture.EnterLocation(device);
+            return device;
+        }
+
+        static void Send(Device device, string name, object body)
+        {
+            device.Post(() => Facade.Instance.SendNotification(name, body));
+            device.WaitIdle();
+        }
+
+        static void SetBook(long start, long current, int size, int reorder)
+        {
+            Directory.CreateDirectory(Data);
+            using (var w = new BinaryWriter(File.Create(Path.Combine(Data, "NoticeNumberBook.bin"))))
+            {
+                w.Write(start); w.Write(current); w.Write(size); w.Write(reorder);
+            }
+            NoticeNumberBook.Instance = null;
+        }
+
+        static string ServerNotice(string num) => Path.Combine(DeviceFixture.ServerData, "notices", num + ".xml");
+
+        [Fact]
+        public void IssueSavePrintAndUploadANotice()
+        {
+            var device = _device;
+            {
+                SetBook(500, 520, 50, 40);
+                device.Run("item GridLayout 2");                           // Issue Notice: space and book checked
+                Send(device, "Issue_Notice", new InventoryState { Plate = "ABC123", StallNumber = "7" });
+                Send(device, "NoticeModule/Add_Violation", true);
+                Assert.Contains("[0] Expired Meter", device.Run("screen"));
+                device.Run("item GridSearchItems 0");
+                var form = device.Run("screen");
+                Assert.Contains("IssueNoticeView", form);
+                Assert.Contains("[2] Plate | ABC123", form);
+                Assert.Contains("Enter Plate", device.Run("item NoticeListView 2"));  // a field opens its input
+                device.Run("dialog Cancel");
+                foreach (var row in new[] { 3, 4, 5, 6 })                  // State, Make, Body, Color: select lists
+                {
+                    device.Run("item NoticeListView " + row);
+                    device.Run("item GridSearchItems 0");
+                }
+                device.Run("menu ActionBarNext");                          // Print
+                device.Run("item GridSearchItems 0");                      // the bonded printer
+                device.Run("dialog Ok");
+                DeviceFixture.WaitFor(device, () => File.Exists(ServerNotice("520")));
+                Assert.True(File.Exists(Path.Combine(Backup, "Xmls", "520.xml")));
+                Assert.Contains("Notice No: 520", File.ReadAllText(Directory.GetFiles(Path.Combine(Data, "PrintImgs"), "520.txt", SearchOption.AllDirectories).Single()));
+                Assert.Contains("Notice No: 520", File.ReadAllText(Path.Combine(DeviceFixture.DeviceData, "bluetooth", "Printer.bin")));
+                Assert.Contains(">ABC123</Plate>", File.ReadAllText(ServerNotice("520")));
+                DeviceFixture.WaitFor(device, () => !File.Exists(Path.Combine(Data, "Xmls", "520.xml")));
+                Assert.Equal(521, NoticeNumberBook.Instance.NoticeNumber);
+            }
+        }
+
+        [Fact]
+        public void ExhaustedBookReordersFromTheServerAndWithoutServerTheNoticeIsRefused()
+        {
+            var device = _device;
+            {
+                SetBook(500, 550, 50, 40);                                  // start + size <= current: exhausted
+                var proxy = Facade.Instance.RetrieveProxy<NoticeProxy>() ?? new NoticeProxy();
+                Assert.True(proxy.CanIssueNotice());                         // waits for ReorderNoticeBookNumbers
+                long first = NoticeNumberBook.Instance.NoticeNumber;
+                Assert.Equal(first, proxy.GetNextNoticeNumber());
+                Assert.Equal(first + 1, NoticeNumberBook.Instance.NoticeNumber);
+
+                SetBook(500, 550, 50, 40);
+                DeviceFixture.StopServer();
+                try
+                {
+                    Assert.Contains("No Available Notice Numbers", device.Run("item GridLayout 2"));
+                }
+                finally
+                {
+                    DeviceFixture.StartServer();
+                    device.Post(() => Cybelor.PriroDor.Mobile.Common.Model.Proxy.NetworkProxy.SetNetworkStatus(true));
+                    device.WaitIdle();
+                }
+            }
+        }
+
+        [Fact]
+        public void SyncUploadsPendingNoticesAndKeepsBackupsWhenTheServerCannotAnswer()
+        {
+            var device = _device;
+            {
+                Directory.CreateDirectory(Path.Combine(Data, "Xmls"));
+                Directory.CreateDirectory(Path.Combine(Backup, "Xmls"));
+                File.WriteAllText(Path.Combine(Data, "Xmls", "900.xml"), "<root><Notice><NoticeNum>900</NoticeNum></Notice></root>");
+                File.WriteAllText(Path.Combine(Backup, "Xmls", "901.xml"), "<root><Notice><NoticeNum>901</NoticeNum></Notice></root>");
+                var proxy = Facade.Instance.RetrieveProxy<NoticeProxy>() ?? new NoticeProxy();
+                DeviceFixture.StopServer();
+                Assert.Throws<System.Net.WebException>(() => proxy.ReturnMissingNotices(new[] { "901" }));
+                Send(device, "Notices/EnsureNoticesUploaded", null);
+                Assert.True(File.Exists(Path.Combine(Backup, "Xmls", "901.xml")));  // a failed call deletes no backup
+                DeviceFixture.StartServer();
+
+                device.Post(() => Cybelor.PriroDor.Mobile.Common.Model.Proxy.NetworkProxy.SetNetworkStatus(true));
+                Send(device, "Sync_Module_Data", null);                         // 901 restored from backup, both sent
+                DeviceFixture.WaitFor(device, () => File.Exists(ServerNotice("900")) && File.Exists(ServerNotice("901")));
+                DeviceFixture.WaitFor(device, () => !Directory.EnumerateFiles(Path.Combine(Data, "Xmls")).Any());
+            }
+        }
+    }
+}
