@@ -18,7 +18,7 @@ namespace PriroDor.Tests
         static readonly string Root = Path.Combine(Path.GetTempPath(), "prirodor-tests-" + Guid.NewGuid().ToString("N"));
 
         /// <summary>The device storage of the last start: each start gets a fresh one, as the apps of earlier tests keep theirs open.</summary>
-        public static string DeviceData { get; private set; }
+        public static string DeviceData { get; private set; } = Path.Combine(Root, "device0");
 
         static int _starts;
 
