@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using Android.Host;
 using Xunit;
@@ -18,7 +19,7 @@ namespace PriroDor.Tests
         static readonly string Root = Path.Combine(Path.GetTempPath(), "prirodor-tests-" + Guid.NewGuid().ToString("N"));
 
         /// <summary>The device storage of the last start: each start gets a fresh one, as the apps of earlier tests keep theirs open.</summary>
-        public static string DeviceData { get; private set; }
+        public static string DeviceData { get; private set; } = Path.Combine(Root, "device0");
 
         static int _starts;
 
@@ -55,17 +56,26 @@ namespace PriroDor.Tests
             _server = null;
         }
 
-        /// <summary>Starts the app's launcher activity with no licence stored, the server serving its own data
-        /// (changed first by editServerData, when given).</summary>
-        public static Device StartLoader(Action<string> editServerData = null)
+        /// <summary>Starts the app's launcher activity with no licence stored (on the last start's storage if
+        /// <paramref name="sameStorage"/>), the server serving its own data (changed first by editServerData, when given).</summary>
+        public static Device StartLoader(Action<string> editServerData = null, bool sameStorage = false)
         {
             StopServer();
             Directory.Delete(ServerData, true);
             CopyDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data"), ServerData);
             editServerData?.Invoke(ServerData);
             StartServer();
-            DeviceData = Path.Combine(Root, "device" + ++_starts);
-            Environment.SetEnvironmentVariable("ANDROID_HOST_DATA", DeviceData);
+            if (!sameStorage)
+            {
+                DeviceData = Path.Combine(Root, "device" + ++_starts);
+                Environment.SetEnvironmentVariable("ANDROID_HOST_DATA", DeviceData);
+            }
+
+            // each start is a new process on the device: the credentials and address the proxies cache start empty
+            foreach (var name in new[] { "_clientCreds", "_serverBaseUri" })
+            {
+                typeof(Cybelor.PriroDor.Mobile.Common.Model.Proxy.ProxyServiceHelper).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
 
             var device = Device.Start(typeof(Cybelor.PriroDor.Mobile.Shell.Shell));
             device.Out = TextWriter.Null;
@@ -76,9 +86,15 @@ namespace PriroDor.Tests
         /// Starts the app behind the licence check: places system.config where the app reads it (pointing at the
         /// server stand-in) and calls what Shell.StartUp calls after the check, then waits for the switchboard.
         /// </summary>
-        public static Device StartApp(Func<string, string> editConfig = null, Action<string> editServerData = null)
+        public static Device StartApp(Func<string, string> editConfig = null, bool waitForSwitchboard = true, bool sameStorage = false, Action<string> editServerData = null)
         {
-            var device = StartLoader(editServerData);
+            if (sameStorage)
+            {
+                // the app started before exits as it does on the device, closing its files
+                Cybelor.PriroDor.Mobile.Shell.ApplicationFacade.GetInstance()?.SendNotification(Cybelor.PriroDor.Mobile.Common.CommonNotifications.APP_EXIT);
+            }
+
+            var device = StartLoader(editServerData, sameStorage);
             var config = System.Xml.Linq.XDocument.Load(Path.Combine(ServerData, "system.config"));
             config.Root.Element("server").SetAttributeValue("baseUri", Prefix);
             config.Root.Element("lpr")?.SetAttributeValue("serverUri", Prefix + "lpr/process");
@@ -87,7 +103,11 @@ namespace PriroDor.Tests
 
             Cybelor.PriroDor.Mobile.Shell.ApplicationFacade.Create();
             Cybelor.PriroDor.Mobile.Shell.ApplicationFacade.GetInstance().Startup();
-            WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Shell.View.Switchboard.SwitchboardView);
+            if (waitForSwitchboard)
+            {
+                WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Shell.View.Switchboard.SwitchboardView);
+            }
+
             return device;
         }
 
