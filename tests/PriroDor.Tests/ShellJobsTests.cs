@@ -161,40 +161,34 @@ namespace PriroDor.Tests
         [Fact]
         public void SyncNowShowsProgressAndUploadsActivity()
         {
-            using (var device = DeviceFixture.StartApp())
+            using (var device = DeviceFixture.StartApp(editServerData: BlockNoticeStore))
             {
                 var uploads = Uploads("activity");
                 DeviceFixture.LogIn(device);
                 LogOffWithANoticeTheServerHasNotTaken(device);
                 device.Run("dialog Sync Now");
-                Assert.Contains("ProgressLabel TextView Sending activity", device.Run("screen"));
+                DeviceFixture.WaitFor(device, () => device.Run("screen").Contains("ProgressLabel TextView Sending activity"));
                 var bar = (Android.Widget.ProgressBar)device.TopActivity.FindViewById(Cybelor.PriroDor.Mobile.Shell.Resource.Id.ProgressBar);
                 DeviceFixture.WaitFor(device, () => bar.Progress == 100);
                 Assert.True(Uploads("activity") > uploads);
             }
         }
 
-        /// <summary>Log Off, Yes, with a notice waiting that the server (down meanwhile) has not taken.</summary>
+        /// <summary>Log Off, Yes, with a notice waiting that the server cannot take (its notice store is blocked).</summary>
         static string LogOffWithANoticeTheServerHasNotTaken(Device device)
         {
-            DeviceFixture.StopServer();
-            try
-            {
-                OneUnsyncedNotice();
-                DeviceFixture.Switchboard(device, "Log Off");
-                Assert.Contains("Are you sure you want to Logoff", device.Run("screen"));
-                return device.Run("dialog Yes");
-            }
-            finally
-            {
-                DeviceFixture.StartServer();
-            }
+            OneUnsyncedNotice();
+            DeviceFixture.Switchboard(device, "Log Off");
+            Assert.Contains("Are you sure you want to Logoff", device.Run("screen"));
+            return device.Run("dialog Yes");
         }
+
+        static void BlockNoticeStore(string serverData) => File.WriteAllText(Path.Combine(serverData, "notices"), "");
 
         [Fact]
         public void LogOffClosesApp()
         {
-            using (var device = DeviceFixture.StartApp())
+            using (var device = DeviceFixture.StartApp(editServerData: BlockNoticeStore))
             {
                 DeviceFixture.LogIn(device);
                 Assert.Contains("Found 1 Notice(s) un-synchronized. Logout anyway? [Yes] [No] [Sync Now]", LogOffWithANoticeTheServerHasNotTaken(device));

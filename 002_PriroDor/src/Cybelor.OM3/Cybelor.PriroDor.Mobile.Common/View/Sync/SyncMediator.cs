@@ -45,7 +45,7 @@ namespace Cybelor.PriroDor.Mobile.Common.View.Sync
 
         private void BroadcastSync()
         {
-            if (_syncInProgress)
+            if (_syncInProgress && _syncModules.Count > 0)
             {
                 foreach (var module in _syncModules)
                 {
