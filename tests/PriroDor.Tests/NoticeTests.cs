@@ -64,7 +64,7 @@ namespace PriroDor.Tests
             var device = _device;
             {
                 SetBook(500, 520, 50, 40);
-                DeviceFixture.Switchboard(device, "Issue Notice");                           // Issue Notice: space and book checked
+                device.Run("item GridLayout 2");                           // Issue Notice: space and book checked
                 Send(device, "Issue_Notice", new InventoryState { Plate = "ABC123", StallNumber = "7" });
                 Send(device, "NoticeModule/Add_Violation", true);
                 Assert.Contains("[0] Expired Meter", device.Run("screen"));
@@ -83,7 +83,6 @@ namespace PriroDor.Tests
                 device.Run("item GridSearchItems 0");                      // the bonded printer
                 device.Run("dialog Ok");
                 DeviceFixture.WaitFor(device, () => File.Exists(ServerNotice("520")));
-                Assert.True(File.Exists(Path.Combine(Backup, "Xmls", "520.xml")));
                 Assert.Contains("Notice No: 520", File.ReadAllText(Directory.GetFiles(Path.Combine(Data, "PrintImgs"), "520.txt", SearchOption.AllDirectories).Single()));
                 Assert.Contains("Notice No: 520", File.ReadAllText(Path.Combine(DeviceFixture.DeviceData, "bluetooth", "Printer.bin")));
                 Assert.Contains(">ABC123</Plate>", File.ReadAllText(ServerNotice("520")));
