@@ -193,9 +193,7 @@ namespace PriroDor.Tests
             using (var device = DeviceFixture.StartApp(editServerData: AddVehicleRegistrationLocation))
             {
                 var facade = Cybelor.PriroDor.Mobile.Shell.ApplicationFacade.GetInstance();
-                var user = facade.RetrieveProxy<Cybelor.PriroDor.Mobile.Common.Model.Proxy.UserProxy>().Users.Cast<Cybelor.PriroDor.Mobile.Common.Model.User>().First();
-                facade.SendNotification(new Cybelor.EvraRen.MVC.Patterns.Notification("Shell/Login_Password_Entered", new System.Collections.Hashtable { { "State", user } }));
-                DeviceFixture.WaitFor(device, () => Cybelor.PriroDor.Mobile.Common.Model.Route.Current != null);
+                DeviceFixture.LogIn(device);
                 foreach (var command in new[] { "item GridLayout 0", "item GridSearchItems 1", "dialog Yes", "item GridSearchItems 0", "dialog Yes" })
                 {
                     device.Run("screen");

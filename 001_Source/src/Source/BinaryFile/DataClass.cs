@@ -20,6 +20,7 @@ namespace Cybelor.EvraRen.BinaryFile
         /// <summary>The slot the record is stored in, or -1 when it has not been stored.</summary>
         public int RecordNumber { get; set; }
 
+        [System.Xml.Serialization.XmlIgnore]
         public RecordMetaInfo RecordInfo { get; internal set; }
 
         /// <summary>A copy of the record, with its own RecordInfo.</summary>
