@@ -3,7 +3,6 @@ using Cybelor.EvraRen.MVC.Patterns;
 
 using Cybelor.PriroDor.Mobile.Common.Model.Proxy;
 using Cybelor.PriroDor.Mobile.Common.Model.Rpc;
-using Cybelor.PriroDor.Mobile.Common.Model.Rpc.Messages;
 using Cybelor.PriroDor.Mobile.Modules.Parker.Model.Proxy;
 
 namespace Cybelor.PriroDor.Mobile.Modules.Parker.Controller

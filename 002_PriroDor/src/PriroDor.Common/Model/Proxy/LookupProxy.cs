@@ -15,6 +15,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
 		RequestFailed,
 		Timeout,
 		UnknownError,
-		ResponseParseError
+		ResponseParseError, Expired,
+		Found = Ok, NotFound = PlateNotFound, ProivderUnavailable = Timeout, Error = UnknownError
 	}
 }

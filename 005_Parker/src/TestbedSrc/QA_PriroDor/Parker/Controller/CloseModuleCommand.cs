@@ -13,7 +13,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Parker.Controller
 
             Facade.RemoveProxy<ScofflawProxy>();
 
-            SendNotification("Common/Close_Module_Complete", "Notice");
+            SendNotification("Common/Close_Module_Complete", "Parker");
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Specialized;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
@@ -481,7 +482,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Parker.Model.Proxy
                     DebugLog.WriteException (e);
                     string fileName = String.Format (
                         fileSystemProxy.GetDataFilePath ("Scofflaw({0}).bin"),
-                        Attribute.GetCustomAttribute (typeof (ScofflawDC), typeof (BinaryFileAttribute)));
+                        Attribute.GetCustomAttribute (typeof (ScofflawFile), typeof (BinaryFileAttribute)));
 
                     if (File.Exists (fileName))
                         {
