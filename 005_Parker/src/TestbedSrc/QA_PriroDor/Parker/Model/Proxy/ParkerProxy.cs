@@ -113,21 +113,20 @@ namespace Cybelor.PriroDor.Mobile.Modules.Parker.Model.Proxy
 
         public AsyncRpcContext CheckPlateAsync(Guid locationID, string plate, int flags, int timeout)
         {
-            if (_checkPlateContext != null)
+            if (_checkPlateContext != null && !_checkPlateContext.IsComplete)
             {
                 return _checkPlateContext;
             }
 
             PlateCheckData.Clear();
 
-            _checkPlateContext = _zest_CheckPlate.SendAsync(new
+            return _checkPlateContext = _zest_CheckPlate.SendAsync(new
                 {
                     locationID = locationID,
                     plate = plate,
                     flags = flags,
                     timeout = timeout
                 });
-            return _checkPlateContext;
         }
         #region Async Callbacks
         private void CheckPlateComplete(ZestClient obj)
