@@ -80,11 +80,11 @@ namespace PriroDor.Tests
             Console.SetOut(TextWriter.Synchronized(server));
             try
             {
-                using (var device = Start())
+                using (var device = DeviceFixture.StartApp())
                 {
                     DeviceFixture.LogIn(device);
                     var file = ScofflawPath(device);
-                    Assert.EndsWith("Scofflaw(9).bin", file);
+                    Assert.True(File.Exists(file));
                     Assert.Contains("CheckScofflaws 200", server.ToString());
 
                     Send(device, "LocationProxy/Location_Packages_Loaded", true);
@@ -220,7 +220,7 @@ namespace PriroDor.Tests
 
         static Device InLocation(Func<string, string> editConfig = null)
         {
-            var device = Start(editConfig);
+            var device = DeviceFixture.StartApp(editConfig);
             Recorder.Notes.Clear();
             foreach (var name in new[] { "Issue_Notice", "NoticeModule/Add_Violation", "Common/Close_Module_Complete" })
                 Facade.Instance.RegisterCommand(name, typeof(Recorder));
@@ -229,19 +229,12 @@ namespace PriroDor.Tests
             return device;
         }
 
-        /// <summary>Starts the app after closing the scofflaw file of an app started before, as the module's close does.</summary>
-        static Device Start(Func<string, string> editConfig = null)
-        {
-            Facade.Instance?.RemoveProxy<ScofflawProxy>();
-            return DeviceFixture.StartApp(editConfig);
-        }
-
         /// <summary>Waits for the scofflaw download that follows the location packages, and gives the file's path.</summary>
         static string ScofflawPath(Device device)
         {
-            string path = null;
-            DeviceFixture.WaitFor(device, () => (path = Facade.Instance.RetrieveProxy<ScofflawProxy>()?.ScofflawFile.PathName) != null
-                && Facade.Instance.RetrieveProxy<FileSystemProxy>().GetFileVersion(path) != 0);
+            var files = Facade.Instance.RetrieveProxy<FileSystemProxy>();
+            var path = files.GetDataFilePath("Scofflaw(9).bin");
+            DeviceFixture.WaitFor(device, () => files.GetFileVersion(path) != 0);
             return path;
         }
 

@@ -396,7 +396,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Parker.Model.Proxy
             {
             get
                 {
-                if (_rpcContext_CheckScofflaws != null)
+                if (_rpcContext_CheckScofflaws != null && !_rpcContext_CheckScofflaws.IsComplete)
                     {
                     _rpcContext_CheckScofflaws.WaitHandle.WaitOne();
                     }
@@ -564,7 +564,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Parker.Model.Proxy
                 _downloadStarted = true;
 
                 // Return the context if an update is already in progress
-                if (_rpcContext_CheckScofflaws != null)
+                if (_rpcContext_CheckScofflaws != null && !_rpcContext_CheckScofflaws.IsComplete)
                     {
                     return _rpcContext_CheckScofflaws;
                     }
