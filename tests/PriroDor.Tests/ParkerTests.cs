@@ -9,6 +9,7 @@ using Cybelor.EvraRen.MVC.Patterns;
 using Cybelor.PriroDor.Mobile.Common;
 using Cybelor.PriroDor.Mobile.Common.Model;
 using Cybelor.PriroDor.Mobile.Common.Model.Proxy;
+using Cybelor.PriroDor.Mobile.Modules.Parker.Controller;
 using Cybelor.PriroDor.Mobile.Modules.Parker.Model.Proxy;
 using LitJson;
 using Xunit;
@@ -80,7 +81,7 @@ namespace PriroDor.Tests
             Console.SetOut(TextWriter.Synchronized(server));
             try
             {
-                using (var device = DeviceFixture.StartApp())
+                using (var device = StartApp())
                 {
                     DeviceFixture.LogIn(device);
                     var file = ScofflawPath(device);
@@ -200,7 +201,8 @@ namespace PriroDor.Tests
             using (var device = InLocation())
             {
                 ScofflawPath(device);
-                Send(device, "Common/Close_Modules_Command", null);
+                // the module's part of the shell's close (the shell's Close_Modules_Command would also end the app)
+                device.Post(() => new CloseModuleCommand().Execute(null));
                 Assert.Equal("Parker", Seen(device, "Common/Close_Module_Complete").Body);
                 Assert.Null(Facade.Instance.RetrieveProxy<ScofflawProxy>());
             }
@@ -220,13 +222,19 @@ namespace PriroDor.Tests
 
         static Device InLocation(Func<string, string> editConfig = null)
         {
-            var device = DeviceFixture.StartApp(editConfig);
+            var device = StartApp(editConfig);
             Recorder.Notes.Clear();
             foreach (var name in new[] { "Issue_Notice", "NoticeModule/Add_Violation", "Common/Close_Module_Complete" })
                 Facade.Instance.RegisterCommand(name, typeof(Recorder));
             DeviceFixture.LogIn(device);
             DeviceFixture.EnterLocation(device);
             return device;
+        }
+
+        /// <summary>The app without the Inventory module, whose payment announcements would come at any time.</summary>
+        static Device StartApp(Func<string, string> editConfig = null)
+        {
+            return DeviceFixture.StartApp(c => System.Text.RegularExpressions.Regex.Replace(editConfig?.Invoke(c) ?? c, "<module name=\"Inventory\"[^>]*>", ""));
         }
 
         /// <summary>Waits for the scofflaw download that follows the location packages, and gives the file's path.</summary>
