@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Specialized;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
@@ -395,7 +396,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Parker.Model.Proxy
             {
             get
                 {
-                if (_rpcContext_CheckScofflaws != null)
+                if (_rpcContext_CheckScofflaws != null && !_rpcContext_CheckScofflaws.IsComplete)
                     {
                     _rpcContext_CheckScofflaws.WaitHandle.WaitOne();
                     }
@@ -481,7 +482,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Parker.Model.Proxy
                     DebugLog.WriteException (e);
                     string fileName = String.Format (
                         fileSystemProxy.GetDataFilePath ("Scofflaw({0}).bin"),
-                        Attribute.GetCustomAttribute (typeof (ScofflawDC), typeof (BinaryFileAttribute)));
+                        Attribute.GetCustomAttribute (typeof (ScofflawFile), typeof (BinaryFileAttribute)));
 
                     if (File.Exists (fileName))
                         {
@@ -563,7 +564,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Parker.Model.Proxy
                 _downloadStarted = true;
 
                 // Return the context if an update is already in progress
-                if (_rpcContext_CheckScofflaws != null)
+                if (_rpcContext_CheckScofflaws != null && !_rpcContext_CheckScofflaws.IsComplete)
                     {
                     return _rpcContext_CheckScofflaws;
                     }
