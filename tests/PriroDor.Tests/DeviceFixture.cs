@@ -37,6 +37,10 @@ namespace PriroDor.Tests
             // each app started in this process keeps its proxies' worker loops on pool threads, as it would for its
             // lifetime on a device: enough threads for the apps of all tests, so that none starves the next
             System.Threading.ThreadPool.SetMinThreads(200, 200);
+
+            // likewise their HTTP connections to the server: a response an app never closed (one cut off by a test that
+            // stops the server) holds its connection for good, and the default of 2 per host would starve the next apps
+            System.Net.ServicePointManager.DefaultConnectionLimit = 100;
         }
 
         public static void StartServer()

@@ -186,6 +186,8 @@ namespace PriroDor.Tests
                 Assert.Empty(Recorder.Notes);
                 device.Run("dialog Yes");
                 Assert.Equal(true, Seen(device, "NoticeModule/Add_Violation").Body);
+                Shows(device, "SelectListView"); // the Notice module's violation list
+                device.Run("back");
 
                 Recorder.Notes.Clear();
                 SearchParker(device, "OLD002");
@@ -202,9 +204,18 @@ namespace PriroDor.Tests
             {
                 ScofflawPath(device);
                 // the module's part of the shell's close (the shell's Close_Modules_Command would also end the app)
-                device.Post(() => new CloseModuleCommand().Execute(null));
-                Assert.Equal("Parker", Seen(device, "Common/Close_Module_Complete").Body);
-                Assert.Null(Facade.Instance.RetrieveProxy<ScofflawProxy>());
+                try
+                {
+                    device.Post(() => new CloseModuleCommand().Execute(null));
+                    Assert.Equal("Parker", Seen(device, "Common/Close_Module_Complete").Body);
+                    Assert.Null(Facade.Instance.RetrieveProxy<ScofflawProxy>());
+                }
+                finally
+                {
+                    // the shell counted this answer in its static list of closed modules: a later app's close would end early
+                    ((ArrayList)typeof(Cybelor.PriroDor.Mobile.Shell.Controller.CloseModulesCommand)
+                        .GetField("ClosedModules", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
+                }
             }
         }
 
@@ -270,8 +281,7 @@ namespace PriroDor.Tests
         /// <summary>The switchboard's "Search Parker", then the plate.</summary>
         static void SearchParker(Device device, string plate)
         {
-            var row = device.Run("screen").Split('\n').Select(l => l.Trim()).First(l => l.EndsWith("] Search Parker"));
-            device.Run("item GridLayout " + row.Substring(1, row.IndexOf(']') - 1));
+            DeviceFixture.Switchboard(device, "Search Parker");
             device.Run("text #0 " + plate);
             device.Run("dialog Ok");
         }
