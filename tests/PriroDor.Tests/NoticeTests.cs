@@ -65,6 +65,7 @@ namespace PriroDor.Tests
             {
                 SetBook(500, 520, 50, 40);
                 device.Run("item GridLayout 2");                           // Issue Notice: space and book checked
+                device.Run("dialog Cancel");                               // Parker's plate search: its answer is sent below
                 Send(device, "Issue_Notice", new InventoryState { Plate = "ABC123", StallNumber = "7" });
                 Send(device, "NoticeModule/Add_Violation", true);
                 Assert.Contains("[0] Expired Meter", device.Run("screen"));
@@ -104,6 +105,10 @@ namespace PriroDor.Tests
                 Assert.Equal(first + 1, NoticeNumberBook.Instance.NoticeNumber);
 
                 SetBook(500, 550, 50, 40);
+                for (int i = 0; i < 5 && !(device.TopActivity is Cybelor.PriroDor.Mobile.Shell.View.Switchboard.SwitchboardView && device.TopDialog == null); i++)
+                {
+                    device.Run("back");                                     // back to the switchboard
+                }
                 DeviceFixture.StopServer();
                 try
                 {
