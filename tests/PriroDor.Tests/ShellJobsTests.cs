@@ -166,6 +166,7 @@ namespace PriroDor.Tests
                 var uploads = Uploads("activity");
                 DeviceFixture.LogIn(device);
                 LogOffWithANoticeTheServerHasNotTaken(device);
+                DeviceFixture.WaitFor(device, () => Facade.Instance.RetrieveProxy<NetworkProxy>().HasHttpAccess);   // its first ping
                 device.Run("dialog Sync Now");
                 DeviceFixture.WaitFor(device, () => device.Run("screen").Contains("ProgressLabel TextView Sending activity"));
                 var bar = (Android.Widget.ProgressBar)device.TopActivity.FindViewById(Cybelor.PriroDor.Mobile.Shell.Resource.Id.ProgressBar);
