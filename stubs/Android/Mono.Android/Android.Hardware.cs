@@ -80,9 +80,9 @@ namespace Android.Hardware
 
             public Size PictureSize { get; private set; } = new Size(1280, 960);
 
-            public IList<Size> SupportedPreviewSizes { get; } = new List<Size> { new Size(640, 480), new Size(1280, 720) };
+            public IList<Size> SupportedPreviewSizes { get; } = new List<Size> { new Size(320, 240), new Size(640, 480), new Size(1280, 720) };
 
-            public IList<Size> SupportedPictureSizes { get; } = new List<Size> { new Size(640, 480), new Size(1280, 960), new Size(2048, 1536) };
+            public IList<Size> SupportedPictureSizes { get; } = new List<Size> { new Size(320, 240), new Size(640, 480), new Size(1280, 960), new Size(2048, 1536) };
 
             public void SetPreviewSize(int width, int height) => PreviewSize = new Size(width, height);
 
