@@ -1,0 +1,311 @@
+using System;
+using System.IO;
+using System.Linq;
+using Android.Host;
+using Cybelor.EvraRen.MVC.Patterns;
+using Cybelor.PriroDor.Mobile.Modules.Inventory.Model;
+using Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy;
+using Xunit;
+
+namespace PriroDor.Tests
+{
+    /// <summary>The Inventory module's jobs (003), driven from the switchboard after log in and location.</summary>
+    public class InventoryTests : IDisposable
+    {
+        Device _device;
+
+        /// <summary>The app closes its inventories before its device goes, so it neither uploads nor takes payments later.</summary>
+        public void Dispose()
+        {
+            if (_device != null && Facade.Instance?.RetrieveProxy<InventoryFileProxy>() != null)
+            {
+                System.Threading.Tasks.Task.Run(() => Send("Close_All_Inventories")).Wait(TimeSpan.FromSeconds(15));
+            }
+
+            _device?.Dispose();
+        }
+
+        const string LocationID = "33333333-0000-0000-0000-000000000001";
+
+        static InventoryProxy Inventory => Facade.Instance.RetrieveProxy<InventoryProxy>();
+
+        static string ServerFile(params string[] parts) => Path.Combine(new[] { DeviceFixture.ServerData }.Concat(parts).ToArray());
+
+        /// <summary>
+        /// Logs in and enters the location with the server's inventory store emptied (or seeded) and its phone payments
+        /// not yet handed out; closes the phone-payment dialog that entering brings, and waits for the stall list.
+        /// </summary>
+        static Device Enter(string seed = null, bool phonePayment = true)
+        {
+
+            Directory.CreateDirectory(ServerFile("inventory"));
+            File.Delete(ServerFile("inventory", LocationID + ".xml"));
+            File.Delete(ServerFile("payments-handed-out.txt"));
+            if (seed != null)
+            {
+                File.WriteAllText(ServerFile("inventory", LocationID + ".xml"), seed);
+            }
+
+            var device = DeviceFixture.StartApp();
+            DeviceFixture.WaitFor(device, () => Facade.Instance.RetrieveProxy<Cybelor.PriroDor.Mobile.Common.Model.Proxy.UserProxy>().Users?.Count > 0);
+            DeviceFixture.LogIn(device);
+            DeviceFixture.EnterLocation(device);
+            DeviceFixture.WaitFor(device, () => Inventory != null && Inventory.DisplayListLoaded);
+            if (phonePayment)
+            {
+                DeviceFixture.WaitFor(device, () => device.Lines.Any(l => l.Contains("Credit Card Payment")));
+                device.Run("dialog Ok");
+            }
+
+            return device;
+        }
+
+        static int Uploads(string folder) => Directory.Exists(ServerFile("uploads", folder)) ? Directory.GetFiles(ServerFile("uploads", folder)).Length : 0;
+
+        static void RecordPlate(Device device, int row, string plate)
+        {
+            device.Run("item InvListView " + row);
+            device.Run("tap InvDlgBtn2");
+            device.Run("text VehTxt " + plate);
+            device.Run("tap VehBtnEnter");
+            device.Run("dialog No");
+            device.Run("back");
+        }
+
+        static void Send(string name, object body = null) => Facade.Instance.SendNotification(new Notification(name, body));
+
+        static string OpenInventory(Device device)
+        {
+            device.Run("item GridLayout 0");
+            DeviceFixture.WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory.InventoryView);
+            return device.Run("screen");
+        }
+
+        [Fact]
+        public void EnterLocationDownloadsTheInventoryIntoTheStallList()
+        {
+            var seed = "<Inventory SyncedOn=\"" + DateTime.UtcNow.AddMinutes(1).ToString("o") + "\"><InventoryVO>"
+                + "<InventoryID>aaaaaaaa-0000-0000-0000-000000000005</InventoryID><LocationID>" + LocationID + "</LocationID>"
+                + "<AreaID>44444444-0000-0000-0000-000000000001</AreaID><Stall>5</Stall><Plate>P5555</Plate><Cash>2</Cash>"
+                + "<PaymentTime>" + DateTime.UtcNow.ToString("o") + "</PaymentTime><ParkingExpiresOn>" + DateTime.UtcNow.AddHours(2).ToString("o") + "</ParkingExpiresOn>"
+                + "</InventoryVO></Inventory>";
+            var device = _device = Enter(seed);
+            {
+                Assert.True(File.Exists(Path.Combine(DeviceFixture.DeviceData, "sdcard/PriroDor/data/Inventory", LocationID + "(11).bin")));
+                Assert.Equal("5", Inventory.SearchByPrimaryTag("P5555").Inventory.Stall);
+                Assert.Contains("[4] 5 | P5555", OpenInventory(device));
+            }
+        }
+
+        [Fact]
+        public void InventoryScreenListsTheStallsWithPhonePayments()
+        {
+            var device = _device = Enter();
+            {
+                var screen = OpenInventory(device);
+                Assert.Contains("[0] 1 | ¤0.00", screen);
+                Assert.Contains("[2] 3 | PAID001 | ¤8.00", screen);
+                Assert.Contains("[9] 10 | ¤0.00", screen);
+                Assert.True(Inventory.SearchByPrimaryTag("PAID001").Inventory.EndTime > DateTime.Now.AddYears(1));
+            }
+        }
+
+        [Fact]
+        public void RecordingAPlateSavesItAndOffersANotice()
+        {
+            var device = _device = Enter();
+            {
+                OpenInventory(device);
+                device.Run("item InvListView 0");
+                device.Run("tap InvDlgBtn2");
+                device.Run("text VehTxt P1234");
+                Assert.Contains("Expired Parking. Issue Notice?", device.Run("tap VehBtnEnter"));
+                device.Run("dialog No");
+                device.Run("back");
+                Assert.Contains("[0] 1 | P1234", device.Run("screen"));
+                var record = Inventory.SearchByPrimaryTag("P1234");
+                Assert.True(record.RecordNumber >= 0 && record.Inventory.Valid == 1);
+            }
+        }
+
+        [Fact]
+        public void APlateNotMatchingTheLocationPatternIsRefused()
+        {
+            var device = _device = Enter();
+            {
+                OpenInventory(device);
+                device.Run("item InvListView 0");
+                device.Run("tap InvDlgBtn2");
+                device.Run("text VehTxt ABC123");
+                device.Run("tap VehBtnEnter");
+                Assert.Equal("Invalid plate number", device.TopActivity.FindViewById<Android.Widget.EditText>(Cybelor.PriroDor.Mobile.Shell.Resource.Id.VehTxt).Error);
+                Assert.Null(Inventory.SearchByPrimaryTag("ABC123"));
+                device.Run("back");
+            }
+        }
+
+        [Fact]
+        public void ACashPaymentExpiresWhenTheRatesSay()
+        {
+            var device = _device = Enter();
+            {
+                OpenInventory(device);
+                device.Run("item InvListView 1");
+                device.Run("tap InvDlgBtn1");
+                device.Run("tap RateBtn0");
+                device.Run("tap PayBtn0");
+                device.Run("menu ActionBarNext");
+                device.Run("back");
+                Assert.Contains("[1] 2 | ¤1.00", device.Run("screen"));
+                var stall = Inventory.GetByStall(new ParkingLib.Stalls.StallNumber("2"));
+                Assert.Equal(1m, stall.Inventory.CashAmount);
+                if (stall.Inventory.PaymentTime.Hour < 22)
+                {
+                    Assert.Equal(stall.Inventory.PaymentTime.AddMinutes(60), stall.Inventory.EndTime);
+                }
+            }
+        }
+
+        [Fact]
+        public void EmptyingAStallInvalidatesItsRecord()
+        {
+            var device = _device = Enter();
+            {
+                OpenInventory(device);
+                device.Run("item InvListView 2");
+                Assert.Contains("Empty stall 3?", device.Run("tap InvDlgBtn4"));
+                device.Run("dialog Ok");
+                DeviceFixture.WaitFor(device, () => device.Run("screen").Contains("[2] 3 | ¤0.00"));
+                Assert.Null(Inventory.SearchByPrimaryTag("PAID001"));
+            }
+        }
+    
+        [Fact]
+        public void SyncSendsTheRecordedPlateToTheServer()
+        {
+            var device = _device = Enter();
+            {
+                OpenInventory(device);
+                RecordPlate(device, 0, "P1234");
+                var details = Uploads("inventory-details");
+                device.Run("back");
+                device.Run("item GridLayout 10");
+                DeviceFixture.WaitFor(device, () => File.ReadAllText(ServerFile("inventory", LocationID + ".xml")).Contains("<Plate>P1234</Plate>"));
+                DeviceFixture.WaitFor(device, () => Uploads("inventory-details") > details);
+            }
+        }
+
+        [Fact]
+        public void ExitLocationCommitsTheInventoryToTheServer()
+        {
+            var device = _device = Enter();
+            {
+                var summaries = Uploads("inventory-summary");
+                var asOf = Uploads("inventory-asof");
+                Assert.Contains("Exit current location? [No] [Exit And Commit]", device.Run("item GridLayout 9"));
+                device.Run("dialog Exit And Commit");
+                DeviceFixture.WaitFor(device, () => Uploads("inventory-summary") > summaries && Uploads("inventory-asof") > asOf);
+                Assert.Contains("[0] Select Location", device.Run("screen"));
+            }
+        }
+
+        [Fact]
+        public void CheckPlateOffersToStopANoticeForAPaidPlate()
+        {
+            var device = _device = Enter();
+            {
+                Send("Check_Plate", "PAID001");
+                DeviceFixture.WaitFor(device, () => device.Lines.Any(l => l.Contains("The entered plate contains a valid payment of ¤8.00. Continue with notice?")));
+                device.Run("dialog No");
+            }
+        }
+
+        [Fact]
+        public void NoticeIssuedMarksTheInventoryRecord()
+        {
+            var device = _device = Enter();
+            {
+                var record = Inventory.SearchByPrimaryTag("PAID001").Inventory.RecordID;
+                var notice = Guid.NewGuid();
+                Facade.Instance.SendNotification(new Cybelor.PriroDor.Mobile.Common.CommonNotifications.NoticeIssuedNotification(
+                    new Cybelor.PriroDor.Mobile.Common.Model.InventoryState { ID = record, Plate = "PAID001" }, notice));
+                DeviceFixture.WaitFor(device, () => Inventory.SearchByInventoryID(record).Inventory.NoticeID == notice);
+            }
+        }
+
+        [Fact]
+        public void DownloadAllStartsTheDownload()
+        {
+            using (var device = DeviceFixture.StartApp())
+            {
+                DeviceFixture.WaitFor(device, () => Facade.Instance.RetrieveProxy<Cybelor.PriroDor.Mobile.Common.Model.Proxy.UserProxy>().Users?.Count > 0);
+                DeviceFixture.LogIn(device);
+                DeviceFixture.WaitFor(device, () => Cybelor.PriroDor.Mobile.Common.Model.Proxy.NetworkProxy.GetNetworkStatus());
+                Assert.Contains("Download started.", device.Run("item GridLayout 1"));
+            }
+        }
+
+        [Fact]
+        public void ClosingTheModuleClosesTheInventoryFiles()
+        {
+            // CloseModuleCommand's second step (its first removes InventoryFileProxy; the shell then exits the app)
+            var device = _device = Enter();
+            {
+                var file = Inventory.FileStore;
+                Send("Close_All_Inventories");
+                DeviceFixture.WaitFor(device, () => !file.IsFileOpen);
+            }
+        }
+
+        [Fact]
+        public void AVehicleRegistrationLocationOpensTheReadOnlyInventory()
+        {
+            var routes = File.ReadAllText(ServerFile("Routes.xml"));
+            File.WriteAllText(ServerFile("Routes.xml"), routes.Replace("EnableVehicleRegistration=\"0\"", "EnableVehicleRegistration=\"1\"").Replace("x-serial=\"201\"", "x-serial=\"202\""));
+            try
+            {
+                var device = _device = Enter(phonePayment: false);
+                {
+                    Assert.IsType<ReadOnlyInventoryFileItem>(Inventory.FileStore);
+                    device.Run("item GridLayout 0");
+                    DeviceFixture.WaitFor(device, () => device.TopActivity?.GetType().Name == "ReadOnlyInventoryView");
+                }
+            }
+            finally
+            {
+                File.WriteAllText(ServerFile("Routes.xml"), routes);
+            }
+        }
+
+        [Fact]
+        public void RatesGiveTheTimePaidFor()
+        {
+            var package = new System.Xml.XmlDocument();
+            package.Load(ServerFile("Locations", LocationID + ".xml"));
+            var rates = new KioskCore.RateCollection();
+            foreach (System.Xml.XmlElement rule in package.SelectNodes("//RuleVO"))
+            {
+                rates.Add(new KioskCore.Rate(rule));
+            }
+
+            var day = new DateTime(2026, 3, 2);
+            var ten = day.AddHours(10);
+            Assert.Equal(ten.AddHours(1), KioskCore.RateCalc.TimePaidFor(rates, day, ten, 1m));
+            Assert.Equal(ten.AddHours(2), KioskCore.RateCalc.TimePaidFor(rates, day, ten, 2m));
+            Assert.Equal(day.AddHours(23).AddMinutes(59), KioskCore.RateCalc.TimePaidFor(rates, day, ten, 8m));
+            Assert.Equal(new[] { 1m, 8m }, rates.SortRates(ten).Select(r => r.Amount).Distinct().OrderBy(a => a));
+        }
+
+        [Fact]
+        public void StallRangesListTheirStallsAndZones()
+        {
+            var stalls = new ParkingLib.Stalls.StallCollection();
+            stalls.Add("1-10", "north");
+            stalls.Add("11-20", "south");
+            Assert.Equal(Enumerable.Range(1, 20).Select(i => i.ToString()), stalls.Select(s => s.ToString()));
+            Assert.Equal("north", stalls.GetZone(new ParkingLib.Stalls.StallNumber("10")));
+            Assert.Equal("south", stalls.GetZone(new ParkingLib.Stalls.StallNumber("11")));
+            Assert.Null(stalls.GetZone(new ParkingLib.Stalls.StallNumber("21")));
+        }
+    }
+}
