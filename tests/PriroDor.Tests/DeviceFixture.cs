@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using Android.Host;
 using Xunit;
 
@@ -17,7 +19,7 @@ namespace PriroDor.Tests
         static readonly string Root = Path.Combine(Path.GetTempPath(), "prirodor-tests-" + Guid.NewGuid().ToString("N"));
 
         /// <summary>The device storage of the last start: each start gets a fresh one, as the apps of earlier tests keep theirs open.</summary>
-        public static string DeviceData { get; private set; }
+        public static string DeviceData { get; private set; } = Path.Combine(Root, "device0");
 
         static int _starts;
 
@@ -31,6 +33,10 @@ namespace PriroDor.Tests
         {
             CopyDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data"), ServerData);
             Environment.SetEnvironmentVariable("PRIRODOR_SERVER_URI", Prefix);
+
+            // each app started in this process keeps its proxies' worker loops on pool threads, as it would for its
+            // lifetime on a device: enough threads for the apps of all tests, so that none starves the next
+            System.Threading.ThreadPool.SetMinThreads(200, 200);
         }
 
         public static void StartServer()
@@ -50,12 +56,26 @@ namespace PriroDor.Tests
             _server = null;
         }
 
-        /// <summary>Starts the app's launcher activity with no licence stored.</summary>
-        public static Device StartLoader()
+        /// <summary>Starts the app's launcher activity with no licence stored (on the last start's storage if
+        /// <paramref name="sameStorage"/>), the server serving its own data (changed first by editServerData, when given).</summary>
+        public static Device StartLoader(Action<string> editServerData = null, bool sameStorage = false)
         {
+            StopServer();
+            Directory.Delete(ServerData, true);
+            CopyDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data"), ServerData);
+            editServerData?.Invoke(ServerData);
             StartServer();
-            DeviceData = Path.Combine(Root, "device" + ++_starts);
-            Environment.SetEnvironmentVariable("ANDROID_HOST_DATA", DeviceData);
+            if (!sameStorage)
+            {
+                DeviceData = Path.Combine(Root, "device" + ++_starts);
+                Environment.SetEnvironmentVariable("ANDROID_HOST_DATA", DeviceData);
+            }
+
+            // each start is a new process on the device: the credentials and address the proxies cache start empty
+            foreach (var name in new[] { "_clientCreds", "_serverBaseUri" })
+            {
+                typeof(Cybelor.PriroDor.Mobile.Common.Model.Proxy.ProxyServiceHelper).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
 
             var device = Device.Start(typeof(Cybelor.PriroDor.Mobile.Shell.Shell));
             device.Out = TextWriter.Null;
@@ -66,9 +86,15 @@ namespace PriroDor.Tests
         /// Starts the app behind the licence check: places system.config where the app reads it (pointing at the
         /// server stand-in) and calls what Shell.StartUp calls after the check, then waits for the switchboard.
         /// </summary>
-        public static Device StartApp(Func<string, string> editConfig = null)
+        public static Device StartApp(Func<string, string> editConfig = null, bool waitForSwitchboard = true, bool sameStorage = false, Action<string> editServerData = null)
         {
-            var device = StartLoader();
+            if (sameStorage)
+            {
+                // the app started before exits as it does on the device, closing its files
+                Cybelor.PriroDor.Mobile.Shell.ApplicationFacade.GetInstance()?.SendNotification(Cybelor.PriroDor.Mobile.Common.CommonNotifications.APP_EXIT);
+            }
+
+            var device = StartLoader(editServerData, sameStorage);
             var config = System.Xml.Linq.XDocument.Load(Path.Combine(ServerData, "system.config"));
             config.Root.Element("server").SetAttributeValue("baseUri", Prefix);
             config.Root.Element("lpr")?.SetAttributeValue("serverUri", Prefix + "lpr/process");
@@ -77,15 +103,33 @@ namespace PriroDor.Tests
 
             Cybelor.PriroDor.Mobile.Shell.ApplicationFacade.Create();
             Cybelor.PriroDor.Mobile.Shell.ApplicationFacade.GetInstance().Startup();
-            WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Shell.View.Switchboard.SwitchboardView);
+            if (waitForSwitchboard)
+            {
+                WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Shell.View.Switchboard.SwitchboardView);
+            }
+
             return device;
+        }
+
+        /// <summary>
+        /// Clicks switchboard row <paramref name="row"/> and waits for the screen or dialog it opens (the switchboard
+        /// sends its command on a worker thread, which the host's idle wait does not see).
+        /// </summary>
+        public static void Switchboard(Device device, string text)
+        {
+            var top = device.TopActivity;
+            var row = Regex.Match(device.Run("screen"), @"\[(\d+)\] " + Regex.Escape(text) + "\n").Groups[1].Value;
+            Assert.False(row == "", "no switchboard row " + text);
+            device.Run("item GridLayout " + row);
+            WaitFor(device, () => device.TopActivity != top || device.TopDialog != null);
         }
 
         /// <summary>Logs award/1111 in on the first route through the switchboard, and waits for state "NoLocation".</summary>
         public static void LogIn(Device device)
         {
-            device.Run("item GridLayout 0");
+            Switchboard(device, "Log In");
             device.Run("item GridSearchItems 0");
+            WaitFor(device, () => device.TopDialog != null);
             device.Run("text #0 1111");
             device.Run("dialog Ok");
             device.Run("item GridSearchItems 0");
@@ -95,9 +139,10 @@ namespace PriroDor.Tests
         /// <summary>Enters the first location of the route and its first area, and waits for the area (state "InLocation").</summary>
         public static void EnterLocation(Device device)
         {
-            device.Run("item GridLayout 0");
+            Switchboard(device, "Select Location");
             device.Run("item GridSearchItems 0");
             device.Run("dialog Yes");
+            WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Shell.View.SelectList.SelectListView);
             device.Run("item GridSearchItems 0");
             device.Run("dialog Yes");
             WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Shell.View.Switchboard.SwitchboardView

@@ -74,7 +74,7 @@ namespace Cybelor.PriroDor.Mobile.Shell
             RegisterCommand("Proxy/Network/Http_Access_Status", typeof(DownloadMissingImages));
             RegisterCommand("Proxy/Route/Route_Changed", typeof(RouteChangedCommand));
             RegisterCommand(LoadStartupDataCommand.NAME, typeof(LoadStartupDataCommand));
-            RegisterCommand("LocationProxy/Location_Packages_Loading", typeof(LocationPackagesLoadedCommand));
+            RegisterCommand("LocationProxy/Location_Packages_Loaded", typeof(LocationPackagesLoadedCommand));
         }
 
         //---------------------
@@ -88,10 +88,10 @@ namespace Cybelor.PriroDor.Mobile.Shell
             RegisterProxy(fileProxy);
             var systemProxy = new SystemConfigProxy();
             RegisterProxy(systemProxy);
-            RegisterProxy(new NetworkProxy());
 
             var gpsProxy = new GpsProxy();
             RegisterProxy(gpsProxy);
+            RegisterProxy(new NetworkProxy());
             var gpsServiceIntent = new Intent(Shell.Instance, typeof(global::PriroDor.Common.Model.GpsService));
             Shell.Instance.StartService(gpsServiceIntent);
 
