@@ -35,18 +35,23 @@ namespace PriroDor.Tests
         /// Logs in and enters the location with the server's inventory store emptied (or seeded) and its phone payments
         /// not yet handed out; closes the phone-payment dialog that entering brings, and waits for the stall list.
         /// </summary>
-        static Device Enter(string seed = null, bool phonePayment = true)
+        static Device Enter(string seed = null, bool phonePayment = true, Action<string> editServerData = null)
         {
-
-            Directory.CreateDirectory(ServerFile("inventory"));
-            File.Delete(ServerFile("inventory", LocationID + ".xml"));
-            File.Delete(ServerFile("payments-handed-out.txt"));
-            if (seed != null)
+            var device = DeviceFixture.StartApp(editServerData: data =>
             {
-                File.WriteAllText(ServerFile("inventory", LocationID + ".xml"), seed);
-            }
+                if (phonePayment)
+                {
+                    File.Delete(Path.Combine(data, "payments-handed-out.txt"));
+                }
 
-            var device = DeviceFixture.StartApp();
+                if (seed != null)
+                {
+                    Directory.CreateDirectory(Path.Combine(data, "inventory"));
+                    File.WriteAllText(Path.Combine(data, "inventory", LocationID + ".xml"), seed);
+                }
+
+                editServerData?.Invoke(data);
+            });
             DeviceFixture.WaitFor(device, () => Facade.Instance.RetrieveProxy<Cybelor.PriroDor.Mobile.Common.Model.Proxy.UserProxy>().Users?.Count > 0);
             DeviceFixture.LogIn(device);
             DeviceFixture.EnterLocation(device);
@@ -76,7 +81,7 @@ namespace PriroDor.Tests
 
         static string OpenInventory(Device device)
         {
-            device.Run("item GridLayout 0");
+            DeviceFixture.Switchboard(device, "Inventory");
             DeviceFixture.WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory.InventoryView);
             return device.Run("screen");
         }
@@ -189,7 +194,8 @@ namespace PriroDor.Tests
                 RecordPlate(device, 0, "P1234");
                 var details = Uploads("inventory-details");
                 device.Run("back");
-                device.Run("item GridLayout 10");
+                // Sync runs in the background and opens no screen of its own: its row is clicked without waiting
+                device.Run("item GridLayout " + System.Text.RegularExpressions.Regex.Match(device.Run("screen"), @"\[(\d+)\] Sync\n").Groups[1].Value);
                 DeviceFixture.WaitFor(device, () => File.ReadAllText(ServerFile("inventory", LocationID + ".xml")).Contains("<Plate>P1234</Plate>"));
                 DeviceFixture.WaitFor(device, () => Uploads("inventory-details") > details);
             }
@@ -202,7 +208,8 @@ namespace PriroDor.Tests
             {
                 var summaries = Uploads("inventory-summary");
                 var asOf = Uploads("inventory-asof");
-                Assert.Contains("Exit current location? [No] [Exit And Commit]", device.Run("item GridLayout 9"));
+                DeviceFixture.Switchboard(device, "Exit Location");
+                Assert.Contains("Exit current location? [No] [Exit And Commit]", device.Run("screen"));
                 device.Run("dialog Exit And Commit");
                 DeviceFixture.WaitFor(device, () => Uploads("inventory-summary") > summaries && Uploads("inventory-asof") > asOf);
                 Assert.Contains("[0] Select Location", device.Run("screen"));
@@ -241,7 +248,8 @@ namespace PriroDor.Tests
                 DeviceFixture.WaitFor(device, () => Facade.Instance.RetrieveProxy<Cybelor.PriroDor.Mobile.Common.Model.Proxy.UserProxy>().Users?.Count > 0);
                 DeviceFixture.LogIn(device);
                 DeviceFixture.WaitFor(device, () => Cybelor.PriroDor.Mobile.Common.Model.Proxy.NetworkProxy.GetNetworkStatus());
-                Assert.Contains("Download started.", device.Run("item GridLayout 1"));
+                DeviceFixture.Switchboard(device, "Download All");
+                Assert.Contains("Download started.", device.Run("screen"));
             }
         }
 
@@ -260,20 +268,12 @@ namespace PriroDor.Tests
         [Fact]
         public void AVehicleRegistrationLocationOpensTheReadOnlyInventory()
         {
-            var routes = File.ReadAllText(ServerFile("Routes.xml"));
-            File.WriteAllText(ServerFile("Routes.xml"), routes.Replace("EnableVehicleRegistration=\"0\"", "EnableVehicleRegistration=\"1\"").Replace("x-serial=\"201\"", "x-serial=\"202\""));
-            try
+            var device = _device = Enter(phonePayment: false, editServerData: data => File.WriteAllText(Path.Combine(data, "Routes.xml"),
+                File.ReadAllText(Path.Combine(data, "Routes.xml")).Replace("EnableVehicleRegistration=\"0\"", "EnableVehicleRegistration=\"1\"")));
             {
-                var device = _device = Enter(phonePayment: false);
-                {
-                    Assert.IsType<ReadOnlyInventoryFileItem>(Inventory.FileStore);
-                    device.Run("item GridLayout 0");
-                    DeviceFixture.WaitFor(device, () => device.TopActivity?.GetType().Name == "ReadOnlyInventoryView");
-                }
-            }
-            finally
-            {
-                File.WriteAllText(ServerFile("Routes.xml"), routes);
+                Assert.IsType<ReadOnlyInventoryFileItem>(Inventory.FileStore);
+                DeviceFixture.Switchboard(device, "Inventory");
+                DeviceFixture.WaitFor(device, () => device.TopActivity?.GetType().Name == "ReadOnlyInventoryView");
             }
         }
 
@@ -281,7 +281,7 @@ namespace PriroDor.Tests
         public void RatesGiveTheTimePaidFor()
         {
             var package = new System.Xml.XmlDocument();
-            package.Load(ServerFile("Locations", LocationID + ".xml"));
+            package.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "Locations", LocationID + ".xml"));
             var rates = new KioskCore.RateCollection();
             foreach (System.Xml.XmlElement rule in package.SelectNodes("//RuleVO"))
             {
