@@ -465,6 +465,9 @@ namespace TestProject
 			// aapt resource value: 0x7f060043
 			public const int VehTxt = 2131099715;
 			
+			// aapt resource value: 0x7f060048
+			public const int exitTestButton = 2131099720;
+			
 			// aapt resource value: 0x7f060038
 			public const int gridView1 = 2131099704;
 			

@@ -7,17 +7,14 @@ using Android.Graphics;
 using Android.Views;
 using Android.Widget;
 using Java.Lang;
-using Cybelor.PriroDor.Mobile.Printers.Epson;
 using Cybelor.EvraRen.MVC.Patterns;
 using Cybelor.PriroDor.Mobile.Common.Model;
 using static Cybelor.PriroDor.Mobile.Common.CommonNotifications;
 using Cybelor.EvraRen.MVC.Interfaces;
-using Cybelor.PriroDor.Mobile.Common.View.Payment;
 using Android.Provider;
 using Android.Preferences;
 using Cybelor.EvraRen.Utility;
 using Cybelor.PriroDor.Mobile.Modules.Inventory.Model;
-using KioskLib;
 using KioskCore;
 using Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory;
 using Cybelor.PriroDor.Mobile.Printers;
@@ -27,7 +24,7 @@ using Cybelor.PriroDor.Mobile.Common.View.Printing;
 namespace UnitTests
 {
     [Activity(Label = "Layout", MainLauncher = true, Icon="@drawable/icon")]
-    public class LayoutTester : Activity
+    public class LayoutTester : Android.App.Activity
     {
         Button _payButton;
         CpclPrinter _prn;
@@ -37,12 +34,13 @@ namespace UnitTests
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            SetContentView(Resource.Layout.Main);
+            SetContentView(TestProject.Resource.Layout.Main);
 
-            Button button = FindViewById<Button>(Resource.Id.exitTestButton);
+            Button button = FindViewById<Button>(TestProject.Resource.Id.exitTestButton);
             button.Click += Onclick;
 
             _prn = new CpclPrinter();
+            _prn.ShellInstance = this;
         }
 
         void OpenDialog(object sender, EventArgs e)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Cybelor.EvraRen.MVC.Interfaces;
 using Cybelor.EvraRen.MVC.Patterns;
-using Cybelor.PriroDor.Mobile.Common.View.WidgetList;
 using Cybelor.PriroDor.Mobile.Common.Model;
 using Cybelor.PriroDor.Mobile.Common.View;
 using Cybelor.PriroDor.Mobile.Printers;
@@ -146,6 +145,7 @@ namespace TestProject.Startup
         protected override void InitializeModel()
         {
             base.InitializeModel();
+            RegisterProxy(new FileSystemProxy(FileSystemHelper.MainApplicationDirectory));
             RegisterProxy(new SystemConfigProxy());
             RegisterProxy(new NetworkProxy());
             RegisterProxy(new InventoryProxy());
