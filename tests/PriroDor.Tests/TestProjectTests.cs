@@ -30,13 +30,13 @@ namespace PriroDor.Tests
         [Fact]
         public void ButtonPrintsTheCpclTestPageToTheBluetoothPrinter()
         {
-            var printer = Path.Combine(DeviceFixture.DeviceData, "bluetooth", "Printer.bin");
-            File.Delete(printer);
             // The app's Skin (ApplicationFacade.LoadApplicationSkin), which the test image is drawn with.
             Skin.Current = new Cybelor.PriroDor.Mobile.Skins.DarkGlass.DarkGlassSkin();
             using (var device = Device.Start(typeof(UnitTests.LayoutTester)))
             {
                 device.Out = TextWriter.Null;
+                var printer = Path.Combine(Device.DataPath("bluetooth"), "Printer.bin");
+                File.Delete(printer);
                 // The printer chosen earlier (Select Printer stores it under PriroDor/PrinterName).
                 RegistryHelper.SetRegistryValue(device.TopActivity, "PriroDor", "PrinterName", "Printer");
                 device.Run("tap exitTestButton");
