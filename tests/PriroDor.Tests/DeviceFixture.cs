@@ -66,7 +66,7 @@ namespace PriroDor.Tests
         /// Starts the app behind the licence check: places system.config where the app reads it (pointing at the
         /// server stand-in) and calls what Shell.StartUp calls after the check, then waits for the switchboard.
         /// </summary>
-        public static Device StartApp(Func<string, string> editConfig = null)
+        public static Device StartApp(Func<string, string> editConfig = null, bool waitForSwitchboard = true)
         {
             var device = StartLoader();
             var config = System.Xml.Linq.XDocument.Load(Path.Combine(ServerData, "system.config"));
@@ -77,7 +77,11 @@ namespace PriroDor.Tests
 
             Cybelor.PriroDor.Mobile.Shell.ApplicationFacade.Create();
             Cybelor.PriroDor.Mobile.Shell.ApplicationFacade.GetInstance().Startup();
-            WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Shell.View.Switchboard.SwitchboardView);
+            if (waitForSwitchboard)
+            {
+                WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Shell.View.Switchboard.SwitchboardView);
+            }
+
             return device;
         }
 

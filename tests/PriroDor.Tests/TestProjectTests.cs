@@ -57,7 +57,7 @@ namespace PriroDor.Tests
                 xml.Root.Element("modules").Add(new XElement("module", new XAttribute("name", "Startup"),
                     new XAttribute("type", "TestProject.Startup.Startup, TestProject")));
                 return xml.ToString();
-            }))
+            }, waitForSwitchboard: false))
             {
                 DeviceFixture.WaitFor(device, () =>
                     Facade.Instance.RetrieveProxy<LocationProxy>().CurrentLocation?.LocationID == new Guid("33333333-0000-0000-0000-000000000001"));
