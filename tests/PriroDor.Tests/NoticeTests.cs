@@ -10,8 +10,8 @@ using Xunit;
 namespace PriroDor.Tests
 {
     /// <summary>
-    /// Notice module (004) jobs, behind the licence, logged in and in a location. The plate search (Parker) and the
-    /// plate check (Inventory) are not in this build, so the tests send what they would send: Issue_Notice, Add_Violation.
+    /// Notice module (004) jobs, behind the licence, logged in and in a location. The tests send what the plate search
+    /// (Parker) and the plate check (Inventory) answer: Issue_Notice, Add_Violation.
     /// </summary>
     public sealed class NoticeSession : System.IDisposable
     {
@@ -37,6 +37,7 @@ namespace PriroDor.Tests
             var device = DeviceFixture.StartApp();
             DeviceFixture.LogIn(device);
             DeviceFixture.EnterLocation(device);
+            DeviceFixture.WaitFor(device, () => Facade.Instance.RetrieveProxy<Cybelor.PriroDor.Mobile.Common.Model.Proxy.NetworkProxy>().HasHttpAccess);   // its first ping
             return device;
         }
 
