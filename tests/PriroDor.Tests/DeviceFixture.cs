@@ -75,12 +75,13 @@ namespace PriroDor.Tests
                 Environment.SetEnvironmentVariable("ANDROID_HOST_DATA", DeviceData);
             }
 
-            // each start is a new process on the device: the credentials and address the proxies cache start empty
+            // each start is a new process on the device: the credentials, address and plate checks the proxies cache start empty
             foreach (var name in new[] { "_clientCreds", "_serverBaseUri" })
             {
                 typeof(Cybelor.PriroDor.Mobile.Common.Model.Proxy.ProxyServiceHelper).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             }
 
+            Cybelor.PriroDor.Mobile.Common.Model.Proxy.PlateCheckData.Clear();
             var device = Device.Start(typeof(Cybelor.PriroDor.Mobile.Shell.Shell));
             device.Out = TextWriter.Null;
             return device;

@@ -173,11 +173,17 @@ namespace Android.Views
     public interface IMenu
     {
         IMenuItem FindItem(int id);
+
+        IMenuItem Add(int groupId, int itemId, int order, string title);
+
+        void RemoveGroup(int groupId);
     }
 
     public interface IMenuItem
     {
         int ItemId { get; }
+
+        int GroupId { get; }
 
         IMenuItem SetVisible(bool visible);
 
@@ -191,11 +197,22 @@ namespace Android.Views
         public readonly List<MenuItem> Items = new List<MenuItem>();
 
         public IMenuItem FindItem(int id) => Items.FirstOrDefault(i => i.ItemId == id);
+
+        public IMenuItem Add(int groupId, int itemId, int order, string title)
+        {
+            var item = new MenuItem { GroupId = groupId, ItemId = itemId, Title = title };
+            Items.Add(item);
+            return item;
+        }
+
+        public void RemoveGroup(int groupId) => Items.RemoveAll(i => i.GroupId == groupId);
     }
 
     internal sealed class MenuItem : Java.Lang.Object, IMenuItem
     {
         public int ItemId { get; set; }
+
+        public int GroupId { get; set; }
 
         public string Title { get; set; }
 

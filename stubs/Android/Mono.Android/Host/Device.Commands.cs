@@ -1,4 +1,4 @@
-// Stand-in for Xamarin's Mono.Android: the device's text driver (tap, text, item, menu, dialog, back, gps, photo, touch, key, screen, quit).
+// Stand-in for Xamarin's Mono.Android: the device's text driver (tap, hold, text, item, menu, dialog, back, gps, photo, touch, key, screen, quit).
 using System;
 using System.Globalization;
 using System.IO;
@@ -23,6 +23,9 @@ namespace Android.Host
             {
                 case "tap":
                     FindView<View>(rest, typeof(Button))?.PerformClick();
+                    break;
+                case "hold":
+                    FindView<View>(rest, typeof(Button))?.PerformLongClick();
                     break;
                 case "text":
                     var textView = args.Length > 0 ? FindView<TextView>(args[0], typeof(EditText)) : null;
@@ -154,11 +157,11 @@ namespace Android.Host
                 Print("[error] " + activity.GetType().Name + " shows no options menu");
                 return;
             }
-            var item = Resources.HasId(id) ? activity.OptionsMenu.Items.FirstOrDefault(i => i.ItemId == Resources.Id("Id", id)) : null;
+            var item = activity.OptionsMenu.Items.FirstOrDefault(i => i.GroupId == 0 && Resources.HasId(id) && i.ItemId == Resources.Id("Id", id) || i.GroupId != 0 && i.Title == id);
             if (item == null || !item.Visible)
             {
                 Print("[error] no menu item " + id + "; the menu has: "
-                      + string.Join(", ", activity.OptionsMenu.Items.Where(i => i.Visible).Select(i => Resources.Name("Id", i.ItemId) ?? i.Title)));
+                      + string.Join(", ", activity.OptionsMenu.Items.Where(i => i.Visible).Select(i => i.GroupId == 0 ? Resources.Name("Id", i.ItemId) : i.Title)));
                 return;
             }
             activity.OnOptionsItemSelected(item);

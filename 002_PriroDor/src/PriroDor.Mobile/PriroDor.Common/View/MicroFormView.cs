@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Drawing;
 using Cybelor.EvraRen.MVC.Interfaces;
 using PriroDor.Common;
@@ -17,6 +18,7 @@ namespace Cybelor.PriroDor.Mobile.Common.View
     #region configuration
 
     private object _menuItems;
+    private ContextMenuItem[] _contextItems = new ContextMenuItem[0];
 
     /// <summary>
     /// The ActionBar Configurations
@@ -51,6 +53,16 @@ namespace Cybelor.PriroDor.Mobile.Common.View
         }
       }
 
+      menu.RemoveGroup(1);
+      if (ShellConfig?.MenuContextName != null)
+      {
+        var contextMenu = new ContextMenuNotification(ShellConfig.MenuContextName);
+        Facade.Instance.SendNotification(contextMenu);
+        _contextItems = contextMenu.MenuItems.ToArray();
+        for (var i = 0; i < _contextItems.Length; i++)
+          menu.Add(1, i, i, _contextItems[i].Text);
+      }
+
       var connectivityItem = menu.FindItem(Resource.Id.ActionBarConnectivity);
 
       if (Skin.Current == null) return base.OnPrepareOptionsMenu(menu);
@@ -78,6 +90,8 @@ namespace Cybelor.PriroDor.Mobile.Common.View
     /// </summary>
     public override bool OnOptionsItemSelected(IMenuItem item) {
       if(ShellConfig == null) return true;
+      if(item.GroupId == 1)
+        Facade.Instance.NotifyObserversAsync(new ContextMenuItemNotification(_contextItems[item.ItemId].NotificationName, ShellConfig.MenuContextName, _menuItems));
       if(item.ItemId == Resource.Id.ActionBarNext)
       {
         if (ShellConfig.NextButtonAction != null)
