@@ -307,5 +307,108 @@ namespace PriroDor.Tests
             Assert.Equal("south", stalls.GetZone(new ParkingLib.Stalls.StallNumber("11")));
             Assert.Null(stalls.GetZone(new ParkingLib.Stalls.StallNumber("21")));
         }
+
+        /// <summary>Switches the location to snow-lot (no-stall) mode from the switchboard's menu, opens the inventory and adds the plate with "+".</summary>
+        static string AddNoStallPlate(Device device, string plate, bool payOneCash)
+        {
+            device.Run("menu Snow Lot");
+            DeviceFixture.WaitFor(device, () => Inventory.NoStallMode && Inventory.DisplayListLoaded);
+            var screen = OpenInventory(device);
+            device.Run("menu ActionBarNext");
+            device.Run("text VehTxt " + plate);
+            device.Run("tap VehBtnEnter");
+            if (payOneCash)
+            {
+                device.Run("tap RateBtn0");
+                device.Run("tap PayBtn0");
+            }
+
+            device.Run("menu ActionBarNext");                                       // Save: the next plate's entry opens
+            DeviceFixture.WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Modules.Inventory.View.Vehicle.VehicleView
+                && !device.Activities.Any(a => a is Cybelor.PriroDor.Mobile.Modules.Inventory.View.Payment.PaymentView));
+            return screen;
+        }
+
+        [Fact]
+        public void SnowLotAddsAPaidPlateWithoutAStall()
+        {
+            var device = _device = Enter();
+            {
+                Assert.Contains("InvLblHdr1 TextView Payment Time", AddNoStallPlate(device, "P7777", true));
+                device.Run("back");
+                var record = Inventory.SearchByPrimaryTag("P7777");
+                Assert.True(record.RecordNumber >= 0 && record.Inventory.Stall == null && record.Inventory.CashAmount == 1m);
+                Assert.True(record.Inventory.EndTime > DateTime.Now);
+                Assert.Contains(record.Inventory.PaymentTime.ToString("MM/dd HH:mm:ss") + " | P7777 | ¤1.00", device.Run("screen"));
+            }
+        }
+
+        [Fact]
+        public void NoStallCheckAndPermitAnExpiredPlate()
+        {
+            var device = _device = Enter();
+            {
+                AddNoStallPlate(device, "P7777", false);
+                DeviceFixture.WaitFor(device, () => device.Lines.Any(l => l.Contains("Expired Parking. Issue Notice?")));
+                device.Run("dialog Cancel");
+                device.Run("back");
+                var row = System.Text.RegularExpressions.Regex.Match(device.Run("screen"), @"\[(\d+)\] [^\n]*P7777").Groups[1].Value;
+                device.Run("item InvListView " + row);
+                Assert.Contains("Expired Parking. Issue Notice?", device.Run("tap InvDlgBtn4"));   // Check
+                device.Run("dialog No");
+                Assert.Equal(2, Inventory.SearchByPrimaryTag("P7777").Inventory.DetailRecordCount);
+                device.Run("item InvListView " + row);
+                Assert.Contains("[dialog] Enter permit", device.Run("tap InvDlgBtn3"));            // Permit
+                device.Run("text #0 PRM42");
+                device.Run("dialog Ok");
+                var record = Inventory.SearchByPrimaryTag("P7777");
+                Assert.Equal(record.Inventory.FirstSeen.AddDays(1), record.Inventory.EndTime);   // permitGoodFor 1440
+                Assert.Contains("| P7777 | PRM42", device.Run("screen"));
+            }
+        }
+
+        [Fact]
+        public void ClearInvalidatesTheCommittedRecordsOnly()
+        {
+            var seed = "<Inventory SyncedOn=\"" + DateTime.UtcNow.AddMinutes(1).ToString("o") + "\"><InventoryVO>"
+                + "<InventoryID>aaaaaaaa-0000-0000-0000-000000000005</InventoryID><LocationID>" + LocationID + "</LocationID>"
+                + "<AreaID>44444444-0000-0000-0000-000000000001</AreaID><Stall>5</Stall><Plate>P5555</Plate><VehicleFirstSeenOn>" + Cybelor.EvraRen.Utility.DateHelper.ToDateTimeOffsetString(DateTime.Now) + "</VehicleFirstSeenOn>"
+                + "<InvSummaryID>bbbbbbbb-0000-0000-0000-000000000001</InvSummaryID></InventoryVO></Inventory>";
+            var device = _device = Enter(seed);
+            {
+                OpenInventory(device);
+                RecordPlate(device, 0, "P1234");
+                device.Run("menu Clear");
+                Assert.Null(Inventory.SearchByPrimaryTag("P5555"));
+                Assert.Equal(0, ((InventoryDC)Inventory.GetInventoryItemsByPlate("P5555").Single()).Valid);
+                Assert.NotNull(Inventory.SearchByPrimaryTag("P1234"));
+                var screen = device.Run("screen");
+                Assert.Contains("[4] 5 | ¤0.00", screen);
+                Assert.Contains("[0] 1 | P1234", screen);
+            }
+        }
+
+        [Fact]
+        public void PrintReportListsThePaymentsOnTheChosenPrinter()
+        {
+            var device = _device = Enter();
+            {
+                var printer = Path.Combine(DeviceFixture.DeviceData, "bluetooth", "Printer.bin");
+                OpenInventory(device);
+                device.Run("item InvListView 1");
+                device.Run("tap InvDlgBtn1");
+                device.Run("tap RateBtn0");
+                device.Run("tap PayBtn0");
+                device.Run("menu ActionBarNext");
+                device.Run("back");
+                device.Run("menu Print");
+                device.Run("item GridSearchItems 0");                                   // the bonded printer
+                device.Run("dialog Ok");
+                DeviceFixture.WaitFor(device, () => File.Exists(printer) && File.ReadAllText(printer).Contains("Total:"));
+                var report = File.ReadAllText(printer, System.Text.Encoding.GetEncoding(28591));
+                Assert.StartsWith("* * * INVENTORY * * *\r\nMain Street Lot\r\n", report);
+                Assert.Matches(@"\r\n   2  .1\.00 \d\d:\d\d\r\nTotal: .1\.00\r\n", report);    // the printer sends "?" for the invariant culture's "¤"
+            }
+        }
     }
 }
