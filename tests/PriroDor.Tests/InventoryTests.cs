@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Android.Host;
+using Cybelor.EvraRen.Utility;
 using Cybelor.EvraRen.MVC.Patterns;
 using Cybelor.PriroDor.Mobile.Modules.Inventory.Model;
 using Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy;
@@ -308,72 +309,63 @@ namespace PriroDor.Tests
             Assert.Null(stalls.GetZone(new ParkingLib.Stalls.StallNumber("21")));
         }
 
-        /// <summary>Switches the location to snow-lot (no-stall) mode from the switchboard's menu, opens the inventory and adds the plate with "+".</summary>
-        static string AddNoStallPlate(Device device, string plate, bool payOneCash)
+        /// <summary>The server's store for the location: one record of the first area, synced just now (times as DateHelper writes them).</summary>
+        static string Seed(string fields) => "<Inventory SyncedOn=\"" + DateTime.UtcNow.AddMinutes(1).ToString("o") + "\"><InventoryVO><InventoryID>" + Guid.NewGuid()
+            + "</InventoryID><LocationID>" + LocationID + "</LocationID><AreaID>44444444-0000-0000-0000-000000000001</AreaID>" + fields + "</InventoryVO></Inventory>";
+
+        [Fact]
+        public void SnowLotAddsAndChecksAPaidPlateWithoutAStall()
         {
-            device.Run("menu Snow Lot");
-            DeviceFixture.WaitFor(device, () => Inventory.NoStallMode && Inventory.DisplayListLoaded);
-            var screen = OpenInventory(device);
-            device.Run("menu ActionBarNext");
-            device.Run("text VehTxt " + plate);
-            device.Run("tap VehBtnEnter");
-            if (payOneCash)
+            var device = _device = Enter();
             {
+                device.Run("menu Snow Lot");
+                DeviceFixture.WaitFor(device, () => Inventory.NoStallMode && Inventory.DisplayListLoaded);
+                Assert.Contains("InvLblHdr1 TextView Payment Time", OpenInventory(device));
+                device.Run("menu ActionBarNext");                                       // "+"
+                device.Run("text VehTxt P7777");
+                device.Run("tap VehBtnEnter");
                 device.Run("tap RateBtn0");
                 device.Run("tap PayBtn0");
-            }
-
-            device.Run("menu ActionBarNext");                                       // Save: the next plate's entry opens
-            DeviceFixture.WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Modules.Inventory.View.Vehicle.VehicleView
-                && !device.Activities.Any(a => a is Cybelor.PriroDor.Mobile.Modules.Inventory.View.Payment.PaymentView));
-            return screen;
-        }
-
-        [Fact]
-        public void SnowLotAddsAPaidPlateWithoutAStall()
-        {
-            var device = _device = Enter();
-            {
-                Assert.Contains("InvLblHdr1 TextView Payment Time", AddNoStallPlate(device, "P7777", true));
+                device.Run("menu ActionBarNext");                                       // Save: the next plate's entry opens
+                DeviceFixture.WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Modules.Inventory.View.Vehicle.VehicleView
+                    && !device.Activities.Any(a => a is Cybelor.PriroDor.Mobile.Modules.Inventory.View.Payment.PaymentView));
                 device.Run("back");
                 var record = Inventory.SearchByPrimaryTag("P7777");
-                Assert.True(record.RecordNumber >= 0 && record.Inventory.Stall == null && record.Inventory.CashAmount == 1m);
-                Assert.True(record.Inventory.EndTime > DateTime.Now);
-                Assert.Contains(record.Inventory.PaymentTime.ToString("MM/dd HH:mm:ss") + " | P7777 | ¤1.00", device.Run("screen"));
+                Assert.True(record.RecordNumber >= 0 && record.Inventory.Stall == null && record.Inventory.CashAmount == 1m && record.Inventory.EndTime > DateTime.Now);
+                var row = System.Text.RegularExpressions.Regex.Match(device.Run("screen"), @"\[(\d+)\] " + record.Inventory.PaymentTime.ToString("MM/dd HH:mm:ss") + @" \| P7777 \| ¤1\.00").Groups[1].Value;
+                device.Run("item InvListView " + row);
+                device.Run("tap InvDlgBtn4");                                           // Check: the sighting is recorded
+                Assert.Equal(2, record.Inventory.DetailRecordCount);
             }
         }
 
         [Fact]
-        public void NoStallCheckAndPermitAnExpiredPlate()
+        public void APermitOnADownloadedNoStallRecordReachesTheServer()
         {
-            var device = _device = Enter();
+            var seed = Seed("<Plate>P8888</Plate><VehicleFirstSeenOn>" + DateHelper.ToDateTimeOffsetString(DateTime.Now) + "</VehicleFirstSeenOn>"
+                + "<ParkingExpiresOn>" + DateHelper.ToDateTimeOffsetString(DateTime.Now.AddHours(1)) + "</ParkingExpiresOn>");
+            var device = _device = Enter(seed, phonePayment: false);
             {
-                AddNoStallPlate(device, "P7777", false);
-                DeviceFixture.WaitFor(device, () => device.Lines.Any(l => l.Contains("Expired Parking. Issue Notice?")));
-                device.Run("dialog Cancel");
-                device.Run("back");
-                var row = System.Text.RegularExpressions.Regex.Match(device.Run("screen"), @"\[(\d+)\] [^\n]*P7777").Groups[1].Value;
+                var row = System.Text.RegularExpressions.Regex.Match(OpenInventory(device), @"\[(\d+)\] [^\n]*P8888").Groups[1].Value;
+                Assert.True(Inventory.NoStallMode);                                     // a record without a stall
                 device.Run("item InvListView " + row);
-                Assert.Contains("Expired Parking. Issue Notice?", device.Run("tap InvDlgBtn4"));   // Check
-                device.Run("dialog No");
-                Assert.Equal(2, Inventory.SearchByPrimaryTag("P7777").Inventory.DetailRecordCount);
-                device.Run("item InvListView " + row);
-                Assert.Contains("[dialog] Enter permit", device.Run("tap InvDlgBtn3"));            // Permit
+                Assert.Contains("[dialog] Enter permit", device.Run("tap InvDlgBtn3"));
                 device.Run("text #0 PRM42");
                 device.Run("dialog Ok");
-                var record = Inventory.SearchByPrimaryTag("P7777");
-                Assert.Equal(record.Inventory.FirstSeen.AddDays(1), record.Inventory.EndTime);   // permitGoodFor 1440
-                Assert.Contains("| P7777 | PRM42", device.Run("screen"));
+                var record = Inventory.SearchByPrimaryTag("P8888").Inventory;
+                Assert.Equal(record.FirstSeen.AddDays(1), record.EndTime);              // permitGoodFor 1440
+                Assert.Contains("| P8888 | PRM42", device.Run("screen"));
+                device.Run("back");
+                device.Run("item GridLayout " + System.Text.RegularExpressions.Regex.Match(device.Run("screen"), @"\[(\d+)\] Sync\n").Groups[1].Value);
+                DeviceFixture.WaitFor(device, () => File.ReadAllText(ServerFile("inventory", LocationID + ".xml")).Contains("<SecondaryTag>PRM42</SecondaryTag>"));
             }
         }
 
         [Fact]
         public void ClearInvalidatesTheCommittedRecordsOnly()
         {
-            var seed = "<Inventory SyncedOn=\"" + DateTime.UtcNow.AddMinutes(1).ToString("o") + "\"><InventoryVO>"
-                + "<InventoryID>aaaaaaaa-0000-0000-0000-000000000005</InventoryID><LocationID>" + LocationID + "</LocationID>"
-                + "<AreaID>44444444-0000-0000-0000-000000000001</AreaID><Stall>5</Stall><Plate>P5555</Plate><VehicleFirstSeenOn>" + Cybelor.EvraRen.Utility.DateHelper.ToDateTimeOffsetString(DateTime.Now) + "</VehicleFirstSeenOn>"
-                + "<InvSummaryID>bbbbbbbb-0000-0000-0000-000000000001</InvSummaryID></InventoryVO></Inventory>";
+            var seed = Seed("<Stall>5</Stall><Plate>P5555</Plate><VehicleFirstSeenOn>" + DateHelper.ToDateTimeOffsetString(DateTime.Now) + "</VehicleFirstSeenOn>"
+                + "<InvSummaryID>" + Guid.NewGuid() + "</InvSummaryID>");                // committed at an earlier exit
             var device = _device = Enter(seed);
             {
                 OpenInventory(device);

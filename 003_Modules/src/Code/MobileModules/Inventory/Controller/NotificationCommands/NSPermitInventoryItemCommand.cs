@@ -46,6 +46,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Controller
 
 			inventoryPackage.Inventory.SecondaryTag = permit;
 			invP.CalculateEndTime(inventoryPackage);
+			inventoryPackage.Dirty = true;
 			invP.Save(inventoryPackage);
 			if (inventoryPackage.Inventory.EndTime <= DateTime.Now)
 			{
