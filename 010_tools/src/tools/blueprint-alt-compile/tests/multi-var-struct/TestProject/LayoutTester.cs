@@ -34,6 +34,7 @@ namespace UnitTests
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
+            TestProject.Startup.TestFacade.GetInstance();
             SetContentView(TestProject.Resource.Layout.Main);
 
             Button button = FindViewById<Button>(TestProject.Resource.Id.exitTestButton);
