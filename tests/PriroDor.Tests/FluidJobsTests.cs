@@ -187,21 +187,59 @@ namespace PriroDor.Tests
             System.IO.File.WriteAllText(System.IO.Path.Combine(d, "inventory", id + ".xml"), "<Inventory>" + Vo("1", "ABC123", "P1001") + Vo("2", "XYZ789", "") + Vo("3", "KLM456", "P2002") + "</Inventory>");
         }
 
+        /// <summary>Logs in, enters the vehicle-registration location and opens its inventory (ReadOnlyInventoryView).</summary>
+        static Android.Host.Device OpenReadOnlyInventory(Action<string> editServerData)
+        {
+            var device = DeviceFixture.StartApp(editServerData: editServerData);
+            DeviceFixture.LogIn(device);
+            foreach (var command in new[] { "item GridLayout 0", "item GridSearchItems 1", "dialog Yes", "item GridSearchItems 0", "dialog Yes" })
+            {
+                device.Run("screen");
+                device.Run(command);
+            }
+            DeviceFixture.WaitFor(device, () => device.Run("screen").Contains("[0] Inventory"));
+            device.Run("item GridLayout 0");
+            DeviceFixture.WaitFor(device, () => device.Run("screen").Contains("[3] KLM456"));
+            return device;
+        }
+
+        [Fact]
+        public void InventoryRowsPaintAnExpiredRecordAndAPermittedRecordInTheSkinsColours()
+        {
+            // the server hands out only unexpired records: XYZ789 expires once it is on the device
+            var expiry = DateTime.Now.AddSeconds(20);
+            using (var device = OpenReadOnlyInventory(d =>
+            {
+                AddVehicleRegistrationLocation(d);
+                var file = System.IO.Path.Combine(d, "inventory", "33333333-0000-0000-0000-000000000002.xml");
+                System.IO.File.WriteAllText(file, Regex.Replace(System.IO.File.ReadAllText(file), "(XYZ789<.*?<ParkingExpiresOn>)[^<]*", "${1}" + expiry.ToString("yyyy/MM/dd HH:mm:ss tt K", System.Globalization.CultureInfo.InvariantCulture)));
+            }))
+            {
+                var view = (FluidPanel)device.TopActivity;
+                DeviceFixture.WaitFor(device, () => DateTime.Now > expiry);
+                var screen = device.Run("screen");
+                var bitmap = new Bitmap(view.Width, view.Height);
+                using (var g = Graphics.FromImage(bitmap))
+                    view.OnPaint(new FluidPaintEventArgs(g, new Rectangle(0, 0, view.Width, view.Height)));
+                List<int> Row(string plate)
+                {
+                    var m = Regex.Match(screen, @"\] " + plate + @".* @(\d+),(\d+) (\d+)x(\d+)");
+                    int N(int i) => int.Parse(m.Groups[i].Value);
+                    return (from x in Enumerable.Range(N(1), N(3)) from y in Enumerable.Range(N(2), N(4)) select bitmap.GetPixel(x, y).ToArgb()).ToList();
+                }
+                int Colour(SkinColor c) => Skin.Current.GetColor(c).ToArgb();
+                Assert.Contains(Colour(SkinColor.InventoryExpiredHightlightColor), Row("XYZ789"));
+                Assert.Contains(Colour(SkinColor.LostTicketModeHighlightColor), Row("ABC123"));
+                Assert.DoesNotContain(Colour(SkinColor.LostTicketModeHighlightColor), Row("XYZ789"));
+            }
+        }
+
         [Fact]
         public void ReadOnlyInventoryOpensForAVehicleRegistrationLocationTypingFiltersAndARowButtonSendsItsCommand()
         {
-            using (var device = DeviceFixture.StartApp(editServerData: AddVehicleRegistrationLocation))
+            using (var device = OpenReadOnlyInventory(AddVehicleRegistrationLocation))
             {
                 var facade = Cybelor.PriroDor.Mobile.Shell.ApplicationFacade.GetInstance();
-                DeviceFixture.LogIn(device);
-                foreach (var command in new[] { "item GridLayout 0", "item GridSearchItems 1", "dialog Yes", "item GridSearchItems 0", "dialog Yes" })
-                {
-                    device.Run("screen");
-                    device.Run(command);
-                }
-                DeviceFixture.WaitFor(device, () => device.Run("screen").Contains("[0] Inventory"));
-                device.Run("item GridLayout 0");
-                DeviceFixture.WaitFor(device, () => device.Run("screen").Contains("[3] KLM456"));
 
                 var screen = device.Run("key P2");
                 screen = device.Run("screen");
