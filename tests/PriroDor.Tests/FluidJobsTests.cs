@@ -251,7 +251,7 @@ namespace PriroDor.Tests
                 var sent = new List<object>();
                 facade.RegisterCommand(CommonNotifications.INVENTORY_NOTICE_CLICKED, typeof(Record));
                 Record.Sent = sent;
-                device.Run("touch 100 260");
+                device.Run("touch 100 100");
                 screen = device.Run("screen");
                 var button = Find(screen, "AdvancedButton", "Notice");
                 device.Run($"touch {Math.Max(2, button.X)} {button.Y}");

@@ -101,6 +101,11 @@ namespace Android.Util
     public interface IAttributeSet
     {
     }
+
+    public class DisplayMetrics : Java.Lang.Object
+    {
+        public int WidthPixels => new Views.Display().Width;
+    }
 }
 
 namespace Android.Net
@@ -136,6 +141,10 @@ namespace Android.Content.Res
 {
     public class Resources : Java.Lang.Object
     {
+        /// <summary>The system's resources: the metrics of the host's display.</summary>
+        public static Resources System { get; } = new Resources();
+
+        public Util.DisplayMetrics DisplayMetrics { get; } = new Util.DisplayMetrics();
     }
 }
 

@@ -21,7 +21,7 @@ namespace Cybelor.PriroDor.Mobile.Common.View
             {
                 if (!_ratio.HasValue)
                 {
-                    _ratio = Screen.PrimaryScreen.Bounds.Width/240;
+                    _ratio = Android.Content.Res.Resources.System.DisplayMetrics.WidthPixels/240;
                 }
                 return _ratio.Value;
             }
