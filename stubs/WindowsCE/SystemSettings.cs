@@ -1,5 +1,4 @@
 // Stand-in for Microsoft.WindowsCE.Forms (Windows Mobile): only the screen orientation the key pads read.
-using System.Windows.Forms;
 
 namespace Microsoft.WindowsCE.Forms
 {
@@ -14,13 +13,13 @@ namespace Microsoft.WindowsCE.Forms
     public static class SystemSettings
     {
         /// <summary>
-        /// The screen's rotation: a screen wider than it is tall is turned by 90 degrees.
+        /// The rotation of the host's display (the Android stand-in's): one wider than it is tall is turned by 90 degrees.
         /// </summary>
         public static ScreenOrientation ScreenOrientation
         {
             get
             {
-                var bounds = Screen.PrimaryScreen.Bounds;
+                var bounds = new Android.Views.Display();
                 return bounds.Width > bounds.Height ? ScreenOrientation.Angle90 : ScreenOrientation.Angle0;
             }
         }
