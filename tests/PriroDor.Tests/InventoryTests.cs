@@ -172,6 +172,29 @@ namespace PriroDor.Tests
         }
 
         [Fact]
+        public void ACustomAmountExpiresWhenTheRatesSayAndTooLargeAnAmountIsRefused()
+        {
+            var device = _device = Enter();
+            {
+                OpenInventory(device);
+                device.Run("item InvListView 1");
+                device.Run("tap InvDlgBtn1");
+                device.Run("hold MoreBtn");
+                device.Run("text #0 10000");
+                device.Run("dialog Ok");
+                Assert.Contains("EditText 10000 (error: Invalid value entered)", device.Run("screen"));
+                device.Run("text #0 2");
+                device.Run("dialog Ok");
+                device.Run("tap PayBtn0");
+                device.Run("menu ActionBarNext");
+                device.Run("back");
+                var stall = Inventory.GetByStall(new ParkingLib.Stalls.StallNumber("2"));
+                Assert.Equal(2m, stall.Inventory.CashAmount);
+                Assert.Equal(KioskCore.RateCalc.TimePaidFor(Inventory.GetRules(stall.StallDetail), DateTime.Now.Date, stall.Inventory.PaymentTime, 2m), stall.Inventory.EndTime);
+            }
+        }
+
+        [Fact]
         public void EmptyingAStallInvalidatesItsRecord()
         {
             var device = _device = Enter();
@@ -185,6 +208,46 @@ namespace PriroDor.Tests
             }
         }
     
+        [Fact]
+        public void AnUnreachableServerOffersTheOutdatedInventory()
+        {
+            var device = _device = DeviceFixture.StartApp();
+            try
+            {
+                DeviceFixture.WaitFor(device, () => Facade.Instance.RetrieveProxy<Cybelor.PriroDor.Mobile.Common.Model.Proxy.UserProxy>().Users?.Count > 0);
+                DeviceFixture.LogIn(device);
+                DeviceFixture.StopServer();
+                DeviceFixture.EnterLocation(device);
+                DeviceFixture.WaitFor(device, () => Inventory != null && Inventory.DisplayListLoaded);
+                DeviceFixture.Switchboard(device, "Inventory");
+                Assert.Contains("Unable to contact server. Continue with outdated information?", device.Run("screen"));
+                device.Run("dialog Continue");
+                DeviceFixture.WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory.InventoryView);
+            }
+            finally
+            {
+                DeviceFixture.StartServer();
+                Cybelor.PriroDor.Mobile.Common.Model.Proxy.NetworkProxy.SetNetworkStatus(true);
+            }
+        }
+
+        [Fact]
+        public void AnLprScanOffersThePlatesReadAndSavesThePickedOne()
+        {
+            var device = _device = Enter();
+            {
+                DeviceFixture.Switchboard(device, "LPR");
+                device.Run("photo " + ServerFile("lpr", "car2.jpg"));
+                DeviceFixture.WaitFor(device, () => device.Run("screen").Contains("LprBtn2 Button XYZ780"));
+                Assert.Contains("LprBtn1 Button XYZ789", device.Run("screen"));
+                device.Run("tap LprBtn2");
+                Assert.Contains("LprTxtPlate EditText XYZ780", device.Run("screen"));
+                device.Run("tap LprBtnSave");
+                DeviceFixture.WaitFor(device, () => Inventory.SearchByPrimaryTag("XYZ780") != null);
+                Assert.Contains(device.Lines, l => l.Contains("Inventory entry created for plate XYZ780"));
+            }
+        }
+
         [Fact]
         public void SyncSendsTheRecordedPlateToTheServer()
         {

@@ -276,7 +276,7 @@ namespace Android.Host
         {
             var indent = new string(' ', depth * 2);
             var id = view.Id == 0 ? "-" : Resources.Name("Id", view.Id) ?? "-";
-            var text = view is TextView textView ? " " + textView.Text : "";
+            var text = view is TextView textView ? " " + textView.Text + (textView.Error == null ? "" : " (error: " + textView.Error + ")") : "";
             var state = view.Visibility == ViewStates.Visible ? "" : " (" + view.Visibility.ToString().ToLowerInvariant() + ")";
             Print($"{indent}{id} {view.GetType().Name}{text}{state}".TrimEnd());
             if (view is AdapterView list && list.RawAdapter != null)

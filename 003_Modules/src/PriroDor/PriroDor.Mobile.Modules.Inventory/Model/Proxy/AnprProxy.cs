@@ -19,7 +19,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
 {
 	public class AnprProxy : Cybelor.EvraRen.MVC.Patterns.Proxy
 	{
-		string _url = "http://anpr1.parking.example:2020/lpr/process?id=";
+		string _url = "http://anpr1.parking.example:2020/lpr/process";
 		int _timeout = 10000;
 		int _frameCount;
 		public int FrameCount { get { return _frameCount; } }
