@@ -259,7 +259,7 @@ namespace PriroDor.Tests
                 device.Run("back");
                 // Sync runs in the background and opens no screen of its own: its row is clicked without waiting
                 device.Run("item GridLayout " + System.Text.RegularExpressions.Regex.Match(device.Run("screen"), @"\[(\d+)\] Sync\n").Groups[1].Value);
-                DeviceFixture.WaitFor(device, () => File.ReadAllText(ServerFile("inventory", LocationID + ".xml")).Contains("<Plate>P1234</Plate>"));
+                DeviceFixture.WaitFor(device, () => File.Exists(ServerFile("inventory", LocationID + ".xml")) && File.ReadAllText(ServerFile("inventory", LocationID + ".xml")).Contains("<Plate>P1234</Plate>"));
                 DeviceFixture.WaitFor(device, () => Uploads("inventory-details") > details);
             }
         }
