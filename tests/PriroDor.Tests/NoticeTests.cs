@@ -59,6 +59,67 @@ namespace PriroDor.Tests
 
         static string ServerNotice(string num) => Path.Combine(DeviceFixture.ServerData, "notices", num + ".xml");
 
+        static string PrinterOut => Path.Combine(DeviceFixture.DeviceData, "bluetooth", "Printer.bin");
+
+        static void ToSwitchboard(Device device)
+        {
+            for (int i = 0; i < 5 && !(device.TopActivity is Cybelor.PriroDor.Mobile.Shell.View.Switchboard.SwitchboardView && device.TopDialog == null); i++)
+            {
+                device.Run(device.TopDialog != null ? "dialog Cancel" : "back");
+            }
+        }
+
+        /// <summary>Chooses the bonded printer when asked, then confirms it is on.</summary>
+        static void Print(Device device)
+        {
+            DeviceFixture.WaitFor(device, () => device.TopDialog != null || device.Run("screen").Contains("] Printer\n"));
+            if (device.TopDialog == null)
+            {
+                device.Run("item GridSearchItems 0");
+            }
+
+            device.Run("dialog Ok");
+        }
+
+        [Fact]
+        public void ReprintFromTheLocalList()
+        {
+            var location = Facade.Instance.RetrieveProxy<Cybelor.PriroDor.Mobile.Common.Model.Proxy.LocationProxy>().CurrentLocation;
+            var dir = Path.Combine(Data, "PrintImgs", location.LocationID.ToString());
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "611.txt"), "<PrintFile><Text>Notice No: 611</Text></PrintFile>");
+            ToSwitchboard(_device);
+            DeviceFixture.Switchboard(_device, "Reprint");
+            var list = _device.Run("screen");
+            _device.Run("item GridSearchItems " + System.Text.RegularExpressions.Regex.Match(list, @"\[(\d+)\] 611\.txt").Groups[1].Value);
+            Print(_device);
+            DeviceFixture.WaitFor(_device, () => File.Exists(PrinterOut) && File.ReadAllText(PrinterOut).Contains("Notice No: 611"));
+        }
+
+        [Fact]
+        public void ReprintFromTheArchiveByNumber()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(ServerNotice("612")));
+            File.WriteAllText(ServerNotice("612"), "<root><Notice><NoticeNum>612</NoticeNum><ViolationVO><NoticePrintTemplateID>77777777-0000-0000-0000-000000000001</NoticePrintTemplateID></ViolationVO></Notice></root>");
+            ToSwitchboard(_device);
+            _device.Run("menu Reprint");
+            _device.Run("text #0 612");
+            _device.Run("dialog Ok");
+            Print(_device);
+            DeviceFixture.WaitFor(_device, () => File.Exists(PrinterOut) && File.ReadAllText(PrinterOut).Contains("Notice No: 612"));
+        }
+
+        [Fact]
+        public void UnsyncedNoticesAreCountedAtLogout()
+        {
+            Directory.CreateDirectory(Path.Combine(Data, "Xmls"));
+            File.WriteAllText(Path.Combine(Data, "Xmls", "613.xml"), "<root><Notice><NoticeNum>613</NoticeNum></Notice></root>");
+            ToSwitchboard(_device);
+            Send(_device, Cybelor.PriroDor.Mobile.Common.CommonNotifications.UNSYNCED_ITEMS_CHECK, null);
+            Assert.Matches(@"Found \d+ Notice\(s\).*Logout anyway\?", _device.Run("screen"));
+            _device.Run("dialog No");
+        }
+
         [Fact]
         public void IssueSavePrintAndUploadANotice()
         {
