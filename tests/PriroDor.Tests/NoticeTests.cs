@@ -110,6 +110,34 @@ namespace PriroDor.Tests
         }
 
         [Fact]
+        public void APictureTakenOnTheFormIsAttachedAndUploaded()
+        {
+            SetBook(700, 720, 50, 40);
+            ToSwitchboard(_device);
+            DeviceFixture.Switchboard(_device, "Issue Notice");
+            _device.Run("dialog Cancel");
+            Send(_device, "Issue_Notice", new InventoryState { Plate = "PIC123", StallNumber = "8" });
+            Send(_device, "NoticeModule/Add_Violation", true);
+            _device.Run("item GridSearchItems 0");
+            _device.Run("menu Camera");
+            DeviceFixture.WaitFor(_device, () => _device.TopActivity is Cybelor.PriroDor.Mobile.Shell.View.Camera.LightCameraView);
+            _device.Run("photo " + Path.Combine(DeviceFixture.ServerData, "lpr", "car1.jpg"));
+            _device.Run("tap cameraButton");
+            DeviceFixture.WaitFor(_device, () => _device.Run("screen").Contains("Pictures Taken | 1"));
+            foreach (var row in new[] { 3, 4, 5, 6 })
+            {
+                _device.Run("item NoticeListView " + row);
+                _device.Run("item GridSearchItems 0");
+            }
+
+            _device.Run("menu ActionBarNext");
+            Print(_device);
+            DeviceFixture.WaitFor(_device, () => File.Exists(ServerNotice("720")));
+            var id = System.Xml.Linq.XDocument.Load(ServerNotice("720")).Descendants("NoticeID").First().Value;
+            DeviceFixture.WaitFor(_device, () => Directory.GetFiles(Path.Combine(DeviceFixture.ServerData, "notices", "images"), id + "-*.json").Any());
+        }
+
+        [Fact]
         public void UnsyncedNoticesAreCountedAtLogout()
         {
             Directory.CreateDirectory(Path.Combine(Data, "Xmls"));
