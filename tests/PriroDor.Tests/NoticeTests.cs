@@ -138,6 +138,16 @@ namespace PriroDor.Tests
         }
 
         [Fact]
+        public void NetworkRestoredUploadsPendingNotices()
+        {
+            Directory.CreateDirectory(Path.Combine(Data, "Xmls"));
+            File.WriteAllText(Path.Combine(Data, "Xmls", "614.xml"), "<root><Notice><NoticeNum>614</NoticeNum></Notice></root>");
+            ToSwitchboard(_device);
+            _device.Post(() => Facade.Instance.SendNotification(new Cybelor.PriroDor.Mobile.Common.Model.Proxy.NetworkProxy.HttpAccessStatusChanged(true)));  // as the ping does
+            DeviceFixture.WaitFor(_device, () => File.Exists(ServerNotice("614")) && !File.Exists(Path.Combine(Data, "Xmls", "614.xml")));
+        }
+
+        [Fact]
         public void UnsyncedNoticesAreCountedAtLogout()
         {
             Directory.CreateDirectory(Path.Combine(Data, "Xmls"));
