@@ -65,7 +65,10 @@ namespace PriroDor.Tests
         {
             for (int i = 0; i < 5 && !(device.TopActivity is Cybelor.PriroDor.Mobile.Shell.View.Switchboard.SwitchboardView && device.TopDialog == null); i++)
             {
-                device.Run(device.TopDialog != null ? "dialog Cancel" : "back");
+                if (device.TopDialog == null || device.Run("dialog Cancel").Contains("no button"))
+                {
+                    device.Run(device.TopDialog != null ? "dialog Ok" : "back");
+                }
             }
         }
 
