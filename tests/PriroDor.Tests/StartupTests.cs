@@ -91,11 +91,11 @@ namespace PriroDor.Tests
                 var network = Facade.Instance.RetrieveProxy<NetworkProxy>();
                 var gps = Facade.Instance.RetrieveProxy<GpsProxy>();
                 DeviceFixture.WaitFor(device, () => network.HasHttpAccess);
+                device.Run("gps 52.25 4.5");   // before the outage: each failed ping logs the position the device has
+                Assert.Equal(52.25, gps.Position.Latitude);
                 DeviceFixture.StopServer();
                 try
                 {
-                    device.Run("gps 52.25 4.5");
-                    Assert.Equal(52.25, gps.Position.Latitude);
                     DeviceFixture.WaitFor(device, () => !network.HasHttpAccess);
                 }
                 finally
