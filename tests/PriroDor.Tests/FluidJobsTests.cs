@@ -197,8 +197,8 @@ namespace PriroDor.Tests
                 device.Run("screen");
                 device.Run(command);
             }
-            DeviceFixture.WaitFor(device, () => device.Run("screen").Contains("[0] Inventory"));
-            device.Run("item GridLayout 0");
+            DeviceFixture.WaitFor(device, () => device.Run("screen").Contains("] Inventory\n"));
+            DeviceFixture.Switchboard(device, "Inventory");
             DeviceFixture.WaitFor(device, () => device.Run("screen").Contains("[3] KLM456"));
             return device;
         }

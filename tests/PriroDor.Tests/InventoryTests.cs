@@ -281,6 +281,20 @@ namespace PriroDor.Tests
         }
 
         [Fact]
+        public void LogOffInALocationLeavesTheLocationAndCloses()
+        {
+            var device = _device = Enter();
+            {
+                var locations = Facade.Instance.RetrieveProxy<Cybelor.PriroDor.Mobile.Common.Model.Proxy.LocationProxy>();
+                DeviceFixture.Switchboard(device, "Log Off");
+                Assert.Contains("Are you sure you want to Logoff? [Ok] [Cancel]", device.Run("screen"));
+                device.Run("dialog Ok");
+                DeviceFixture.WaitFor(device, () => device.Lines.Any(l => l.Contains("Shutting Down...")));
+                Assert.Null(locations.CurrentLocation);
+            }
+        }
+
+        [Fact]
         public void CheckPlateOffersToStopANoticeForAPaidPlate()
         {
             var device = _device = Enter();

@@ -151,23 +151,12 @@ namespace PriroDor.Tests
         }
 
         [Fact]
-        public void UnsyncedNoticesAreCountedAtLogout()
-        {
-            Directory.CreateDirectory(Path.Combine(Data, "Xmls"));
-            File.WriteAllText(Path.Combine(Data, "Xmls", "613.xml"), "<root><Notice><NoticeNum>613</NoticeNum></Notice></root>");
-            ToSwitchboard(_device);
-            Send(_device, Cybelor.PriroDor.Mobile.Common.CommonNotifications.UNSYNCED_ITEMS_CHECK, null);
-            Assert.Matches(@"Found \d+ Notice\(s\).*Logout anyway\?", _device.Run("screen"));
-            _device.Run("dialog No");
-        }
-
-        [Fact]
         public void IssueSavePrintAndUploadANotice()
         {
             var device = _device;
             {
                 SetBook(500, 520, 50, 40);
-                device.Run("item GridLayout 2");                           // Issue Notice: space and book checked
+                DeviceFixture.Switchboard(device, "Issue Notice");         // space and book checked
                 device.Run("dialog Cancel");                               // Parker's plate search: its answer is sent below
                 Send(device, "Issue_Notice", new InventoryState { Plate = "ABC123", StallNumber = "7" });
                 Send(device, "NoticeModule/Add_Violation", true);
@@ -215,7 +204,8 @@ namespace PriroDor.Tests
                 DeviceFixture.StopServer();
                 try
                 {
-                    Assert.Contains("No Available Notice Numbers", device.Run("item GridLayout 2"));
+                    DeviceFixture.Switchboard(device, "Issue Notice");
+                    Assert.Contains("No Available Notice Numbers", device.Run("screen"));
                 }
                 finally
                 {

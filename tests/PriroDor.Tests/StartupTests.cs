@@ -91,12 +91,14 @@ namespace PriroDor.Tests
                 var network = Facade.Instance.RetrieveProxy<NetworkProxy>();
                 var gps = Facade.Instance.RetrieveProxy<GpsProxy>();
                 DeviceFixture.WaitFor(device, () => network.HasHttpAccess);
-                device.Run("gps 52.25 4.5");   // before the outage: each failed ping logs the position the device has
+                device.Run("gps 52.25 4.5");
                 Assert.Equal(52.25, gps.Position.Latitude);
+                var logged = (Cybelor.EvraRen.BinaryFile.BinaryFile)typeof(GpsProxy).GetField("_gpsBinaryFile", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(gps);
                 DeviceFixture.StopServer();
                 try
                 {
-                    DeviceFixture.WaitFor(device, () => !network.HasHttpAccess);
+                    // a failed ping logs the position the device has
+                    DeviceFixture.WaitFor(device, () => !network.HasHttpAccess && logged.RecordCount > 0);
                 }
                 finally
                 {
