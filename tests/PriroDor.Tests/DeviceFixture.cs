@@ -138,7 +138,8 @@ namespace PriroDor.Tests
             device.Run("text #0 1111");
             device.Run("dialog Ok");
             device.Run("item GridSearchItems 0");
-            WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Shell.View.Switchboard.SwitchboardView && device.TopActivity.Title == "Alice Ward");
+            WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Shell.View.Switchboard.SwitchboardView && device.TopActivity.Title == "Alice Ward"
+                && device.Run("screen").Contains("] Select Location\n"));
         }
 
         /// <summary>Enters the first location of the route and its first area, and waits for the area (state "InLocation").</summary>
