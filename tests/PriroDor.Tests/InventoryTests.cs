@@ -78,6 +78,17 @@ namespace PriroDor.Tests
             device.Run("back");
         }
 
+        /// <summary>Pays the rate list's first amount in cash for the stall in row <paramref name="row"/>, and goes back to the list.</summary>
+        static void PayFirstRateInCash(Device device, int row)
+        {
+            device.Run("item InvListView " + row);
+            device.Run("tap InvDlgBtn1");
+            device.Run("tap RateBtn0");
+            device.Run("tap PayBtn0");
+            device.Run("menu ActionBarNext");
+            device.Run("back");
+        }
+
         static void Send(string name, object body = null) => Facade.Instance.SendNotification(new Notification(name, body));
 
         static string OpenInventory(Device device)
@@ -156,12 +167,7 @@ namespace PriroDor.Tests
             var device = _device = Enter();
             {
                 OpenInventory(device);
-                device.Run("item InvListView 1");
-                device.Run("tap InvDlgBtn1");
-                device.Run("tap RateBtn0");
-                device.Run("tap PayBtn0");
-                device.Run("menu ActionBarNext");
-                device.Run("back");
+                PayFirstRateInCash(device, 1);
                 Assert.Contains("[1] 2 | ¤1.00", device.Run("screen"));
                 var stall = Inventory.GetByStall(new ParkingLib.Stalls.StallNumber("2"));
                 Assert.Equal(1m, stall.Inventory.CashAmount);
@@ -464,12 +470,7 @@ namespace PriroDor.Tests
             {
                 var printer = Path.Combine(DeviceFixture.DeviceData, "bluetooth", "Printer.bin");
                 OpenInventory(device);
-                device.Run("item InvListView 1");
-                device.Run("tap InvDlgBtn1");
-                device.Run("tap RateBtn0");
-                device.Run("tap PayBtn0");
-                device.Run("menu ActionBarNext");
-                device.Run("back");
+                PayFirstRateInCash(device, 1);
                 device.Run("menu Print");
                 device.Run("item GridSearchItems 0");                                   // the bonded printer
                 device.Run("dialog Ok");
