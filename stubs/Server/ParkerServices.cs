@@ -1,5 +1,5 @@
 // Stands in for the back end's parker services (ParkerProxyService: scofflaw list, plate check, permit check),
-// answered from parker/scofflaws.xml, parker/parkers.xml, parker/permits.xml, payments.xml and the synced inventory.
+// answered from parker/scofflaws.xml, parker/parkers.xml, parker/permits.xml, payments.xml, Locations and the synced inventory.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -127,14 +127,16 @@ namespace PriroDorServer
             x.Json(answer.ToString(Newtonsoft.Json.Formatting.None));
         }
 
-        private static JObject Response(int provider, int status, string plate, Guid location, string additionalData)
+        /// <summary>Location: the lot's name, from its Locations package.</summary>
+        private JObject Response(int provider, int status, string plate, Guid location, string additionalData)
         {
+            var package = _server.DataPath("Locations", location + ".xml");
             return new JObject
             {
                 { "PlateCheckProvider", provider },
                 { "PlateCheckStatus", status },
                 { "Plate", plate },
-                { "Location", location.ToString() },
+                { "Location", File.Exists(package) ? (string)XElement.Load(package).Element("Location").Element("Name") : null },
                 { "AdditionalData", additionalData },
                 { "PaymentValidUntil", null },
                 { "PaymentValidFrom", null },

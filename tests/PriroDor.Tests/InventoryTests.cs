@@ -36,9 +36,9 @@ namespace PriroDor.Tests
         /// Logs in and enters the location with the server's inventory store emptied (or seeded) and its phone payments
         /// not yet handed out; closes the phone-payment dialog that entering brings, and waits for the stall list.
         /// </summary>
-        static Device Enter(string seed = null, bool phonePayment = true, Action<string> editServerData = null)
+        static Device Enter(string seed = null, bool phonePayment = true, Action<string> editServerData = null, bool sameStorage = false)
         {
-            var device = DeviceFixture.StartApp(editServerData: data =>
+            var device = DeviceFixture.StartApp(sameStorage: sameStorage, editServerData: data =>
             {
                 if (phonePayment)
                 {
@@ -283,6 +283,25 @@ namespace PriroDor.Tests
                 device.Run("dialog Exit And Commit");
                 DeviceFixture.WaitFor(device, () => Uploads("inventory-summary") > summaries && Uploads("inventory-asof") > asOf);
                 Assert.Contains("[0] Select Location", device.Run("screen"));
+            }
+        }
+
+        [Fact]
+        public void AfterARestartWithUnsentPlatesTheInventoryOpensAndExitCommitsThem()
+        {
+            var device = _device = Enter();
+            OpenInventory(device);
+            RecordPlate(device, 0, "P1234");
+            // the app is left with the plate uncommitted, and starts again on the same storage
+            Dispose();
+            device = _device = Enter(phonePayment: false, sameStorage: true);
+            {
+                OpenInventory(device);
+                device.Run("back");
+                DeviceFixture.Switchboard(device, "Exit Location");
+                Assert.Contains("[Exit And Commit]", device.Run("screen"));
+                device.Run("dialog Exit And Commit");
+                DeviceFixture.WaitFor(device, () => File.Exists(ServerFile("inventory", LocationID + ".xml")) && File.ReadAllText(ServerFile("inventory", LocationID + ".xml")).Contains("<Plate>P1234</Plate>"));
             }
         }
 

@@ -178,6 +178,7 @@ namespace PriroDor.Tests
                 DeviceFixture.WaitFor(device, () => File.Exists(ServerNotice("520")));
                 Assert.Contains("Notice No: 520", File.ReadAllText(Directory.GetFiles(Path.Combine(Data, "PrintImgs"), "520.txt", SearchOption.AllDirectories).Single()));
                 Assert.Contains("Notice No: 520", File.ReadAllText(Path.Combine(DeviceFixture.DeviceData, "bluetooth", "Printer.bin")));
+                Assert.Matches(@"Date: [\d.]+ \d\d:\d\d", File.ReadAllText(PrinterOut));
                 Assert.Contains(">ABC123</Plate>", File.ReadAllText(ServerNotice("520")));
                 DeviceFixture.WaitFor(device, () => !File.Exists(Path.Combine(Data, "Xmls", "520.xml")));
                 Assert.Equal(521, NoticeNumberBook.Instance.NoticeNumber);

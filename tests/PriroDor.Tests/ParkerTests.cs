@@ -182,7 +182,7 @@ namespace PriroDor.Tests
                 SearchParker(device, "PAID001");
                 device.Run("dialog Cancel");
                 Send(device, "NoticeModule/Check_external_Payments", "PAID001");
-                Shows(device, "Plate 'PAID001' has a valid online payment at lot");
+                Shows(device, "Plate 'PAID001' has a valid online payment at lot 'Main Street Lot'. Continue anyway?");
                 Assert.Empty(Recorder.Notes);
                 device.Run("dialog Yes");
                 Assert.Equal(true, Seen(device, "NoticeModule/Add_Violation").Body);

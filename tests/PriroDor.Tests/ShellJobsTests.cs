@@ -58,6 +58,27 @@ namespace PriroDor.Tests
         }
 
         [Fact]
+        public void TheRouteListOffersTheUsersOwnRoutesInTheirSortOrder()
+        {
+            // Alice's Downtown moves after her Harbour; Bob Kerr has Harbour only.
+            using (var device = DeviceFixture.StartApp(editServerData: d => File.WriteAllText(Path.Combine(d, "Users.xml"),
+                File.ReadAllText(Path.Combine(d, "Users.xml")).Replace("Downtown\" SortOrder=\"1", "Downtown\" SortOrder=\"3"))))
+            {
+                DeviceFixture.Switchboard(device, "Log In");
+                device.Run("item GridSearchItems 0");
+                device.Run("text #0 1111");
+                device.Run("dialog Ok");
+                Assert.Matches(@"GridView\s+\[0\] Harbour\s+\[1\] Downtown\s*$", device.Run("screen"));
+                device.Run("back");
+                DeviceFixture.Switchboard(device, "Log In");
+                device.Run("item GridSearchItems 1");
+                device.Run("text #0 2222");
+                device.Run("dialog Ok");
+                Assert.Matches(@"GridView\s+\[0\] Harbour\s*$", device.Run("screen"));
+            }
+        }
+
+        [Fact]
         public void WrongPasswordKeepsUserLoggedOut()
         {
             using (var device = DeviceFixture.StartApp())

@@ -120,6 +120,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
             {
                 if (FileStore.InventoryFileHeader.InventoryOpenTime > DateTime.Now.AddHours(-24) && FileStore.InventoryFileHeader.RecordInfo.IsDirty())
                 {
+                    FileStore.InventoryFileHeader.InventoryState = oldInventoryState == (int)InventoryFileItemState.Dirty ? oldInventoryState : (int)InventoryFileItemState.Normal;
                     return;
                 }
             }

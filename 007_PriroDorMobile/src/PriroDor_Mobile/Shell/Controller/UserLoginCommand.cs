@@ -138,7 +138,9 @@ namespace Cybelor.PriroDor.Mobile.Shell.Controller
 
         private IList<Route> GetRoutes(User user)
         {
-            return Facade.RetrieveProxy<RouteProxy>().Routes ?? new List<Route>();
+            // The user's own routes (Users.xml), in their SortOrder.
+            var routes = Facade.RetrieveProxy<RouteProxy>().Routes ?? new List<Route>();
+            return user.RouteList.OrderBy(e => e.SortOrder).SelectMany(e => routes.Where(r => r.RouteID == e.RouteID)).ToList();
         }
 
         private void Login(User user, Route route)
