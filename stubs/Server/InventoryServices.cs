@@ -61,7 +61,8 @@ namespace PriroDorServer
         // ---- inventory ----
 
         /// <summary><c>locationID</c>, <c>lastCommit</c> → InventorySyncPackage: the location's synced records, with
-        /// HasData when they were synced after the client's last commit.</summary>
+        /// HasData when they hold a committed inventory (records carrying an InvSummaryID) synced after the client's
+        /// last commit; records only synced, with no InvSummaryID, are no new inventory.</summary>
         private void GetInventory(Exchange x)
         {
             var location = ParseGuid(x["locationID"]);
@@ -70,7 +71,7 @@ namespace PriroDorServer
                 var store = LoadInventory(location);
                 DateTime lastCommit = ParseDate(x["lastCommit"]) ?? DateTime.MinValue;
                 DateTime synced = ParseDate((string)store.Attribute("SyncedOn")) ?? DateTime.MinValue;
-                bool hasData = store.Elements("InventoryVO").Any() && synced > lastCommit;
+                bool hasData = store.Elements("InventoryVO").Any(e => ParseGuid((string)e.Element("InvSummaryID")) != Guid.Empty) && synced > lastCommit;
                 var package = new XElement("InventorySyncPackage",
                     new XElement("InventoryRecords", hasData ? store.Elements("InventoryVO") : Enumerable.Empty<XElement>()),
                     new XElement("HasData", hasData ? "true" : "false"));

@@ -105,7 +105,7 @@ namespace PriroDor.Tests
                 + "<InventoryID>aaaaaaaa-0000-0000-0000-000000000005</InventoryID><LocationID>" + LocationID + "</LocationID>"
                 + "<AreaID>44444444-0000-0000-0000-000000000001</AreaID><Stall>5</Stall><Plate>P5555</Plate><Cash>2</Cash>"
                 + "<PaymentTime>" + DateTime.UtcNow.ToString("o") + "</PaymentTime><ParkingExpiresOn>" + DateTime.UtcNow.AddHours(2).ToString("o") + "</ParkingExpiresOn>"
-                + "</InventoryVO></Inventory>";
+                + "<InvSummaryID>" + Guid.NewGuid() + "</InvSummaryID></InventoryVO></Inventory>";
             var device = _device = Enter(seed);
             {
                 Assert.True(File.Exists(Path.Combine(DeviceFixture.DeviceData, "sdcard/PriroDor/data/Inventory", LocationID + "(11).bin")));
@@ -292,16 +292,22 @@ namespace PriroDor.Tests
             var device = _device = Enter();
             OpenInventory(device);
             RecordPlate(device, 0, "P1234");
-            // the app is left with the plate uncommitted, and starts again on the same storage
+            // uploaded, not committed: background uploads are 30 s apart and entering took this turn, so Sync sends the plate
+            device.Run("back");
+            device.Run("item GridLayout " + System.Text.RegularExpressions.Regex.Match(device.Run("screen"), @"\[(\d+)\] Sync\n").Groups[1].Value);
+            var store = ServerFile("inventory", LocationID + ".xml");
+            DeviceFixture.WaitFor(device, () => File.Exists(store) && File.ReadAllText(store).Contains("<Plate>P1234</Plate>"));
+            // the app is left with the plate uncommitted, and starts again on the same storage, the server keeping its store
+            var synced = File.ReadAllText(store);
             Dispose();
-            device = _device = Enter(phonePayment: false, sameStorage: true);
+            device = _device = Enter(synced, phonePayment: false, sameStorage: true);
             {
                 OpenInventory(device);
                 device.Run("back");
                 DeviceFixture.Switchboard(device, "Exit Location");
                 Assert.Contains("[Exit And Commit]", device.Run("screen"));
                 device.Run("dialog Exit And Commit");
-                DeviceFixture.WaitFor(device, () => File.Exists(ServerFile("inventory", LocationID + ".xml")) && File.ReadAllText(ServerFile("inventory", LocationID + ".xml")).Contains("<Plate>P1234</Plate>"));
+                DeviceFixture.WaitFor(device, () => System.Text.RegularExpressions.Regex.IsMatch(File.ReadAllText(store), "<Plate>P1234</Plate>((?!</InventoryVO>).)*<InvSummaryID>(?!00000000-)", System.Text.RegularExpressions.RegexOptions.Singleline));
             }
         }
 
@@ -411,9 +417,10 @@ namespace PriroDor.Tests
             Assert.Null(stalls.GetZone(new ParkingLib.Stalls.StallNumber("21")));
         }
 
-        /// <summary>The server's store for the location: one record of the first area, synced just now (times as DateHelper writes them).</summary>
+        /// <summary>The server's store for the location: one record of the first area, committed and synced just now (times as DateHelper writes them).</summary>
         static string Seed(string fields) => "<Inventory SyncedOn=\"" + DateTime.UtcNow.AddMinutes(1).ToString("o") + "\"><InventoryVO><InventoryID>" + Guid.NewGuid()
-            + "</InventoryID><LocationID>" + LocationID + "</LocationID><AreaID>44444444-0000-0000-0000-000000000001</AreaID>" + fields + "</InventoryVO></Inventory>";
+            + "</InventoryID><LocationID>" + LocationID + "</LocationID><AreaID>44444444-0000-0000-0000-000000000001</AreaID>" + fields
+            + "<InvSummaryID>" + Guid.NewGuid() + "</InvSummaryID></InventoryVO></Inventory>";
 
         [Fact]
         public void SnowLotAddsAndChecksAPaidPlateWithoutAStall()
@@ -466,8 +473,7 @@ namespace PriroDor.Tests
         [Fact]
         public void ClearInvalidatesTheCommittedRecordsOnly()
         {
-            var seed = Seed("<Stall>5</Stall><Plate>P5555</Plate><VehicleFirstSeenOn>" + DateHelper.ToDateTimeOffsetString(DateTime.Now) + "</VehicleFirstSeenOn>"
-                + "<InvSummaryID>" + Guid.NewGuid() + "</InvSummaryID>");                // committed at an earlier exit
+            var seed = Seed("<Stall>5</Stall><Plate>P5555</Plate><VehicleFirstSeenOn>" + DateHelper.ToDateTimeOffsetString(DateTime.Now) + "</VehicleFirstSeenOn>");
             var device = _device = Enter(seed);
             {
                 OpenInventory(device);
