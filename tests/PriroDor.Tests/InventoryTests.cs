@@ -89,6 +89,12 @@ namespace PriroDor.Tests
             device.Run("back");
         }
 
+        /// <summary>The server's inventory store for the location ("" before anything is synced).</summary>
+        static string ServerInventory() => File.Exists(ServerFile("inventory", LocationID + ".xml")) ? File.ReadAllText(ServerFile("inventory", LocationID + ".xml")) : "";
+
+        /// <summary>Clicks the switchboard's Sync row: Sync runs in the background and opens no screen of its own, so nothing is waited for.</summary>
+        static void Sync(Device device) => device.Run("item GridLayout " + System.Text.RegularExpressions.Regex.Match(device.Run("screen"), @"\[(\d+)\] Sync\n").Groups[1].Value);
+
         static void Send(string name, object body = null) => Facade.Instance.SendNotification(new Notification(name, body));
 
         static string OpenInventory(Device device)
@@ -264,9 +270,8 @@ namespace PriroDor.Tests
                 RecordPlate(device, 0, "P1234");
                 var details = Uploads("inventory-details");
                 device.Run("back");
-                // Sync runs in the background and opens no screen of its own: its row is clicked without waiting
-                device.Run("item GridLayout " + System.Text.RegularExpressions.Regex.Match(device.Run("screen"), @"\[(\d+)\] Sync\n").Groups[1].Value);
-                DeviceFixture.WaitFor(device, () => File.Exists(ServerFile("inventory", LocationID + ".xml")) && File.ReadAllText(ServerFile("inventory", LocationID + ".xml")).Contains("<Plate>P1234</Plate>"));
+                Sync(device);
+                DeviceFixture.WaitFor(device, () => ServerInventory().Contains("<Plate>P1234</Plate>"));
                 DeviceFixture.WaitFor(device, () => Uploads("inventory-details") > details);
             }
         }
@@ -294,11 +299,10 @@ namespace PriroDor.Tests
             RecordPlate(device, 0, "P1234");
             // uploaded, not committed: background uploads are 30 s apart and entering took this turn, so Sync sends the plate
             device.Run("back");
-            device.Run("item GridLayout " + System.Text.RegularExpressions.Regex.Match(device.Run("screen"), @"\[(\d+)\] Sync\n").Groups[1].Value);
-            var store = ServerFile("inventory", LocationID + ".xml");
-            DeviceFixture.WaitFor(device, () => File.Exists(store) && File.ReadAllText(store).Contains("<Plate>P1234</Plate>"));
+            Sync(device);
+            DeviceFixture.WaitFor(device, () => ServerInventory().Contains("<Plate>P1234</Plate>"));
             // the app is left with the plate uncommitted, and starts again on the same storage, the server keeping its store
-            var synced = File.ReadAllText(store);
+            var synced = ServerInventory();
             Dispose();
             device = _device = Enter(synced, phonePayment: false, sameStorage: true);
             {
@@ -307,7 +311,7 @@ namespace PriroDor.Tests
                 DeviceFixture.Switchboard(device, "Exit Location");
                 Assert.Contains("[Exit And Commit]", device.Run("screen"));
                 device.Run("dialog Exit And Commit");
-                DeviceFixture.WaitFor(device, () => System.Text.RegularExpressions.Regex.IsMatch(File.ReadAllText(store), "<Plate>P1234</Plate>((?!</InventoryVO>).)*<InvSummaryID>(?!00000000-)", System.Text.RegularExpressions.RegexOptions.Singleline));
+                DeviceFixture.WaitFor(device, () => System.Text.RegularExpressions.Regex.IsMatch(ServerInventory(), "<Plate>P1234</Plate>((?!</InventoryVO>).)*<InvSummaryID>(?!00000000-)", System.Text.RegularExpressions.RegexOptions.Singleline));
             }
         }
 
@@ -465,8 +469,8 @@ namespace PriroDor.Tests
                 Assert.Equal(record.FirstSeen.AddDays(1), record.EndTime);              // permitGoodFor 1440
                 Assert.Contains("| P8888 | PRM42", device.Run("screen"));
                 device.Run("back");
-                device.Run("item GridLayout " + System.Text.RegularExpressions.Regex.Match(device.Run("screen"), @"\[(\d+)\] Sync\n").Groups[1].Value);
-                DeviceFixture.WaitFor(device, () => File.ReadAllText(ServerFile("inventory", LocationID + ".xml")).Contains("<SecondaryTag>PRM42</SecondaryTag>"));
+                Sync(device);
+                DeviceFixture.WaitFor(device, () => ServerInventory().Contains("<SecondaryTag>PRM42</SecondaryTag>"));
             }
         }
 
