@@ -49,7 +49,7 @@ namespace PriroDorServer
             _server.Route(inv + "SyncInventory", SyncInventory);
             _server.Route(inv + "SaveDetails", x => StoreXml(x, "uploads/inventory-details"));
             _server.Route(inv + "SaveAsOf", x => StoreXml(x, "uploads/inventory-asof"));
-            _server.Route(inv + "PutInvSummary", x => StoreXml(x, "uploads/inventory-summary"));
+            _server.Route(inv + "PutInvSummary", PutInvSummary);
             _server.Route(inv + "GetExternalPaymentUpdates", GetExternalPaymentUpdates);
             _server.Route(inv + "GetLeftPayments", GetLeftPayments);
             _server.Route(inv + "GetValidInventoryItemsForLocation", GetValidInventoryItemsForLocation);
@@ -61,8 +61,8 @@ namespace PriroDorServer
         // ---- inventory ----
 
         /// <summary><c>locationID</c>, <c>lastCommit</c> → InventorySyncPackage: the location's synced records, with
-        /// HasData when they hold a committed inventory (records carrying an InvSummaryID) synced after the client's
-        /// last commit; records only synced, with no InvSummaryID, are no new inventory.</summary>
+        /// HasData when the location's last commit (the store's CommittedOn, kept by PutInvSummary) is later than the
+        /// client's, both to the second; an equal one is the client's own, and records only synced are no new inventory.</summary>
         private void GetInventory(Exchange x)
         {
             var location = ParseGuid(x["locationID"]);
@@ -70,8 +70,8 @@ namespace PriroDorServer
             {
                 var store = LoadInventory(location);
                 DateTime lastCommit = ParseDate(x["lastCommit"]) ?? DateTime.MinValue;
-                DateTime synced = ParseDate((string)store.Attribute("SyncedOn")) ?? DateTime.MinValue;
-                bool hasData = store.Elements("InventoryVO").Any(e => ParseGuid((string)e.Element("InvSummaryID")) != Guid.Empty) && synced > lastCommit;
+                DateTime committed = ParseDate((string)store.Attribute("CommittedOn")) ?? DateTime.MinValue;
+                bool hasData = committed > lastCommit;
                 var package = new XElement("InventorySyncPackage",
                     new XElement("InventoryRecords", hasData ? store.Elements("InventoryVO") : Enumerable.Empty<XElement>()),
                     new XElement("HasData", hasData ? "true" : "false"));
@@ -99,7 +99,6 @@ namespace PriroDorServer
                                 store.Elements("InventoryVO").Where(e => (string)e.Element("InventoryID") == key).Remove();
                         store.Add(vo);
                     }
-                    store.SetAttributeValue("SyncedOn", XmlConvert.ToString(DateTime.UtcNow, XmlDateTimeSerializationMode.Utc));
                     SaveInventory(location, store);
                 }
                 var details = x.GetPart("details");
@@ -107,6 +106,21 @@ namespace PriroDorServer
                     _server.Store("uploads/inventory-details", location + "-" + _server.UploadName(".json"), details.Data);
                 x.Xml(ArrayOfInventoryVO(store.Elements("InventoryVO")));
             }
+        }
+
+        /// <summary>An InvSummaryVO (text/xml, gzip) is stored as sent, and its CommittedOn kept on its location's
+        /// inventory store.</summary>
+        private void PutInvSummary(Exchange x)
+        {
+            var summary = XElement.Load(new MemoryStream(x.Body));
+            var location = ParseGuid((string)summary.Element("LocationID"));
+            lock (_server.DataLock)
+            {
+                var store = LoadInventory(location);
+                store.SetAttributeValue("CommittedOn", (string)summary.Element("CommittedOn"));
+                SaveInventory(location, store);
+            }
+            StoreXml(x, "uploads/inventory-summary");
         }
 
         /// <summary>text/xml (gzip) bodies of SaveDetails, SaveAsOf and PutInvSummary are stored as sent.</summary>

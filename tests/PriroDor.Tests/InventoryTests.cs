@@ -107,7 +107,7 @@ namespace PriroDor.Tests
         [Fact]
         public void EnterLocationDownloadsTheInventoryIntoTheStallList()
         {
-            var seed = "<Inventory SyncedOn=\"" + DateTime.UtcNow.AddMinutes(1).ToString("o") + "\"><InventoryVO>"
+            var seed = "<Inventory CommittedOn=\"" + DateTime.UtcNow.AddMinutes(1).ToString("o") + "\"><InventoryVO>"
                 + "<InventoryID>aaaaaaaa-0000-0000-0000-000000000005</InventoryID><LocationID>" + LocationID + "</LocationID>"
                 + "<AreaID>44444444-0000-0000-0000-000000000001</AreaID><Stall>5</Stall><Plate>P5555</Plate><Cash>2</Cash>"
                 + "<PaymentTime>" + DateTime.UtcNow.ToString("o") + "</PaymentTime><ParkingExpiresOn>" + DateTime.UtcNow.AddHours(2).ToString("o") + "</ParkingExpiresOn>"
@@ -295,23 +295,31 @@ namespace PriroDor.Tests
         public void AfterARestartWithUnsentPlatesTheInventoryOpensAndExitCommitsThem()
         {
             var device = _device = Enter();
-            OpenInventory(device);
-            RecordPlate(device, 0, "P1234");
-            // uploaded, not committed: background uploads are 30 s apart and entering took this turn, so Sync sends the plate
-            device.Run("back");
-            Sync(device);
-            DeviceFixture.WaitFor(device, () => ServerInventory().Contains("<Plate>P1234</Plate>"));
-            // the app is left with the plate uncommitted, and starts again on the same storage, the server keeping its store
-            var synced = ServerInventory();
-            Dispose();
-            device = _device = Enter(synced, phonePayment: false, sameStorage: true);
+            var plates = new[] { "P1234", "P8800" };   // the location's first inventory, then its second
+            for (int i = 0; i < plates.Length; i++)
             {
+                var plate = plates[i];
+                if (i > 0)
+                {
+                    DeviceFixture.EnterLocation(device);
+                }
+
+                OpenInventory(device);
+                RecordPlate(device, i, plate);
+                // uploaded, not committed: background uploads are 30 s apart and entering took this turn, so Sync sends the plate
+                device.Run("back");
+                Sync(device);
+                DeviceFixture.WaitFor(device, () => ServerInventory().Contains("<Plate>" + plate + "</Plate>"));
+                // the app is left with the plate uncommitted, and starts again on the same storage, the server keeping its store
+                var synced = ServerInventory();
+                Dispose();
+                device = _device = Enter(synced, phonePayment: false, sameStorage: true);
                 OpenInventory(device);
                 device.Run("back");
                 DeviceFixture.Switchboard(device, "Exit Location");
                 Assert.Contains("[Exit And Commit]", device.Run("screen"));
                 device.Run("dialog Exit And Commit");
-                DeviceFixture.WaitFor(device, () => System.Text.RegularExpressions.Regex.IsMatch(ServerInventory(), "<Plate>P1234</Plate>((?!</InventoryVO>).)*<InvSummaryID>(?!00000000-)", System.Text.RegularExpressions.RegexOptions.Singleline));
+                DeviceFixture.WaitFor(device, () => System.Text.RegularExpressions.Regex.IsMatch(ServerInventory(), "<Plate>" + plate + "</Plate>((?!</InventoryVO>).)*<InvSummaryID>(?!00000000-)", System.Text.RegularExpressions.RegexOptions.Singleline));
             }
         }
 
@@ -422,7 +430,7 @@ namespace PriroDor.Tests
         }
 
         /// <summary>The server's store for the location: one record of the first area, committed and synced just now (times as DateHelper writes them).</summary>
-        static string Seed(string fields) => "<Inventory SyncedOn=\"" + DateTime.UtcNow.AddMinutes(1).ToString("o") + "\"><InventoryVO><InventoryID>" + Guid.NewGuid()
+        static string Seed(string fields) => "<Inventory CommittedOn=\"" + DateTime.UtcNow.AddMinutes(1).ToString("o") + "\"><InventoryVO><InventoryID>" + Guid.NewGuid()
             + "</InventoryID><LocationID>" + LocationID + "</LocationID><AreaID>44444444-0000-0000-0000-000000000001</AreaID>" + fields
             + "<InvSummaryID>" + Guid.NewGuid() + "</InvSummaryID></InventoryVO></Inventory>";
 
