@@ -383,6 +383,7 @@ namespace Cybelor.EvraRen.BinaryFile
                 EnsureOpen();
                 while (_txOwner != null && _txOwner != Thread.CurrentThread)
                     Monitor.Wait(this);
+                EnsureOpen();
 
                 if (_txOwner != null)
                     return;
