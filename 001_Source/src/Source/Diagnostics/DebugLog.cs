@@ -54,7 +54,11 @@ namespace Cybelor.EvraRen.Diagnostics
 
         try
         {
-          Directory.CreateDirectory(Path.GetDirectoryName(DebugFile));
+          var dir = Path.GetDirectoryName(DebugFile);
+          if (!string.IsNullOrEmpty(dir))
+          {
+            Directory.CreateDirectory(dir);
+          }
           File.AppendAllText(DebugFile, line + Environment.NewLine);
         }
         catch (IOException)
