@@ -37,7 +37,7 @@ namespace Cybelor.EvraRen.Utility
 							//we have hit the repeat counter limit, write it out
 							if (count == 128)
 							{
-								Write(writer, count, currentValue);
+								Write(writer, (byte)(count + 1), currentValue);
 								count = 255;
 								repeating = false;
 								output.Clear();
