@@ -34,6 +34,12 @@ namespace Cybelor.EvraRen.Utility
 					if (repeats.Length == 1 && repeats[0].Chr == 0)
 					{
 						zerosCounter++;
+						if (zerosCounter == byte.MaxValue)
+						{
+							writer.Write((byte)'A');
+							writer.Write(zerosCounter);
+							zerosCounter = 0;
+						}
 						continue;
 					}
 					if (zerosCounter > 0)
@@ -92,6 +98,12 @@ namespace Cybelor.EvraRen.Utility
 					if (repeats.Length == 1 && repeats[0].Chr == 0)
 					{
 						zerosCounter++;
+						if (zerosCounter == byte.MaxValue)
+						{
+							writer.Write((byte)'A');
+							writer.Write(zerosCounter);
+							zerosCounter = 0;
+						}
 						continue;
 					}
 					if (zerosCounter > 0)
