@@ -12,7 +12,7 @@ namespace Cybelor.EvraRen.Utility
 			_values = new Dictionary<string, string>(xEl.ChildNodes.Count);
       foreach (XmlNode kid in xEl.ChildNodes)
       {
-        _values.Add(kid["Name"].InnerText.ToLower(), kid["Value"].InnerText.ToLower());
+        _values.Add(kid["Name"].InnerText.ToLower(), kid["Value"].InnerText);
       }
     }
 
@@ -21,7 +21,7 @@ namespace Cybelor.EvraRen.Utility
       string output;
       if (_values.TryGetValue(name.ToLower(), out output))
       {
-				return Parse.IfPossible(output, valueIfNot);
+				return Parse.IfPossible(output.ToLower(), valueIfNot);
       }
       return valueIfNot;
     }
