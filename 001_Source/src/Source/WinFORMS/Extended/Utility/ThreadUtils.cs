@@ -22,7 +22,7 @@ namespace Cybelor.EvraRen.Utility
           {
             return false;
           }
-          if (!wt.WaitOne(msTimeout + 1, false))
+          if (!wt.WaitOne(msTimeout == Timeout.Infinite ? Timeout.Infinite : msTimeout + 1, false))
           {
             success = false;
           }
