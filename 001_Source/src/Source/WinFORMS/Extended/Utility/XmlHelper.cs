@@ -43,7 +43,7 @@ namespace Cybelor.EvraRen.Utility
     public static XmlElement CreateSimpleElement(XmlDocument xDoc, string name, string value)
     {
       XmlElement newNode = xDoc.CreateElement(name);
-      newNode.InnerXml = value;
+      newNode.InnerText = value;
       return newNode;
     }
 
@@ -138,13 +138,40 @@ namespace Cybelor.EvraRen.Utility
     {
       Tuple<System.Type, System.Type[]> composed = new Tuple<System.Type, System.Type[]>(type, extraTypes);
 
-			if (!SerializersComposed.ContainsKey(new Tuple<System.Type, System.Type[]>(type, extraTypes)))
+			XmlSerializer cachedSerializer = FindComposed(type, extraTypes);
+			if (cachedSerializer == null)
 			{
 				XmlSerializer serializer = new XmlSerializer(type, extraTypes);
 				SerializersComposed.Add(composed, serializer);
 				return serializer;
 			}
-			return SerializersComposed[composed];
+			return cachedSerializer;
+		}
+
+		private static XmlSerializer FindComposed(System.Type type, System.Type[] extraTypes)
+		{
+			foreach (KeyValuePair<Tuple<System.Type, System.Type[]>, XmlSerializer> entry in SerializersComposed)
+			{
+				System.Type[] cached = entry.Key.Item2;
+				if (entry.Key.Item1 != type)
+					continue;
+				if (cached == extraTypes)
+					return entry.Value;
+				if (cached == null || extraTypes == null || cached.Length != extraTypes.Length)
+					continue;
+				bool same = true;
+				for (int i = 0; i < cached.Length; i++)
+				{
+					if (cached[i] != extraTypes[i])
+					{
+						same = false;
+						break;
+					}
+				}
+				if (same)
+					return entry.Value;
+			}
+			return null;
 		}
 	}
 }
