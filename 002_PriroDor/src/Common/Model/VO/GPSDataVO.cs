@@ -5,6 +5,9 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.VO
 {
 	public class GPSDataVO
 	{
+		public GPSDataVO()
+		{
+		}
 		public GPSDataVO(GPSDataDC dc)
 		{
 			DateRecorded = dc.DateRecorded;
