@@ -245,6 +245,8 @@ namespace Cybelor.PriroDor.Mobile.Common.View.Printing
 					}
 					catch (Exception)
 					{
+						try { _socket.Close(); } catch (Exception) { }
+						_socket = null;
 						BluetoothAdapter.DefaultAdapter.StartDiscovery();
 						CreateSocket();
 						Thread.Sleep(1000);
@@ -463,7 +465,7 @@ namespace Cybelor.PriroDor.Mobile.Common.View.Printing
 
 		protected void SetPixel(byte[] data, int stride, int x, int y)
 		{
-			int rowOffset = (y / 8) * stride;
+			int rowOffset = y * stride;
 			int bytePos = x / 8;
 			int bitPos = x % 8;
 			data[rowOffset + bytePos] |= (byte)(1 << (7 - bitPos));
