@@ -111,6 +111,7 @@ namespace PriroDor.Common.Model
         {
             _open = true;
             _locationProvider = provider;
+            CreateGpsEventThread();
         }
         public void OnStatusChanged(string provider, Availability status, Bundle extras)
         {
