@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Globalization;
 using System.Net;
 using System.Text;
 using System.Xml;
@@ -164,7 +165,15 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Rpc
                {
                     throw new WebException("Internally generated because context is null.");
                }
-               context.WaitHandle.WaitOne();
+               if (!context.WaitHandle.WaitOne(Timeout, false))
+               {
+                    var http = _http;
+                    if (http != null)
+                    {
+                         http.Abort();
+                    }
+                    context.WaitHandle.WaitOne();
+               }
                return CompleteAsync();
           }
 
@@ -221,13 +230,24 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Rpc
                     }
                     if (XServiceVersion > 0)
                     {
-                         _http.Headers.Add("X-Service-Version", XServiceVersion.ToString());
+                         _http.Headers.Add("X-Service-Version", XServiceVersion.ToString(CultureInfo.InvariantCulture));
+                    }
+                    if (CompressPostedData && body != null)
+                    {
+                         _http.Headers.Add("Content-Encoding", "gzip");
                     }
 
                     var context = _context = new AsyncRpcContext();
                     lock (context)
                     {
-                         context.InnerAsyncResult = _http.BeginGetRequestStream(OnBeginSend, body);
+                         if (body == null && (Method.ToUpper() == "GET" || Method.ToUpper() == "HEAD" || Method.ToUpper() == "DELETE"))
+                         {
+                              context.InnerAsyncResult = _http.BeginGetResponse(OnResponse, null);
+                         }
+                         else
+                         {
+                              context.InnerAsyncResult = _http.BeginGetRequestStream(OnBeginSend, body);
+                         }
                          return context;
                     }
                }
@@ -286,7 +306,6 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Rpc
                               Stream requestStream;
                               if (CompressPostedData)
                               {
-                                   _http.Headers.Add("Content-Encoding", "gzip");
                                    requestStream = new GZipStream(userStream, CompressionMode.Compress);
                               }
                               else
@@ -304,14 +323,14 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Rpc
                                    }
                                    else if (body is String || body is StringBuilder)
                                    {
-                                        using (var writer = new StreamWriter(requestStream, Encoding.ASCII))
+                                        using (var writer = new StreamWriter(requestStream, new UTF8Encoding(false)))
                                         {
                                              writer.Write(body.ToString());
                                         }
                                    }
                                    else if (body is XmlNode)
                                    {
-                                        using (var writer = new StreamWriter(requestStream, Encoding.ASCII))
+                                        using (var writer = new StreamWriter(requestStream, new UTF8Encoding(false)))
                                         {
                                              writer.Write(((XmlNode)body).OuterXml);
                                         }
@@ -427,12 +446,14 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Rpc
                          if (firstException != null)
                          {
                               LastError = firstException;
+                              response.Close();
                               return;
                          }
                          LastError = new WebException(
                               String.Format("Unexpected HttpStatus Received: {0} '{1}'", (int)_statusCode, _statusCode),
                               null, WebExceptionStatus.ProtocolError, response
                               );
+                         response.Close();
                          return;
                     }
                }
@@ -619,7 +640,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Rpc
                          return output;
                     }
                }
-               else if (ResponseType.Contains(ZestClient.ContentType_Json))
+               else if (ResponseType.Contains("/json"))
                {
                     // [NOTE] Do not use DataContractJsonSerializer on CF!
                     TResult output = LitJson.JsonMapper.ToObject<TResult>(ResponseText);
