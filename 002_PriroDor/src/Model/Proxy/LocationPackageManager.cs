@@ -35,7 +35,10 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
         {
             if (_currentRoute == route)
                 return;
+            StopLoading();
             _currentRoute = route;
+            _allLoaded = false;
+            _locationsLoadedNotifier.Reset();
 
             ThreadPool.QueueUserWorkItem(param => LoadPackages());
         }
@@ -90,10 +93,13 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
             do
             {
                 notLoaded = false;
+                var priorityFound = false;
                 foreach (var entry in _currentRoute.LocationList)
                 {
                     if (_stopLoading)
                         break;
+                    if (entry.LocationID == _priorityLocation)
+                        priorityFound = true;
                     if (entry.IsLoaded)
                     {
                         if (entry.LocationID == _priorityLocation)
@@ -116,11 +122,15 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
                             entry.IsLoaded = true;
                     }
                 }
+                if (!priorityFound)
+                    _priorityLocation = Guid.Empty;
             }
             while (!_stopLoading && notLoaded);
+            var stopped = _stopLoading;
+            _stopLoading = false;
             _allLoaded = true;
             _locationsLoadedNotifier.Set();
-            if (_stopLoading)
+            if (stopped)
                 return;
             _parent.SendNotification(LocationProxy.LOCATION_PACKAGES_LOADED, true);
         }
