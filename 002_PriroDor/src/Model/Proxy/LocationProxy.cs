@@ -73,7 +73,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
 
             public Location CurrentLocation
             {
-                get { return (Location)Body; }
+                get { return Location.Current; }
             }
 
             public bool SaveAdiacentData { get; set; }
