@@ -99,15 +99,18 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
 
         private void AddIDToQueue(Guid id)
         {
-            foreach (Guid guid in _imagesQueue)
+            lock (_imagesQueue)
             {
-                if (guid == id)
+                foreach (Guid guid in _imagesQueue)
                 {
-                    return;
+                    if (guid == id)
+                    {
+                        return;
+                    }
                 }
-            }
 
-            _imagesQueue.Enqueue(id);
+                _imagesQueue.Enqueue(id);
+            }
             _imagesPending.Set();
         }
 
@@ -199,7 +202,11 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
             {
                 if (_imagesQueue.Count > 0 && NetworkProxy.GetNetworkStatus())
                 {
-                    Guid id = _imagesQueue.Dequeue();
+                    Guid id;
+                    lock (_imagesQueue)
+                    {
+                        id = _imagesQueue.Dequeue();
+                    }
                     GetBlob(id);
                 }
                 else
