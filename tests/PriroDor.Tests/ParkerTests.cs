@@ -67,6 +67,8 @@ namespace PriroDor.Tests
             Assert.Equal("ABC123", parker.VehicleTag);
             Assert.Equal("Carol Diaz", parker.DisplayName);
             Assert.Equal(PlateCheckStatuses.NotFound, PlateCheckData.VerifyOnlinePaymentsStatus(out _));
+            PlateCheckData.SetPlateCheckData(new[] { new PlateCheckResponse { PlateCheckProvider = 4, PlateCheckStatus = (PlateCheckStatuses)0, Plate = "ABC", PaymentValidUntil = "2020-01-01T10:00:00+00:00" } });
+            Assert.Equal(PlateCheckStatuses.NotFound, PlateCheckData.VerifyOnlinePaymentsStatus(out _));   // an expired payment is none
 
             PlateCheckData.SetPlateCheckData(new[] { new PlateCheckResponse { PlateCheckProvider = 1, PlateCheckStatus = (PlateCheckStatuses)1 } });
             Assert.Empty(ParkerProxy.GetParkers());

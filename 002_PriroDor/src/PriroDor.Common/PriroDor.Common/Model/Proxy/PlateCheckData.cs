@@ -92,7 +92,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
                     }
                 }
 
-                if (plate.PlateCheckStatus != PlateCheckStatuses.PlateNotFound)
+                else if (plate.PlateCheckStatus != PlateCheckStatuses.PlateNotFound)
                     status = plate.PlateCheckStatus;
             }
 
