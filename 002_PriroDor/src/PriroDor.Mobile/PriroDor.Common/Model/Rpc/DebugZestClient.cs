@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using System.IO.Compression;
 using System.Net;
 using System.Reflection;
@@ -150,7 +151,15 @@ namespace PriroDor.Common.Model.Rpc
       {
         throw new WebException( "Internally generated because context is null." );
       }
-      context.WaitHandle.WaitOne();
+      if (!context.WaitHandle.WaitOne(Timeout, false))
+      {
+        var http = _http;
+        if (http != null)
+        {
+          http.Abort();
+        }
+        context.WaitHandle.WaitOne();
+      }
       return CompleteAsync();
     }
 
@@ -216,14 +225,20 @@ namespace PriroDor.Common.Model.Rpc
         }
         if(XServiceVersion > 0)
         {
-          _http.Headers.Add("X-Service-Version", XServiceVersion.ToString());
+          _http.Headers.Add("X-Service-Version", XServiceVersion.ToString(CultureInfo.InvariantCulture));
+        }
+        if (CompressPostedData && body != null)
+        {
+          _http.Headers.Add("Content-Encoding", "gzip");
         }
 
         var context = _context = new AsyncRpcContext();
 
         lock (context)
         {
-          context.InnerAsyncResult = _http.BeginGetRequestStream(OnBeginSend, body);
+          context.InnerAsyncResult = body != null
+            ? _http.BeginGetRequestStream(OnBeginSend, body)
+            : _http.BeginGetResponse(OnResponse, null);
         }
 
         return context;
@@ -278,7 +293,6 @@ namespace PriroDor.Common.Model.Rpc
             Stream postStream;
             if (CompressPostedData)
             {
-              _http.Headers.Add("Content-Encoding", "gzip");
               postStream = new GZipStream(requestStream, CompressionMode.Compress);
             }
             else
@@ -295,14 +309,14 @@ namespace PriroDor.Common.Model.Rpc
               }
               else if (body is string || body is StringBuilder)
               {
-                using (var writer = new StreamWriter(postStream, Encoding.ASCII))
+                using (var writer = new StreamWriter(postStream, new UTF8Encoding(false)))
                 {
                   writer.Write(body.ToString());
                 }
               }
               else if (body is XmlNode)
               {
-                using (var writer = new StreamWriter(postStream, Encoding.ASCII))
+                using (var writer = new StreamWriter(postStream, new UTF8Encoding(false)))
                 {
                   writer.Write(((XmlNode)body).OuterXml);
                 }
@@ -413,6 +427,7 @@ namespace PriroDor.Common.Model.Rpc
 
         if (!found)
         {
+          response.Close();
           if (firstException != null)
           {
             LastError = firstException;
@@ -561,7 +576,7 @@ namespace PriroDor.Common.Model.Rpc
           return result;
         }
       }
-      if (ResponseType.Contains(ContentType_Json))
+      if (ResponseType.Contains("/json"))
       {
         var result = JsonMapper.ToObject<TResult>(ResponseText);
         return result;
