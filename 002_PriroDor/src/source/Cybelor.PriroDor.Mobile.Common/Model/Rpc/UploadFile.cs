@@ -129,7 +129,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Rpc
                     var serializer = XmlSerializerHelper.GetSerializer(obj.GetType());
                     serializer.Serialize(writeTo, obj);
                }
-               else if (ContentType.Contains("text/json"))
+               else
                {
                     // [NOTE] Do not use DataContractJsonSerializer on CF!
                     var json = LitJson.JsonMapper.ToJson(obj);
@@ -202,8 +202,15 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Rpc
           /// <param name="fieldName">Form field name.</param>
           /// <param name="contentType">Form field content-type.</param>
           public GZipUploadFile(string sourceFile, string destFileName, string fieldName, string contentType)
-               : this(File.OpenRead(sourceFile), destFileName, fieldName, contentType)
+               : this(File.OpenRead(sourceFile), destFileName, fieldName, contentType, true)
           { }
+
+          private GZipUploadFile(Stream sourceData, string destFileName, string fieldName, string contentType, bool disposeSource)
+               : this(sourceData, destFileName, fieldName, contentType)
+          {
+               if (disposeSource)
+                    sourceData.Dispose();
+          }
 
           /// <summary>
           /// Initializes a new instance of <see cref="GZipUploadFile" />.
@@ -211,7 +218,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Rpc
           /// <param name="sourceFile">Source file path to be uploaded</param>          /// <param name="fieldName">Form field name.</param>
           /// <param name="contentType">Form field content-type.</param>
           public GZipUploadFile(string sourceFile, string fieldName, string contentType)
-               : this(File.OpenRead(sourceFile), Path.GetFileName(sourceFile), fieldName, contentType)
+               : this(File.OpenRead(sourceFile), Path.GetFileName(sourceFile), fieldName, contentType, true)
           { }
 
           /// <summary>
@@ -219,7 +226,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Rpc
           /// </summary>
           /// <param name="sourceFile">Source file path to be uploaded</param>
           public GZipUploadFile(string sourceFile)
-               : this(File.OpenRead(sourceFile), Path.GetFileName(sourceFile), Path.GetFileNameWithoutExtension(sourceFile), "application/octet-stream")
+               : this(File.OpenRead(sourceFile), Path.GetFileName(sourceFile), Path.GetFileNameWithoutExtension(sourceFile), "application/octet-stream", true)
           { }
 
           /// <summary>
