@@ -82,11 +82,11 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Lpr
 		void OnResolutionToggleChanged(bool highRes)
 		{
 			if (highRes) {
-				_lprHeight = 640;
-				_lprWidth = 480;
+				_lprHeight = 480;
+				_lprWidth = 640;
 			} else {
-				_lprHeight = 320;
-				_lprWidth = 240;
+				_lprHeight = 240;
+				_lprWidth = 320;
 			}
 			_highRes = highRes;
 		}
@@ -208,7 +208,9 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Lpr
                     {
                         var mtx = new Matrix();
                         mtx.PostRotate(90);
-                        bitmap = Bitmap.CreateBitmap(bitmap, 0, 0, bitmap.Width, bitmap.Height, mtx, true);
+                        var rotated = Bitmap.CreateBitmap(bitmap, 0, 0, bitmap.Width, bitmap.Height, mtx, true);
+                        if (rotated != bitmap) bitmap.Dispose();
+                        bitmap = rotated;
                     }
                     var stream = new MemoryStream();
 
