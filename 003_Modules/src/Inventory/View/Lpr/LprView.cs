@@ -272,7 +272,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Lpr
 
         private void PauseCamera()
         {
-            if (_inPreview)
+            if (_camera != null)
             {
 				_btnTorch.SetImageResource(Resource.Drawable.flash_off);
             	_flashMode = "off";
