@@ -83,7 +83,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Payment
 						InventoryProxy.CalculateEndTime(iRec);
 					}
 
-					if (!string.IsNullOrEmpty(iRec.Inventory.SecondaryTag) && Permit != iRec.Inventory.SecondaryTag)
+					if ((!string.IsNullOrEmpty(iRec.Inventory.SecondaryTag) || !string.IsNullOrEmpty(Permit)) && Permit != iRec.Inventory.SecondaryTag)
 					{
 						iRec.Inventory.SecondaryTag = Permit;
 						InventoryProxy.CalculateEndTime(iRec);
