@@ -283,7 +283,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
 
             _currentRoute = route;
 
-            OpenRoute(false);
+            OpenRoute(downloadAll);
         }//end SetRoute
 
         #region Transactions
@@ -296,7 +296,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
         {
             IInventoryFileItem file = Find(locationID);
 
-            _filePriorityActions.Enqueue(new Actions(file, InventoryFileActions.Load));
+            QueueAction(new Actions(file, InventoryFileActions.Load), true);
         }
 
         /// <summary>
