@@ -95,7 +95,11 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory
                 {
                     try
                     {
-                        if (item.Inventory.TotalAmount == 0 &&
+                        if (item.Inventory == null)
+                        {
+                            ForeColor = Color.Empty;
+                        }
+                        else if (item.Inventory.TotalAmount == 0 &&
                        string.IsNullOrEmpty(item.Inventory.PrimaryTag) &&
                        string.IsNullOrEmpty(item.Inventory.SecondaryTag))
                         {
