@@ -81,7 +81,7 @@ namespace Android.Widget
         {
         }
 
-        public void SetSelection(int start, int stop)
+        public void SetSelection(int index)
         {
         }
     }

@@ -37,7 +37,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Vehicle
                 if (_textPlate.Text != value)
                 {
                     _textPlate.Text = value;
-                    _textPlate.SetSelection(value != null ? value.Length : 0, 0);
+                    _textPlate.SetSelection(value != null ? value.Length : 0);
                 }
             }
         }
