@@ -232,7 +232,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
 
             foreach (var item in items)
             {
-                if (_lastCheckDateTime < item.RowModified)
+                if (_lastCheckDateTime == null || _lastCheckDateTime < item.RowModified)
                 {
                     _lastCheckDateTime = item.RowModified;
                 }
