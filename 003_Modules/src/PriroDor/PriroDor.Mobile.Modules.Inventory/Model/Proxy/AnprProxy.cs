@@ -70,6 +70,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
 				httpReq.ContentType = "image/jpeg";
 				httpReq.ContentLength = imageBytes.Length;
 				httpReq.Timeout = _timeout;
+				Timer abortTimer = new Timer(state => ((HttpWebRequest)state).Abort(), httpReq, _timeout, Timeout.Infinite);
 				httpReq.BeginGetRequestStream(ar =>
 				{
 					try
@@ -79,7 +80,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
 							reqStream.Write(imageBytes, 0, imageBytes.Length);
 						}
 						// start the asynchronous operation to get the response
-						httpReq.BeginGetResponse(OnGotResponse, httpReq);
+						httpReq.BeginGetResponse(r => { abortTimer.Dispose(); OnGotResponse(r); }, httpReq);
 					}
 					catch (Exception err)
 					{
@@ -125,7 +126,9 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
 					DebugLog.WriteException(exception);
 				}
 				
-				if (ProxyServiceHelper.Unauthorized( exception))
+				bool unauthorized = ProxyServiceHelper.Unauthorized( exception);
+				if (exception.Response != null) exception.Response.Close();
+				if (unauthorized)
 				{
 					SendNotification(new ShellInvalidLicenseNotification());
 					return;
