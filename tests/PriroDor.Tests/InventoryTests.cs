@@ -457,6 +457,7 @@ namespace PriroDor.Tests
                 device.Run("item InvListView " + row);
                 device.Run("tap InvDlgBtn4");                                           // Check: the sighting is recorded
                 Assert.Equal(2, record.Inventory.DetailRecordCount);
+                Assert.Equal(2, ((InventoryFileItem)Inventory.FileStore).DetailFileStore.RecordCount);  // each stored once
             }
         }
 

@@ -500,8 +500,14 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
                     }
                 }
 				DebugLog.WriteInfo("found again {0} stalls", _stalls);
-                SetFirstStallAsCurrent();
-                Monitor.Exit(_displayListLock);
+                try
+                {
+                    SetFirstStallAsCurrent();
+                }
+                finally
+                {
+                    Monitor.Exit(_displayListLock);
+                }
                 if (_skip)
 	                return;
                 DisplayListLoaded = true;
@@ -697,7 +703,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
                 InventoryPackage ir = _inventoryData[i] as InventoryPackage;
                 if (ir != null && ir.StallDetail.ToString().Equals(s.ToString()))
                 {
-                    _currentInventoryLocation = i;
+                    _currentInventoryLocation = i - _payByPhoneItems.Count;
                     return GetCurrentRecord();
                 }
             }
@@ -712,7 +718,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
 
         public bool HasStalls(Guid areaID)
         {
-            return _location.AStalls.ContainsKey(areaID);
+            return _location.AStalls != null && _location.AStalls.ContainsKey(areaID);
         }
 
         public KioskCore.RateCollection GetRules(ParkingLib.Stalls.StallNumber stallDetail)
@@ -1022,7 +1028,8 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
                     {
                         foreach (InventoryDetailDC detail in record.Details)
                         {
-                            _fileStore.DetailFileStore.AppendRecord(detail);
+                            if (detail.RecordNumber < 0)
+                                detail.RecordNumber = _fileStore.DetailFileStore.AppendRecord(detail);
                         }
                     }
                 }
@@ -1033,7 +1040,8 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
                     {
                         foreach (InventoryDetailDC detail in record.Details)
                         {
-                            _fileStore.DetailFileStore.AppendRecord(detail);
+                            if (detail.RecordNumber < 0)
+                                detail.RecordNumber = _fileStore.DetailFileStore.AppendRecord(detail);
                         }
                     }
                 }
