@@ -172,6 +172,8 @@ namespace PriroDor.Tests
                     device.Run("item NoticeListView " + row);
                     device.Run("item GridSearchItems 0");
                 }
+                device.Run("item NoticeListView 8");                       // Comment: the server's text is kept as text
+                device.Run("item GridSearchItems 0");
                 device.Run("menu ActionBarNext");                          // Print
                 device.Run("item GridSearchItems 0");                      // the bonded printer
                 device.Run("dialog Ok");
@@ -180,6 +182,7 @@ namespace PriroDor.Tests
                 Assert.Contains("Notice No: 520", File.ReadAllText(Path.Combine(DeviceFixture.DeviceData, "bluetooth", "Printer.bin")));
                 Assert.Matches(@"Date: [\d.]+ \d\d:\d\d", File.ReadAllText(PrinterOut));
                 Assert.Contains(">ABC123</Plate>", File.ReadAllText(ServerNotice("520")));
+                Assert.Contains(">Meter showed expired &amp; no permit &lt;displayed&gt;</Comment>", File.ReadAllText(ServerNotice("520")));
                 DeviceFixture.WaitFor(device, () => !File.Exists(Path.Combine(Data, "Xmls", "520.xml")));
                 Assert.Equal(521, NoticeNumberBook.Instance.NoticeNumber);
             }

@@ -62,6 +62,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Controller
                 };
 
                 dlg.Result += (sender, args) => this.SendNotification(new ShellNavigateBackNotification());
+                this.SendNotification(new ShellLoadingNotification(false));
                 this.SendNotification(new ShellModalDialogNotification(dlg));
 
                 return;
@@ -503,7 +504,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Controller
                                 }
                             }
 
-                            element.InnerXml = item.Value.ToString();
+                            element.InnerText = item.Value.ToString();
                         }
 
                         if (vio != null)
