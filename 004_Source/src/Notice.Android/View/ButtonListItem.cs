@@ -7,7 +7,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.View
 {
     public class ButtonListItem : Button, IDynamicListItem
     {
-        public View GetView(Context context)
+        public global::Android.Views.View GetView(Context context)
         {
             return this;
         }
