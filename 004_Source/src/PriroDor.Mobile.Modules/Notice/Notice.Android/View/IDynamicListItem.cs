@@ -5,6 +5,6 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.View
 {
     public interface IDynamicListItem
     {
-        View GetView(Context context);
+        global::Android.Views.View GetView(Context context);
     }
 }
