@@ -274,6 +274,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Model.Proxy
 
         public AsyncRpcContext PutNotice(XmlDocument xmlDoc, byte[] printImage, string noticeNumber, List<string> imagePaths, bool async, bool checkPending)
         {
+            AsyncRpcContext context;
             lock (noticeLock)
             {
                 //It could be because new request was added while previous one failed 
@@ -290,6 +291,12 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Model.Proxy
                     }
 
                     rpcContext_PutNotice = putNoticeClient.SendAsync(body);
+                    context = rpcContext_PutNotice;
+                    context.StateItems.Add("NoticeNumber", noticeNumber);
+                    context.StateItems.Add("IsAsync", async);
+                    context.StateItems.Add("checkPending", checkPending);
+                    if (imagePaths != null)
+                        context.StateItems.Add("NoticeImagePaths", imagePaths);
                 }
                 else
                 {
@@ -297,18 +304,12 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Model.Proxy
                 }
             }
 
-            rpcContext_PutNotice.StateItems.Add("NoticeNumber", noticeNumber);
-            rpcContext_PutNotice.StateItems.Add("IsAsync", async);
-            rpcContext_PutNotice.StateItems.Add("checkPending", checkPending);
-            if (imagePaths != null)
-                rpcContext_PutNotice.StateItems.Add("NoticeImagePaths", imagePaths);
-
             if (!async)
             {
-                rpcContext_PutNotice.WaitHandle.WaitOne();
+                context.WaitHandle.WaitOne();
             }
 
-            return rpcContext_PutNotice;
+            return context;
         }
 
         public void ResetAvailableComments()
@@ -318,7 +319,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Model.Proxy
 
         public IList<PredefinedComment> GetAvailableComments(Guid violationScheme)
         {
-            if (violationScheme != LastViolationScheme)
+            if (_predComments == null || violationScheme != LastViolationScheme)
             {
                 LastViolationScheme = violationScheme;
                 _predComments = GetPredefinedComments(violationScheme);
@@ -354,6 +355,11 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Model.Proxy
                 DebugLog.WriteException(e);
                 SendNotification(new ShellExceptionNotification(e));
                 PutNoticeSuccess = false;
+            }
+
+            lock (noticeLock)
+            {
+                // Wait until PutNotice has stored the request state items.
             }
 
             FileSystemProxy fsp = Facade.RetrieveProxy<FileSystemProxy>();
@@ -472,7 +478,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Model.Proxy
 
         private string FindFileInDir(string path, string fileName )
         {
-            return Directory.GetFiles(path).FirstOrDefault(file => file.Contains(fileName + "."));
+            return Directory.GetFiles(path).FirstOrDefault(file => Path.GetFileName(file).StartsWith(fileName + "."));
         }
 
         private void PrintImageDownloadComplete(ZestClient obj)
