@@ -38,7 +38,8 @@ namespace Cybelor.PriroDor.Mobile.Printers
         public override void TestPrint()
         {
             ThreadPool.QueueUserWorkItem(param =>  {
-
+              try
+              {
                 if (Open())
                 {
                     // Print Text
@@ -58,6 +59,11 @@ namespace Cybelor.PriroDor.Mobile.Printers
                     // Line Feed
                     Write("\r\n\r\n\r\nPRINT\r\n");
                 }
+              }
+              catch (Exception e)
+              {
+                DebugLog.WriteException(e);
+              }
             });
         }
 
