@@ -205,10 +205,13 @@ namespace Cybelor.PriroDor.Mobile.Shell.View
 		    
             lock (_navStack)
             {
-                // Remove all occurances of mediator from stack.
+                int currentIndex = _navIndex;
+                bool wasCurrent = currentIndex >= 0 && _navStack[currentIndex] == note.MediatorToRemove;
+
+                // Remove all occurances of mediator from stack, except the current view which navigate back removes.
                 for (int index = _navStack.Count - 1; index >= 0; index--)
                 {
-                    if (_navStack[index] == note.MediatorToRemove)
+                    if (_navStack[index] == note.MediatorToRemove && !(wasCurrent && index == currentIndex))
                     {
                         _navStack.RemoveAt(index);
                         _navIndex--;
@@ -216,7 +219,7 @@ namespace Cybelor.PriroDor.Mobile.Shell.View
                 }
 
                 // If it was the current view, call navigate back to refresh
-                if (_navStack[_navIndex] == note.MediatorToRemove)
+                if (wasCurrent)
                 {
                     OnNavigateBack(null);
                 }
