@@ -42,7 +42,10 @@ namespace Cybelor.PriroDor.Mobile.Shell.View.Switchboard
             }
             else
             {
-                return convertView;
+                var item = _items[position];
+                buttonToShow = (Button)convertView;
+                buttonToShow.Text = item.Text;
+                buttonToShow.SetBackgroundResource(GetImageResource(item.Image));
             }
 
             return buttonToShow;
