@@ -192,7 +192,13 @@ namespace Android.App
     {
         public Activity Activity { get; internal set; }
 
+        public bool RetainInstance { get; set; }
+
         public virtual void OnSaveInstanceState(Bundle outState)
+        {
+        }
+
+        public virtual void OnDestroyView()
         {
         }
     }
@@ -233,6 +239,10 @@ namespace Android.App
         }
 
         internal Context Context { get; }
+
+        public void SetDismissMessage(Android.OS.Message msg)
+        {
+        }
 
         public bool IsShowing { get; private set; }
 

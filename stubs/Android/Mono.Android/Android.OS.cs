@@ -22,6 +22,10 @@ namespace Android.OS
         public void PutString(string key, string value) => Values[key] = value;
     }
 
+    public sealed class Message : Java.Lang.Object
+    {
+    }
+
     public sealed class Looper : Java.Lang.Object
     {
         internal Looper(Device device)

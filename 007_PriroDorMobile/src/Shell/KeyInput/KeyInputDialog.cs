@@ -24,6 +24,7 @@ namespace Cybelor.PriroDor.Mobile.Shell.View.KeyInput
         public KeyInputDialog(ShellShowKeyInputNotification note)
         {
             Configuration = note;
+            RetainInstance = true;
             if (Configuration.Target != null)
             {
                 Text = Configuration.Target.Text;
@@ -128,6 +129,15 @@ namespace Cybelor.PriroDor.Mobile.Shell.View.KeyInput
             };
 
             return dialog;
+        }
+
+        public override void OnDestroyView()
+        {
+            if (Dialog != null && RetainInstance)
+            {
+                Dialog.SetDismissMessage(null);
+            }
+            base.OnDestroyView();
         }
 
         private void CancelClickHandler(object sender, DialogClickEventArgs e)
