@@ -7,7 +7,7 @@ using Android.App;
 namespace Cybelor.PriroDor.Mobile.Shell
 {
     [BroadcastReceiver(Label = "PriroDorBootService", Name = "cybelor.prirodor.mobile.shell.PriroDorBootService",Enabled=true,Exported=true)]
-    [IntentFilter(new string[] { "android.intent.action.PACKAGE_ADDED", "android.intent.action.PACKAGE_REPLACED" })]
+    [IntentFilter(new string[] { "android.intent.action.PACKAGE_ADDED", "android.intent.action.PACKAGE_REPLACED" }, DataScheme = "package")]
     public class PriroDorBootService : BroadcastReceiver
     {
         public override void OnReceive(Context context, Intent intent)

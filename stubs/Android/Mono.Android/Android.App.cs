@@ -35,6 +35,8 @@ namespace Android.App
         }
 
         public string[] Actions { get; }
+
+        public string DataScheme { get; set; }
     }
 
     public enum Result
