@@ -70,6 +70,11 @@ namespace Cybelor.PriroDor.Mobile.Shell.View.Camera
 
             RegistryHelper.SetRegistryValue(Shell.Instance, "PriroDor", "CameraFlash", _flashMode);
 
+            if (_camera == null)
+            {
+                return;
+            }
+
             var newParams = _camera.GetParameters();
             if (_flashMode == "on")
             {
@@ -88,6 +93,10 @@ namespace Cybelor.PriroDor.Mobile.Shell.View.Camera
 
         private void OnCameraButtonClick(object sender, EventArgs e)
         {
+            if (_camera == null)
+            {
+                return;
+            }
             _camera.TakePicture(null, null, new PictureCallback
             {
                 PictureCaptured = OnPictureCaptured
@@ -170,6 +179,7 @@ namespace Cybelor.PriroDor.Mobile.Shell.View.Camera
             {
                 _camera.Release();
                 _camera = null;
+                _cameraConfigured = false;
             }
             _inPreview = false;
 
