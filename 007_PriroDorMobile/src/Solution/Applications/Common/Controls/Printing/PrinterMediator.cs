@@ -253,11 +253,16 @@ namespace Cybelor.PriroDor.Mobile.Shell.View.Printing
 
         private void VerifyPrinter(INotification notification)
         {
+            if (Printer == null)
+            {
+                ShowAlert("Printer Not Ready");
+                return;
+            }
             Printer.ShellInstance = Shell.Instance;
 
             _currentNotification = notification;
             var bluetoothAdapter = Android.Bluetooth.BluetoothAdapter.DefaultAdapter;
-            if (!bluetoothAdapter.BondedDevices.Any())
+            if (bluetoothAdapter == null || !bluetoothAdapter.BondedDevices.Any())
             {
                 SendNotification(new ShellModalDialogNotification(new MessageDialog()
                 {
