@@ -427,6 +427,8 @@ namespace PriroDor.Tests
             Assert.Equal("north", stalls.GetZone(new ParkingLib.Stalls.StallNumber("10")));
             Assert.Equal("south", stalls.GetZone(new ParkingLib.Stalls.StallNumber("11")));
             Assert.Null(stalls.GetZone(new ParkingLib.Stalls.StallNumber("21")));
+            stalls.Add("[B-C]1-5", "east");
+            Assert.Equal("east", stalls.GetZone(new ParkingLib.Stalls.StallNumber("B3")));     // a row letter, then the stall
         }
 
         /// <summary>The server's store for the location: one record of the first area, committed and synced just now (times as DateHelper writes them).</summary>

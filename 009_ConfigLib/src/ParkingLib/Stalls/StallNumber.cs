@@ -14,6 +14,7 @@ namespace ParkingLib.Stalls
 		public readonly string RowString;
 		public readonly string StallString;
 		private readonly bool _firstInRow;
+		private readonly bool _parsed;
 
 		public static char Deliminator { get => _deliminator; set => _deliminator = value; }
 		public long Row { get => _row; }
@@ -43,6 +44,8 @@ namespace ParkingLib.Stalls
 			try
 			{
 				var stallnum = new StallNumber(stall);
+				if (!stallnum._parsed)
+					throw new FormatException(stall);
 			}
 			catch (Exception )
 			{
@@ -73,14 +76,18 @@ namespace ParkingLib.Stalls
 				{
 					Match m = Regex.Match(stall, @"([a-zA-Z]+|[0-9]+)");
 					RowString = m.Value;
+					_row = StallRange.ParseShiftedBase26(RowString);
 					m = m.NextMatch();
 					StallString = m.Value;
+					_stall = Int32.Parse(StallString);
 				}
 				else
 				{
+					_row = -1;
 					_stall = Int32.Parse(stall);
 					StallString = _stall.ToString();
 				}
+				_parsed = true;
 			}
 			catch (Exception ex)
 			{
