@@ -380,7 +380,7 @@ namespace KioskCore
             }
             else
             {
-                ExpiresAt = when + GoodFor.Value;
+                ExpiresAt = when + GoodFor.GetValueOrDefault();
             }
         }
 
