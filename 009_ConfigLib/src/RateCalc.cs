@@ -12,6 +12,7 @@ namespace KioskCore
             allRates.RateSortType = RateSortType.MinTime;
             do
             {
+                rate = null;
                 List<Rate> ratesForStep = allRates.SortRates(start);
                 foreach (Rate r in ratesForStep)
                 {
@@ -66,9 +67,9 @@ namespace KioskCore
                             stop = true;
                             break;
                         }
-                        firstPass = false;
                     }
                 }
+                firstPass = false;
                 if (lastTime == now || amount == 0m)
                     break;
             }
