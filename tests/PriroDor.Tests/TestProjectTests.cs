@@ -10,7 +10,7 @@ using Xunit;
 namespace PriroDor.Tests
 {
     /// <summary>
-    /// TestProject (010_tools): the LayoutTester program, its test print, and the Startup test module in the app.
+    /// TestProject: the LayoutTester program, its test print, and the Startup test module in the app.
     /// </summary>
     public class TestProjectTests
     {

@@ -1,3 +1,0 @@
-namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory
-{
-}
