@@ -16,7 +16,7 @@ using Xunit;
 namespace PriroDor.Tests
 {
     /// <summary>
-    /// The Windows Mobile views the Android build carries (issue 10). Nothing in the running app shows the key pads,
+    /// The Windows Mobile views the Android build carries. Nothing in the running app shows the key pads,
     /// the error panel or the multiline key input, so these drive the views the program creates, by points.
     /// </summary>
     public class FluidJobsTests

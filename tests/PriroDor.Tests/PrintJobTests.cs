@@ -16,7 +16,7 @@ using static Cybelor.PriroDor.Mobile.Common.CommonNotifications;
 namespace PriroDor.Tests
 {
     /// <summary>
-    /// Issue 5's print jobs behind the licence: PrinterMediator and the 006 printer named in system.config, writing
+    /// The print jobs behind the licence: PrinterMediator and the printer named in system.config, writing
     /// to the bonded "Printer" whose bytes the Android host keeps in bluetooth/Printer.bin.
     /// </summary>
     public class PrintJobTests

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace PriroDor.Tests
 {
-    /// <summary>The shell's jobs on the switchboard (issue 4), driven through the host.</summary>
+    /// <summary>The shell's jobs on the switchboard, driven through the host.</summary>
     public class ShellJobsTests
     {
         /// <summary>Keeps the last notification it is registered for.</summary>

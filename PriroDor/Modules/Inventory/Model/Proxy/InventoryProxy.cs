@@ -403,7 +403,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
                 {
                     foreach (InventoryDC rec in _fileStore.FileStore)
                     {
-                        // If the user has selected a new stall, we need to bolt this! see bug:#710
+                        // If the user has selected a new stall, we need to bolt this!
                         if (_skip)
                         {
                             Monitor.Exit(_displayListLock);
