@@ -135,15 +135,15 @@ namespace KioskCore
             uint iFlags = 0;
             if ( Parse.IsTrue( XmlHelper.SafeGet( xRate, "Event" ) ) )
             {
-                iFlags += (uint)1;
+                iFlags += 1;
             }
             if (Parse.IsTrue(XmlHelper.SafeGet(xRate, "Stop")))
             {
-                iFlags += (uint)(1 << 6);
+                iFlags += 1 << 6;
             }
             if (Parse.IsTrue(XmlHelper.SafeGet(xRate, "Repeatable")))
             {
-                iFlags += (uint)(1 << 5);
+                iFlags += 1 << 5;
             }
 
             string zone = label2;
@@ -372,7 +372,7 @@ namespace KioskCore
                 }
                 if (GoodFor != null)
                 {
-                    if ((DateTime?)(when + GoodFor) < ExpiresAt)
+                    if (when + GoodFor < ExpiresAt)
                     {
                         ExpiresAt = when + GoodFor.Value;
                     }

@@ -81,7 +81,7 @@ namespace Cybelor.PriroDor.Mobile.Printers
         /// </summary>
         private void CheckVoltage()
         {
-            Write((byte)22);
+            Write(22);
         }
 
         public override void PrintImage(Bitmap imageSource, int? x, int? y)
@@ -123,7 +123,7 @@ namespace Cybelor.PriroDor.Mobile.Printers
             }
 
             // Cut
-            Write((byte)4);
+            Write(4);
 
             // Close
             Close();

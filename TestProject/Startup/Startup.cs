@@ -177,8 +177,7 @@ namespace TestProject.Startup
         public void LoadDefaultLocation()
         {
             var proxy =
-                    RetrieveProxy<LocationProxy>()
-                    as LocationProxy;
+                    RetrieveProxy<LocationProxy>();
             proxy.CurrentLocation =
                 new Location()
                 {

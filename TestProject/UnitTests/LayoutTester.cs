@@ -55,7 +55,7 @@ namespace UnitTests
 
         void Onclick(object sender, EventArgs e)
         {
-            ((PrinterView)_prn).TestPrint();
+            _prn.TestPrint();
         }
 
         void OnItemClick(object sender, AdapterView.ItemClickEventArgs e)

@@ -16,7 +16,7 @@ namespace Cybelor.PriroDor.Mobile.Shell.Controller
             Facade.RemoveProxy<NetworkProxy>();
             Facade.RemoveProxy<FileSystemProxy>();
 
-            ((INotifier)Facade).SendNotification(CommonNotifications.DISCONNECT_PRINTER);
+            Facade.SendNotification(CommonNotifications.DISCONNECT_PRINTER);
 
             try
             {

@@ -499,7 +499,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Rpc
                _xmlResult = null;
                _jsonResut = null;
                _completed = false;
-               _statusCode = (HttpStatusCode)0;
+               _statusCode = 0;
                _responseText = null;
                ResponseType = null;
                LastError = null;

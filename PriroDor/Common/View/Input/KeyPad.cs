@@ -128,7 +128,7 @@ namespace Cybelor.PriroDor.Mobile.Common.View.Input
                 ct.Add(button);
             }
 
-            _space = (FluidButton) ct.ControlsList[ct.ControlsList.Count - 1];
+            _space = ct.ControlsList[ct.ControlsList.Count - 1];
             _space.Command = " ";
             return ct;
         }

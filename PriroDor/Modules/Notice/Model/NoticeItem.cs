@@ -126,7 +126,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Model
 			set { _height = value; }
     	}
 
-    	private int _height = (int)(23 * Skin.ScreenScaleFactor);
+    	private int _height = 23 * Skin.ScreenScaleFactor;
 		
 	}
 

@@ -117,7 +117,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.View
                     {
                         if (!string.IsNullOrEmpty(noticeItem.InventoryXPath))
                         {
-                            XmlNode inode = ((XmlNode)XInventory).SelectSingleNode(noticeItem.InventoryXPath);
+                            XmlNode inode = XInventory.SelectSingleNode(noticeItem.InventoryXPath);
                             if (inode != null)
                             {
                                 noticeItem.Value = inode.InnerText;

@@ -166,7 +166,7 @@ namespace Cybelor.PriroDor.Mobile.Shell.View.Loader
             for (int i = 0; i < length; i++)
             {
                 // uppercase ascii
-                int n = r.Next((int)'A', (int)'Z');
+                int n = r.Next('A', 'Z');
 
                 char c = Convert.ToChar(n);
 

@@ -20,7 +20,7 @@ namespace Cybelor.PriroDor.Mobile.Shell.View.SelectList
 
         public override long GetItemId(int position)
         {
-            return (long) position;
+            return position;
         }
 
         public override Android.Views.View GetView(int position, Android.Views.View convertView, ViewGroup parent)

@@ -480,7 +480,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
                                 VehicleLastSeenOn = DateHelper.ToZeroDateTimeOffsetString(inventoryRecord.LastSeen),
                                 Plate = inventoryRecord.PrimaryTag,
                                 Stall = inventoryRecord.Stall,
-                                PaymentSource = (int)inventoryRecord.PaymentSource,
+                                PaymentSource = inventoryRecord.PaymentSource,
                                 TotalPaid = inventoryRecord.TotalAmount,
                                 InvSummaryID = inventoryRecord.InvSummaryID,
                                 InventoryStartedOn = inventoryRecord.StartTime != new DateTime() ? DateHelper.ToDateTimeOffsetString(inventoryRecord.StartTime) : DateHelper.ToDateTimeOffsetString(FileStore.InventoryFileHeader.InventoryOpenTime),
@@ -562,7 +562,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
                                 InventoryDetailID = detailRecord.RecordID,
                                 InventoryID = detailRecord.InventoryID,
                                 RowCreated = detailRecord.Created,
-                                ValveStemPos = (int)detailRecord.StemPosition,
+                                ValveStemPos = detailRecord.StemPosition,
                                 VehicleSeenOn = DateHelper.ToDateTimeOffsetString(detailRecord.Created)
                             });
                         DetailFileStore.MarkRecordAsClean(detailRecord.RecordNumber);

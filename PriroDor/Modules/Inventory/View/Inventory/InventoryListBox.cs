@@ -57,14 +57,14 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory
 		{
 			base.InitControl();
 
-			this.HeaderHeight = (int)(22 * Skin.ScreenScaleFactor);
+			this.HeaderHeight = 22 * Skin.ScreenScaleFactor;
 			this.Anchor =
 						AnchorStyles.Left |
 						AnchorStyles.Right |
 						AnchorStyles.Top |
 						AnchorStyles.Bottom;
-			this.ItemHeight = (int)(20 * Skin.ScreenScaleFactor);
-			this.ClickedItemHeight = (int)(85 * Skin.ScreenScaleFactor);
+			this.ItemHeight = 20 * Skin.ScreenScaleFactor;
+			this.ClickedItemHeight = 85 * Skin.ScreenScaleFactor;
 			this.HeaderBackColor = Skin.Current.GetColor(SkinColor.ListHeaderBack);
 
 			this.ResizeTime = 300;

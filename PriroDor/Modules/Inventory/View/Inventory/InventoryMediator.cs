@@ -135,7 +135,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory
 		#region View manipulation
 		private InventoryView InventoryView
 		{
-			get { return ViewComponent as InventoryView; }
+			get { return ViewComponent; }
 		}
 		#endregion
 

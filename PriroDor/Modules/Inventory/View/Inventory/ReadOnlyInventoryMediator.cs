@@ -35,7 +35,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory
         {
             base.RegisterForNotifications();
             Handlers.Add("Inventory/Exit_Details",
-                (NotificationHandler)ReloadInventory);
+                ReloadInventory);
             Handlers.Add(InventoryNotifications.SELECTED_ITEM_INDEX_CHANGED,
                 new NotificationHandler(OnSelectedItemIndexChanged));
         }

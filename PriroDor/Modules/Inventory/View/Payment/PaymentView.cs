@@ -364,8 +364,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Payment
         {
             foreach (Button button in _paymentButtons)
             {
-                var fluidBtn = button as Button;
-                if (fluidBtn != null && PaymentButtonInfos.ContainsKey(fluidBtn) && PaymentButtonInfos[fluidBtn].Amount != 0 && fluidBtn != _labelTotal)
+                if (button != null && PaymentButtonInfos.ContainsKey(button) && PaymentButtonInfos[button].Amount != 0 && button != _labelTotal)
                 {
                     using (Graphics g = this.CreateGraphics())
                     {

@@ -188,7 +188,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Parker.Model.Proxy
 
         IEnumerator IEnumerable.GetEnumerator()
             {
-            return ((IEnumerable) _innerList).GetEnumerator();
+            return _innerList.GetEnumerator();
             }
 
         Boolean IList.Contains(Object value)
