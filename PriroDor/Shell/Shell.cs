@@ -313,12 +313,12 @@ namespace Cybelor.PriroDor.Mobile.Shell
 
             WeakSSLPolicy.Initialize();
 
-            DoStuff();
+            StartApplicationFacade();
 
             return Java.Lang.Boolean.True;
         }
 
-        private void DoStuff()
+        private void StartApplicationFacade()
         {
             ApplicationFacade.Create();
             ApplicationFacade.GetInstance().Startup();
@@ -465,7 +465,7 @@ namespace Cybelor.PriroDor.Mobile.Shell
             return new Java.Lang.Integer(-1);
         }
 
-        public void SetWindowTitle(string getConfigAttribute)
+        public void SetWindowTitle(string title)
         {
         }
 

@@ -32,9 +32,9 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Controller
         {
             try
             {
-                var se = notification.Body as List<string>;
+                var noticeFiles = notification.Body as List<string>;
 
-                if (se != null && se.Any())
+                if (noticeFiles != null && noticeFiles.Any())
                 {
                     var fsp = this.Facade.RetrieveProxy<FileSystemProxy>();
 
@@ -43,24 +43,24 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Controller
                         Directory.CreateDirectory(fsp.BackupPath);                        
                     }
 
-                    var noticeXmlPath = fsp.GetDataFilePath(fsp.GetRelativePath(se[0]));
+                    var noticeXmlPath = fsp.GetDataFilePath(fsp.GetRelativePath(noticeFiles[0]));
 
                     if(File.Exists(noticeXmlPath))
                     {
-                        File.Copy(noticeXmlPath, fsp.GetBackupFilePath(fsp.GetRelativePath(se[0])));
+                        File.Copy(noticeXmlPath, fsp.GetBackupFilePath(fsp.GetRelativePath(noticeFiles[0])));
                     }
 
                     var noticeNumber = Path.GetFileNameWithoutExtension(noticeXmlPath);
 
-                    if(se.Count() > 1)
+                    if(noticeFiles.Count() > 1)
                     {
-                        for (var i = 1; i < se.Count; i++)
+                        for (var i = 1; i < noticeFiles.Count; i++)
                         {
-                            var imagePath = fsp.GetDataFilePath(fsp.GetRelativePath(se[i]));
+                            var imagePath = fsp.GetDataFilePath(fsp.GetRelativePath(noticeFiles[i]));
 
                             if(File.Exists(imagePath))
                             {
-                                File.Copy(imagePath, fsp.GetBackupFilePath(Path.Combine(Path.Combine(fsp.GetRelativePath(Path.GetDirectoryName(se[i])), noticeNumber), Path.GetFileName(se[i]))));
+                                File.Copy(imagePath, fsp.GetBackupFilePath(Path.Combine(Path.Combine(fsp.GetRelativePath(Path.GetDirectoryName(noticeFiles[i])), noticeNumber), Path.GetFileName(noticeFiles[i]))));
                             }
                         }
                     }

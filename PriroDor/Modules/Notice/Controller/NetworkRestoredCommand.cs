@@ -14,9 +14,9 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Controller
     {
         public override void Execute(INotification notification)
         {
-            var ba = (NetworkProxy.HttpAccessStatusChanged) notification;
+            var accessChanged = (NetworkProxy.HttpAccessStatusChanged) notification;
 
-            if(ba == null || !ba.HasHttpAccess)
+            if(accessChanged == null || !accessChanged.HasHttpAccess)
             {
                 return;
             }

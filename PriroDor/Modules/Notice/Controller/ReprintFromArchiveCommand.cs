@@ -44,16 +44,16 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Controller
         /// <param name="arg2">Not in use.</param>
         private void OnSearchSubmit(string noticeNum, object arg2)
         {
-            var tgsp = this.Facade.RetrieveProxy<NoticeProxy>();
-            if (tgsp == null)
+            var noticeProxy = this.Facade.RetrieveProxy<NoticeProxy>();
+            if (noticeProxy == null)
             {
-                tgsp = new NoticeProxy();
-                this.Facade.RegisterProxy(tgsp);
+                noticeProxy = new NoticeProxy();
+                this.Facade.RegisterProxy(noticeProxy);
             }
 
             string path = null;
 
-            path = tgsp.FindLocalPrintImageByNoticeNumber(noticeNum);
+            path = noticeProxy.FindLocalPrintImageByNoticeNumber(noticeNum);
 
             if(path != null)
             {
@@ -72,7 +72,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Controller
             // Search the server for the notice image
             this.SendNotification(new ShellLoadingNotification("Searching ..."));
 
-            var success = tgsp.DownloadPrintFile(noticeNum);
+            var success = noticeProxy.DownloadPrintFile(noticeNum);
 
             if(!success)
             {

@@ -61,18 +61,18 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Controller
 
         private void PrintImage(object value, object state)
         {
-            var rmia = (EnumerableFile)value;
+            var printFile = (EnumerableFile)value;
 
             this.SendNotification(
                new ShellLoadingNotification(true, "Printing ..."));
 
-            if (rmia.ImagePath.EndsWith(".txt"))
+            if (printFile.ImagePath.EndsWith(".txt"))
             {
-                this.SendNotification(new CommonNotifications.PrintTextNotification(rmia.ImagePath));
+                this.SendNotification(new CommonNotifications.PrintTextNotification(printFile.ImagePath));
             }
             else
             {
-                this.SendNotification(new CommonNotifications.PrintImageNotification(rmia.ImagePath));
+                this.SendNotification(new CommonNotifications.PrintImageNotification(printFile.ImagePath));
             }
         }
     }

@@ -74,7 +74,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Controller
             this.AddViolation();
         }
 
-        private void OnDialogResult(object valusnder, DialogEventArgs e)
+        private void OnDialogResult(object sender, DialogEventArgs e)
         {
             if (e.Result != DialogResult.OK)
             {

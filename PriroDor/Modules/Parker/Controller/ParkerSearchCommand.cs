@@ -149,43 +149,43 @@ namespace Cybelor.PriroDor.Mobile.Modules.Parker.Controller
         {
             //state[0] - contextCode
             //state[1] - InventoryState
-            var showNotice = ((object[])state)[0] as string;
+            var noteName = ((object[])state)[0] as string;
             if (_result == null || _result.Length == 0)
             {
                 // if the OtherPaymentsExist call returns true, that means we've already sent up a message to the patroller,
                 // and so we don't need to send up another one and should just return.
-                if (showNotice != Common.CommonNotifications.ISSUE_NOTICE && OtherPaymentsExist(searchString, showNotice))
+                if (noteName != Common.CommonNotifications.ISSUE_NOTICE && OtherPaymentsExist(searchString, noteName))
                 {
                     return;
                 }
 
-                if (showNotice != null)
+                if (noteName != null)
                 {
                     var inventoryState = ((object[])state)[1] as InventoryState;
                     if (inventoryState != null)
                     {
                         inventoryState.Plate = searchString;
-                        if (showNotice.Equals(Common.CommonNotifications.ISSUE_NOTICE))
+                        if (noteName.Equals(Common.CommonNotifications.ISSUE_NOTICE))
                         {
                             this.SendNotification(new ScofflawSearchNotification(inventoryState));
 
                         }
                         else
                         {
-                            SendNotification(showNotice, inventoryState);
+                            SendNotification(noteName, inventoryState);
 
                         }
                         return;
                     }
                     var invState = new InventoryState { Plate = searchString };
-                    if (showNotice.Equals(Common.CommonNotifications.ISSUE_NOTICE))
+                    if (noteName.Equals(Common.CommonNotifications.ISSUE_NOTICE))
                     {
                         this.SendNotification(new ScofflawSearchNotification(invState));
 
                     }
                     else
                     {
-                        SendNotification(showNotice, invState);
+                        SendNotification(noteName, invState);
 
                     }
                     return;

@@ -28,18 +28,18 @@ namespace Cybelor.PriroDor.Mobile.Modules.Parker.Controller
                 var description = actionsProxy.GetActionById(scofflaw.ActionID);
                 if (description != null)
                 {
-                    var mdtr = Facade.RetrieveMediator<ScofflawMediator>();
+                    var mediator = Facade.RetrieveMediator<ScofflawMediator>();
                     
-                    if (mdtr == null)
+                    if (mediator == null)
                     {
-                        mdtr = new ScofflawMediator();
-                        Facade.RegisterMediator(mdtr);
+                        mediator = new ScofflawMediator();
+                        Facade.RegisterMediator(mediator);
                     }
                     inventoryState.ScofflawInfo = scofflaw;
-                    mdtr.InventoryState = inventoryState;
-                    mdtr.Scofflaw = scofflaw;
-                    mdtr.Description = description.Description;
-                    SendNotification(new ShellNavigateForwardNotification(mdtr));
+                    mediator.InventoryState = inventoryState;
+                    mediator.Scofflaw = scofflaw;
+                    mediator.Description = description.Description;
+                    SendNotification(new ShellNavigateForwardNotification(mediator));
                     SendNotification(new ShellLoadingNotification(false));
                     return;
                 }

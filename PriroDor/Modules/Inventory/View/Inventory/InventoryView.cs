@@ -104,8 +104,8 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory
             return 0;
         }
 
-        public void CenterItem( int getCurrentIndexLocation ) {
-            _inventoryListView.SmoothScrollToPosition(getCurrentIndexLocation);
+        public void CenterItem( int index ) {
+            _inventoryListView.SmoothScrollToPosition(index);
         }
 
         public void SetTopOffset( object oldOffset ) {
