@@ -131,8 +131,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model
 			{
 				sb.Append(b.ToString("X2"));
 			}
-			var hashedValue = sb.ToString();
-			return hashedValue;
+			return sb.ToString();
 		}
 	}
 }

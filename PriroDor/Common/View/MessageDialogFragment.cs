@@ -97,8 +97,7 @@ namespace Cybelor.PriroDor.Mobile.Common.View
       }
 
 
-      var dlg = b.Create();
-      return dlg;
+      return b.Create();
     }
 
 

@@ -496,9 +496,8 @@ namespace Cybelor.PriroDor.Mobile.Shell.View
 			var context = _navStack[_navIndex].GetContextMenuData();
 
 		    var item = (ContextMenuItem)e.Item;
-		    var note = new ContextMenuItemNotification(item.NotificationName, menuName, context);
 
-			SendNotification(note);
+			SendNotification(new ContextMenuItemNotification(item.NotificationName, menuName, context));
 		}
 
 		private void OnGpsPostitionChanged(INotification notification)

@@ -636,15 +636,13 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Rpc
                          }
 
                          var serializer = XmlSerializerHelper.GetSerializer(typeof(TResult), dataTypes.ToArray());
-                         TResult output = (TResult)serializer.Deserialize(reader);
-                         return output;
+                         return (TResult)serializer.Deserialize(reader);
                     }
                }
                else if (ResponseType.Contains("/json"))
                {
                     // [NOTE] Do not use DataContractJsonSerializer on CF!
-                    TResult output = LitJson.JsonMapper.ToObject<TResult>(ResponseText);
-                    return output;
+                    return LitJson.JsonMapper.ToObject<TResult>(ResponseText);
                }
                throw new InvalidCastException("object deserialization is only supported from xml and json");
           }

@@ -319,8 +319,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Controller
 
 		private static decimal TotalPaid(InventoryVO inv)
 		{
-			var paid = inv.Cash + inv.Credit + inv.Custom1 + inv.Custom2 + inv.Validation;
-			return paid;
+			return inv.Cash + inv.Credit + inv.Custom1 + inv.Custom2 + inv.Validation;
 		}
 
 		protected InventoryProxy InventoryProxy

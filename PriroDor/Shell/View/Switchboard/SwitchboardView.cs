@@ -22,8 +22,7 @@ namespace Cybelor.PriroDor.Mobile.Shell.View.Switchboard
             {
                 if (ButtonClick != null)
                 {
-                    var args = new CommandEventArgs(item.NotificationName, null, null);
-                    ButtonClick(this, args);
+                    ButtonClick(this, new CommandEventArgs(item.NotificationName, null, null));
                 }
             }
 

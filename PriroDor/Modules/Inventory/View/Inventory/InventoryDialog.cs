@@ -87,9 +87,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory
 
             builder.SetView(view);
 
-            var retVal = builder.Show();
-
-            return retVal;
+            return builder.Show();
         }
 
         private void OnActionButtonClick( object sender, EventArgs e ) {

@@ -26,8 +26,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory
 
         public override Android.Views.View GetView( int position, Android.Views.View convertView, ViewGroup parent ) {
             var inflater = ( LayoutInflater ) _context.GetSystemService("layout_inflater");
-            var view     = inflater.Inflate(Resource.Layout.InventoryItem, parent, false);
-            return view;
+            return inflater.Inflate(Resource.Layout.InventoryItem, parent, false);
         }
 
         public override int Count {

@@ -155,8 +155,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Model.Proxy
                 }
                 return;
             }
-            object obj = new object();
-            rpcContext_ReloadNoticeNumberBook = reorderBookNumberClient.SendAsync(obj);
+            rpcContext_ReloadNoticeNumberBook = reorderBookNumberClient.SendAsync(new object());
             if (!async && rpcContext_ReloadNoticeNumberBook != null)
             {
                 rpcContext_ReloadNoticeNumberBook.WaitHandle.WaitOne();

@@ -572,14 +572,12 @@ namespace PriroDor.Common.Model.Rpc
           var knownTypes = new List<Type>();
           if (typeof(TResult).IsArray) knownTypes.Add(typeof(TResult).GetElementType());
           var ser = XmlSerializerHelper.GetSerializer(typeof(TResult), knownTypes.ToArray());
-          var result = (TResult)ser.Deserialize(sr);
-          return result;
+          return (TResult)ser.Deserialize(sr);
         }
       }
       if (ResponseType.Contains("/json"))
       {
-        var result = JsonMapper.ToObject<TResult>(ResponseText);
-        return result;
+        return JsonMapper.ToObject<TResult>(ResponseText);
       }
       throw new InvalidCastException("object deserialization is only supported from xml and json");
     }
