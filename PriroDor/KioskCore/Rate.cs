@@ -139,11 +139,11 @@ namespace KioskCore
             }
             if (Parse.IsTrue(XmlHelper.SafeGet(xRate, "Stop")))
             {
-                iFlags += 1 << 6;
+                iFlags += RateFlags.Stop;
             }
             if (Parse.IsTrue(XmlHelper.SafeGet(xRate, "Repeatable")))
             {
-                iFlags += 1 << 5;
+                iFlags += RateFlags.Repeatable;
             }
 
             string zone = label2;

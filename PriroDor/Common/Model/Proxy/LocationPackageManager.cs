@@ -179,7 +179,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
                     _parent.SendNotification(new ShellInvalidLicenseNotification());
 
                 var fileDateStamp = fsProxy.GetDataFileDateStamp(subPath);
-                if (!fileDateStamp.HasValue || fileDateStamp < DateTime.Now.AddDays(-5)) // The file is missing or too old
+                if (!fileDateStamp.HasValue || fileDateStamp < DateTime.Now.AddDays(-GlobalConstants.LOCAL_FILE_EXPIRE_DAYS)) // The file is missing or too old
                 success = false;
             }
             catch (Exception ex)

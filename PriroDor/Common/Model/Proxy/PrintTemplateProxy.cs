@@ -163,7 +163,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
                 // if the last date stamp of print templates is expired we should not allow device to work
                 var lastDownload = fileSystemProxy.GetDataFileDateStamp(PATH);
                 if (!lastDownload.HasValue ||
-                    !(lastDownload > DateTime.Now.AddDays(-5)))
+                    !(lastDownload > DateTime.Now.AddDays(-GlobalConstants.LOCAL_FILE_EXPIRE_DAYS)))
                 {
                     SendNotification(new LoadedPrintTemplatesNotification(false));
                     return;

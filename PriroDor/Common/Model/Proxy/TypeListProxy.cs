@@ -104,7 +104,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
                 var dataFileTimestamp = fileSys.GetDataFileDateStamp(@"TypeLists.xml");
                 if (dataFileTimestamp.HasValue)
                 {
-                    if (dataFileTimestamp > DateTime.Now.AddDays(-5))
+                    if (dataFileTimestamp > DateTime.Now.AddDays(-GlobalConstants.LOCAL_FILE_EXPIRE_DAYS))
                         xml = fileSys.LoadXmlDataFile(@"TypeLists.xml");
                 }
             }

@@ -116,7 +116,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
                 var dataFileTimestamp = fileSys.GetDataFileDateStamp(@"Users.xml");
                 if (dataFileTimestamp.HasValue)
                 {
-                    if (dataFileTimestamp > DateTime.Now.AddDays(-5))
+                    if (dataFileTimestamp > DateTime.Now.AddDays(-GlobalConstants.LOCAL_FILE_EXPIRE_DAYS))
                         xml = fileSys.LoadXmlDataFile(@"Users.xml");
                 }
             }

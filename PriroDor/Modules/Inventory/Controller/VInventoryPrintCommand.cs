@@ -91,7 +91,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Controller {
                         SendNotification(new ShellModalDialogNotification(errorDialog));
                         return;
                     }
-                    bool isImage = (printTemplate.PrintRenderTypeID == 1);  //hardcoded because PrintRenderTypes can not be localized
+                    bool isImage = (printTemplate.PrintRenderTypeID == PrintRenderType.Image);
                     XmlDocument xmlLayout = new XmlDocument();
                     xmlLayout.LoadXml(printTemplate.LayoutXML);
                     FileSystemProxy fs = Facade.RetrieveProxy<FileSystemProxy>();

@@ -305,7 +305,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
             foreach (InventoryDC rec in _fileStore.FileStore)
             {
                 CheckIfExpired(rec, hangTime, clearYesterdays);
-                if(rec != null && rec.AreaID == AreaID && rec.Valid == 1 && rec.PaymentSource != 3 && string.IsNullOrEmpty(rec.Stall))
+                if(rec != null && rec.AreaID == AreaID && rec.Valid == 1 && rec.PaymentSource != Model.PaymentSource.PayByPhone && string.IsNullOrEmpty(rec.Stall))
                     return true;
             }
 
@@ -446,7 +446,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
                     if (dbRecord != null && dbRecord.Stall == (null) && dbRecord.Valid == 1 && dbRecord.AreaID == AreaID)
                     {
                         // C2P cars assuming that it is not deleted
-                        if (dbRecord.PaymentSource == 3) 
+                        if (dbRecord.PaymentSource == Model.PaymentSource.PayByPhone) 
                         {
                             _payByPhoneItems.Add(dbRecord);
                             _inventoryData.Add(new InventoryPackage() {

@@ -219,7 +219,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
 
             if (items == null || items.Length == 0)
             {
-                FileStore.InventoryFileHeader.InventoryState = (tempState == 2) ? tempState : 1;
+                FileStore.InventoryFileHeader.InventoryState = (tempState == InventoryState.Modified) ? tempState : InventoryState.Loaded;
                 return;
             }
             foreach (InventoryDC rec in FileStore)
@@ -244,7 +244,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
 
             }
             FileStore.SuperFlush(true);
-            FileStore.InventoryFileHeader.InventoryState = 1;
+            FileStore.InventoryFileHeader.InventoryState = InventoryState.Loaded;
             _fileProxy.SendNotification(CommonNotifications.INVENTORY_DATA_DOWNLOADED);
         }
         /// <summary>
@@ -252,7 +252,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
         /// </summary>
         public void CommitInventory()
         {
-            FileStore.InventoryFileHeader.InventoryState = 3;
+            FileStore.InventoryFileHeader.InventoryState = InventoryState.Committed;
         }
 
         /// <summary>

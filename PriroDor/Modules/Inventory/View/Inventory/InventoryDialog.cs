@@ -68,7 +68,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory
 
             //add C2P and disable buttons if inventory is psuedo entry
             if ( InventoryData.DisplayListIndex == -1 ) {
-                if ( InventoryData.Inventory.PaymentSource == 3 ) {
+                if ( InventoryData.Inventory.PaymentSource == Model.PaymentSource.PayByPhone ) {
                     invDlgLblStall.Text    = "C2P";
                     button2.Visibility     = ViewStates.Invisible;
                     button.Visibility      = ViewStates.Invisible;

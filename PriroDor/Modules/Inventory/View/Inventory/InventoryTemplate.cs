@@ -183,7 +183,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory
 
                 PaymentText = package.Inventory.TotalAmount.ToString("C");
 
-                if (package.DisplayListIndex == -1 && package.Inventory.PaymentSource == 3){
+                if (package.DisplayListIndex == -1 && package.Inventory.PaymentSource == Model.PaymentSource.PayByPhone){
                     StallText = "C2P";
                     _buttonVehicle.Visible = false;
                     _buttonPayment.Visible = false;

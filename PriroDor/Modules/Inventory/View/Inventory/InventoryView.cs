@@ -184,7 +184,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory
                 //add C2P for pseudo entries
                 if ( item.DisplayListIndex == -1 )
                 {
-                    if ( item.Inventory.PaymentSource == 3 ) {
+                    if ( item.Inventory.PaymentSource == Model.PaymentSource.PayByPhone ) {
                         stallLbl.Text    = "C2P";
                     }
                 }

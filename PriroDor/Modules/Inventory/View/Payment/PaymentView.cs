@@ -330,7 +330,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Payment
 
         private bool SetPaymentButtonAmount(Button button, decimal amount, bool force)
         {
-            if ((!force) && button == ButtonPaymentCredit && PaymentSource != 1)
+            if ((!force) && button == ButtonPaymentCredit && PaymentSource != Model.PaymentSource.HonorBox)
                 return false;
 
             PaymentButtonInfos[button].Dirty = true;

@@ -29,7 +29,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Model.Proxy {
 			var fileProxy = Facade.Instance.RetrieveProxy<FileSystemProxy>();
 			var noticeProxy = Facade.Instance.RetrieveProxy<NoticeProxy>();
 			var template = noticeProxy.GetPrintTemplate(printTemplateId);
-			bool pngOutput = template != null && template.PrintRenderTypeID == 1;
+			bool pngOutput = template != null && template.PrintRenderTypeID == PrintRenderType.Image;
 			string outputPath = Path.Combine(fileProxy.GetDataFilePath(FileSystemProxy.NoticeReprintRelativePath), "Reprint");
 			if (!Directory.Exists(outputPath))
 				Directory.CreateDirectory(outputPath);

@@ -46,9 +46,9 @@ namespace Cybelor.PriroDor.Mobile.Modules.Parker.Model.Proxy
             var list = new List<ParkerVO>();
             try
             {
-                var flags = 3;
+                var flags = (int)(PlateCheckFlags.Parker | PlateCheckFlags.Scofflaw);
                 if (Settings.CheckOnlinePayments)
-                    flags |= 4;
+                    flags |= (int)PlateCheckFlags.OnlinePayments;
                 var asyncRpcContext = CheckPlateAsync(Current.LocationID, searchString, flags, Timeout);
                 
                 asyncRpcContext.WaitHandle.WaitOne();
@@ -105,9 +105,9 @@ namespace Cybelor.PriroDor.Mobile.Modules.Parker.Model.Proxy
         {
             _requestSource = 1;
             _inventoryState = currentInventoryState;
-            var flags = 2;
+            var flags = (int)PlateCheckFlags.Scofflaw;
             if (Settings.CheckOnlinePayments)
-                flags |= 4;
+                flags |= (int)PlateCheckFlags.OnlinePayments;
             return CheckPlateAsync(Current.LocationID, currentInventoryState.Plate, flags, Timeout);
         }
 
