@@ -40,7 +40,7 @@ namespace Cybelor.PriroDor.Mobile.Common.View.Sync
         public void UpdateProgress(string name, float percent)
         {
             if(_progresses.ContainsKey(name))
-                _progresses[name].Percent = (float)percent;
+                _progresses[name].Percent = percent;
 			
         }
 
@@ -49,7 +49,7 @@ namespace Cybelor.PriroDor.Mobile.Common.View.Sync
             if (!_progresses.ContainsKey(name))
                 return;
 
-            _progresses[name].Percent = (float)progress.PercentCompleted;
+            _progresses[name].Percent = progress.PercentCompleted;
             _progresses[name].Success = progress.Success;
         }
 
