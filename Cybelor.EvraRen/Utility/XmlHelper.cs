@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
 
@@ -153,22 +154,7 @@ namespace Cybelor.EvraRen.Utility
 			foreach (KeyValuePair<Tuple<System.Type, System.Type[]>, XmlSerializer> entry in SerializersComposed)
 			{
 				System.Type[] cached = entry.Key.Item2;
-				if (entry.Key.Item1 != type)
-					continue;
-				if (cached == extraTypes)
-					return entry.Value;
-				if (cached == null || extraTypes == null || cached.Length != extraTypes.Length)
-					continue;
-				bool same = true;
-				for (int i = 0; i < cached.Length; i++)
-				{
-					if (cached[i] != extraTypes[i])
-					{
-						same = false;
-						break;
-					}
-				}
-				if (same)
+				if (entry.Key.Item1 == type && (cached == extraTypes || cached != null && extraTypes != null && cached.SequenceEqual(extraTypes)))
 					return entry.Value;
 			}
 			return null;

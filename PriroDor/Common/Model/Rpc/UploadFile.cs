@@ -202,15 +202,8 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Rpc
           /// <param name="fieldName">Form field name.</param>
           /// <param name="contentType">Form field content-type.</param>
           public GZipUploadFile(string sourceFile, string destFileName, string fieldName, string contentType)
-               : this(File.OpenRead(sourceFile), destFileName, fieldName, contentType, true)
+               : this(new MemoryStream(File.ReadAllBytes(sourceFile)), destFileName, fieldName, contentType)
           { }
-
-          private GZipUploadFile(Stream sourceData, string destFileName, string fieldName, string contentType, bool disposeSource)
-               : this(sourceData, destFileName, fieldName, contentType)
-          {
-               if (disposeSource)
-                    sourceData.Dispose();
-          }
 
           /// <summary>
           /// Initializes a new instance of <see cref="GZipUploadFile" />.
@@ -218,7 +211,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Rpc
           /// <param name="sourceFile">Source file path to be uploaded</param>          /// <param name="fieldName">Form field name.</param>
           /// <param name="contentType">Form field content-type.</param>
           public GZipUploadFile(string sourceFile, string fieldName, string contentType)
-               : this(File.OpenRead(sourceFile), Path.GetFileName(sourceFile), fieldName, contentType, true)
+               : this(new MemoryStream(File.ReadAllBytes(sourceFile)), Path.GetFileName(sourceFile), fieldName, contentType)
           { }
 
           /// <summary>
@@ -226,7 +219,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Rpc
           /// </summary>
           /// <param name="sourceFile">Source file path to be uploaded</param>
           public GZipUploadFile(string sourceFile)
-               : this(File.OpenRead(sourceFile), Path.GetFileName(sourceFile), Path.GetFileNameWithoutExtension(sourceFile), "application/octet-stream", true)
+               : this(new MemoryStream(File.ReadAllBytes(sourceFile)), Path.GetFileName(sourceFile), Path.GetFileNameWithoutExtension(sourceFile), "application/octet-stream")
           { }
 
           /// <summary>

@@ -29,24 +29,21 @@ namespace Cybelor.PriroDor.Mobile.Shell.View.Switchboard
             
             if (convertView == null)
             {
-                var item = _items[position];
                 var button = new SquareButton(_context, null, Resource.Style.ButtonSwitchboardItem);
-                button.Text = item.Text;
                 button.Clickable = false;
                 button.Focusable = false;
                 button.Gravity = GravityFlags.CenterHorizontal | GravityFlags.Bottom;
                 
                 buttonToShow =  button;
-
-                buttonToShow.SetBackgroundResource(GetImageResource(item.Image));
             }
             else
             {
-                var item = _items[position];
                 buttonToShow = (Button)convertView;
-                buttonToShow.Text = item.Text;
-                buttonToShow.SetBackgroundResource(GetImageResource(item.Image));
             }
+
+            var item = _items[position];
+            buttonToShow.Text = item.Text;
+            buttonToShow.SetBackgroundResource(GetImageResource(item.Image));
 
             return buttonToShow;
         }

@@ -1029,7 +1029,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
                         foreach (InventoryDetailDC detail in record.Details)
                         {
                             if (detail.RecordNumber < 0)
-                                detail.RecordNumber = _fileStore.DetailFileStore.AppendRecord(detail);
+                                _fileStore.DetailFileStore.AppendRecord(detail);
                         }
                     }
                 }
@@ -1041,7 +1041,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.Model.Proxy
                         foreach (InventoryDetailDC detail in record.Details)
                         {
                             if (detail.RecordNumber < 0)
-                                detail.RecordNumber = _fileStore.DetailFileStore.AppendRecord(detail);
+                                _fileStore.DetailFileStore.AppendRecord(detail);
                         }
                     }
                 }
