@@ -429,6 +429,8 @@ namespace PriroDor.Tests
             Assert.Null(stalls.GetZone(new ParkingLib.Stalls.StallNumber("21")));
             stalls.Add("[B-C]1-5", "east");
             Assert.Equal("east", stalls.GetZone(new ParkingLib.Stalls.StallNumber("B3")));     // a row letter, then the stall
+            stalls.Add("H1-H9", "west");                                                    // rows without brackets
+            Assert.Equal("west", stalls.GetZone(new ParkingLib.Stalls.StallNumber("H4")));
         }
 
         /// <summary>The server's store for the location: one record of the first area, committed and synced just now (times as DateHelper writes them).</summary>

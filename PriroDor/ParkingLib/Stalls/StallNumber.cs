@@ -266,6 +266,18 @@ namespace ParkingLib.Stalls
 				FirstRow = stallFirstN.Row;
 				LastRow = stallLastN.Row;
 			}
+			else if (Char.IsLetter(stallStr, 0))
+			{
+				// H1-H9
+				_simpleStalls = false;
+				GetFirstAndLast(stallStr, out simpleFirst, out simpleLast);
+				stallFirstN = new StallNumber(simpleFirst);
+				stallLastN = new StallNumber(simpleLast);
+				FirstStall = stallFirstN.Stall;
+				LastStall = stallLastN.Stall;
+				FirstRow = stallFirstN.Row;
+				LastRow = stallLastN.Row;
+			}
 			else
 			{
 				_simpleStalls = true;
