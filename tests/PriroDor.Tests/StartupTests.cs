@@ -29,6 +29,11 @@ namespace PriroDor.Tests
                 Assert.DoesNotContain("[2]", screen);
                 written = Cached.Select(f => File.GetLastWriteTimeUtc(Path.Combine(Data(), f))).ToArray();
                 Assert.All(Cached, f => Assert.True(File.Exists(Path.Combine(Data(), f)), f));
+                ShellJobsTests.Keep.Last = null;                                            // a receiver of the loaded switchboard reads its states
+                Facade.Instance.RegisterCommand(LoadedSwitchboardNotification.NAME, typeof(ShellJobsTests.Keep));
+                device.Post(() => Facade.Instance.RetrieveProxy<DeviceProxy>().LoadSwitchboard());
+                DeviceFixture.WaitFor(device, () => ShellJobsTests.Keep.Last != null);
+                Assert.Equal(3, ((LoadedSwitchboardNotification)ShellJobsTests.Keep.Last).SwitchboardStates.Count);
             }
 
             // the app exits (as Shell/Application_Close does), closing the files it keeps open, and starts again

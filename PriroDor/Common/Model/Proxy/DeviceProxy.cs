@@ -45,7 +45,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
                     _switchboardStates.Add(new SwitchboardState(stateNode));
             }
 
-            SendNotification(new LoadedSwitchboardNotification(_switchboardItems));
+            SendNotification(new LoadedSwitchboardNotification(_switchboardItems, _switchboardStates));
         }
 
         // PutLog

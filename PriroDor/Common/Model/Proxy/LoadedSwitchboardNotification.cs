@@ -7,8 +7,9 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
     {
         public const string NAME = "Proxy/Switchboard/Loaded_SwitchboardItems";
 
-        public LoadedSwitchboardNotification(IList<SwitchboardItem> switchboardItems) : base(NAME, switchboardItems)
+        public LoadedSwitchboardNotification(IList<SwitchboardItem> switchboardItems, List<SwitchboardState> switchboardStates) : base(NAME, switchboardItems)
         {
+            SwitchboardStates = switchboardStates;
         }
 
         public bool Success
@@ -21,9 +22,6 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Proxy
             get { return (List<SwitchboardItem>)Body; }
         }
 
-        public List<SwitchboardState> SwitchboardStates
-        {
-            get { return (List<SwitchboardState>)Body; }
-        }
+        public List<SwitchboardState> SwitchboardStates { get; private set; }
     }
 }
