@@ -186,6 +186,7 @@ namespace PriroDor.Tests
             {
                 var uploads = Uploads("activity");
                 DeviceFixture.LogIn(device);
+                device.Post(() => Activity.Add(ActivityType.UserEnteredLocation, "Trg bana Jelačića"));  // text that is not ASCII
                 LogOffWithANoticeTheServerHasNotTaken(device);
                 DeviceFixture.WaitFor(device, () => Facade.Instance.RetrieveProxy<NetworkProxy>().HasHttpAccess);   // its first ping
                 device.Run("dialog Sync Now");
@@ -193,6 +194,7 @@ namespace PriroDor.Tests
                 var bar = (Android.Widget.ProgressBar)device.TopActivity.FindViewById(Cybelor.PriroDor.Mobile.Shell.Resource.Id.ProgressBar);
                 DeviceFixture.WaitFor(device, () => bar.Progress == 100);
                 Assert.True(Uploads("activity") > uploads);
+                Assert.Contains(Directory.GetFiles(Path.Combine(DeviceFixture.ServerData, "uploads", "activity")), f => File.ReadAllText(f).Contains("Trg bana Jelačića"));
             }
         }
 

@@ -537,7 +537,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Rpc
           {
                if (obj == null) return;
 
-               using (var writer = new StreamWriter(requestStream, Encoding.ASCII))
+               using (var writer = new StreamWriter(requestStream, new UTF8Encoding(false)))
                {
                     var serializer = XmlSerializerHelper.GetSerializer(obj.GetType());
                     serializer.Serialize(writer, obj);
@@ -548,7 +548,7 @@ namespace Cybelor.PriroDor.Mobile.Common.Model.Rpc
           {
                if (obj == null) return;
 
-               using (var writer = new StreamWriter(requestStream, Encoding.ASCII))
+               using (var writer = new StreamWriter(requestStream, new UTF8Encoding(false)))
                {
                     // [NOTE] Do not use DataContractJsonSerializer on CF!
                     var json = LitJson.JsonMapper.ToJson(obj);

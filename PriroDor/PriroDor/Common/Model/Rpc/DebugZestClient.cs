@@ -622,7 +622,7 @@ namespace PriroDor.Common.Model.Rpc
     {
       if (obj == null) return;
 
-      using (var sw = new StreamWriter(requestStream, Encoding.ASCII))
+      using (var sw = new StreamWriter(requestStream, new UTF8Encoding(false)))
       {
         var ser = XmlSerializerHelper.GetSerializer(obj.GetType());
         ser.Serialize(sw, obj);
@@ -633,7 +633,7 @@ namespace PriroDor.Common.Model.Rpc
     {
       if (obj == null) return;
 
-      using (var sw = new StreamWriter(requestStream, Encoding.ASCII))
+      using (var sw = new StreamWriter(requestStream, new UTF8Encoding(false)))
       {
         var s = JsonMapper.ToJson(obj);
         sw.Write(s);
