@@ -174,6 +174,7 @@ namespace PriroDor.Tests
                 }
                 device.Run("item NoticeListView 8");                       // Comment: the server's text is kept as text
                 device.Run("item GridSearchItems 0");
+                device.Run("gps 45.812345 15.977891");                      // the notice keeps the fix as taken
                 device.Run("menu ActionBarNext");                          // Print
                 device.Run("item GridSearchItems 0");                      // the bonded printer
                 device.Run("dialog Ok");
@@ -183,6 +184,7 @@ namespace PriroDor.Tests
                 Assert.Matches(@"Date: [\d.]+ \d\d:\d\d", File.ReadAllText(PrinterOut));
                 Assert.Contains(">ABC123</Plate>", File.ReadAllText(ServerNotice("520")));
                 Assert.Contains(">Meter showed expired &amp; no permit &lt;displayed&gt;</Comment>", File.ReadAllText(ServerNotice("520")));
+                Assert.Contains("<latitude>45.812345</latitude><longitude>15.977891</longitude>", File.ReadAllText(ServerNotice("520")));
                 DeviceFixture.WaitFor(device, () => !File.Exists(Path.Combine(Data, "Xmls", "520.xml")));
                 Assert.Equal(521, NoticeNumberBook.Instance.NoticeNumber);
             }

@@ -551,11 +551,11 @@ namespace Cybelor.PriroDor.Mobile.Modules.Notice.Controller
                 if (gpsProxy != null && gpsProxy.Position != null)
                 {
                     var xlat = notice.CreateElement("latitude");
-                    xlat.InnerXml = gpsProxy.Position.Latitude.ToString("0.##");
+                    xlat.InnerXml = gpsProxy.Position.Latitude.ToString(CultureInfo.InvariantCulture);
                     gps.AppendChild(xlat);
 
                     var xlon = notice.CreateElement("longitude");
-                    xlon.InnerXml = gpsProxy.Position.Longitude.ToString("0.##");
+                    xlon.InnerXml = gpsProxy.Position.Longitude.ToString(CultureInfo.InvariantCulture);
                     gps.AppendChild(xlon);
                 }
 
