@@ -195,6 +195,11 @@ namespace PriroDor.Tests
                 DeviceFixture.WaitFor(device, () => bar.Progress == 100);
                 Assert.True(Uploads("activity") > uploads);
                 Assert.Contains(Directory.GetFiles(Path.Combine(DeviceFixture.ServerData, "uploads", "activity")), f => File.ReadAllText(f).Contains("Trg bana Jelačića"));
+                Keep.Last = null;
+                Facade.Instance.RegisterCommand(Cybelor.PriroDor.Mobile.Common.View.ShellNavigateBackNotification.NAME, typeof(Keep));
+                device.Run("back");                                             // the sync screen's own back handler
+                DeviceFixture.WaitFor(device, () => device.TopActivity is Cybelor.PriroDor.Mobile.Shell.View.Switchboard.SwitchboardView);
+                Assert.NotNull(Keep.Last);
             }
         }
 

@@ -17,6 +17,7 @@ namespace Cybelor.PriroDor.Mobile.Common.View.Sync
         private NetworkProxy _networkProxy;
         private bool _isVisible;
         private bool _syncInProgress;
+        private readonly ShellConfiguration _configuration;
 
         #endregion
 
@@ -25,7 +26,7 @@ namespace Cybelor.PriroDor.Mobile.Common.View.Sync
         public SyncMediator()
             : base(NAME)
         {
-            var configuration = new ShellConfiguration
+            _configuration = new ShellConfiguration
                                     {
                                         BackButtonAction = OnBackButtonClick
                                     };
@@ -107,6 +108,11 @@ namespace Cybelor.PriroDor.Mobile.Common.View.Sync
         public override bool KeepRegistered
         {
             get { return true; }
+        }
+
+        public override ShellConfiguration ConfigureShell()
+        {
+            return _configuration;
         }
 
         #endregion

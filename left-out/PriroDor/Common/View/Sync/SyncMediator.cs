@@ -24,11 +24,12 @@ namespace Cybelor.PriroDor.Mobile.Common.View.Sync
 		NetworkProxy _networkProxy;
 		bool _isVisible;
 		bool _syncInProgress;
+		readonly ShellConfiguration _config;
 		readonly Dictionary<string, ModuleProgress> _syncModules = new Dictionary<string, ModuleProgress>();
 		public SyncMediator() : base(NAME)
 		{
-			var config = new ShellConfiguration();
-			config.BackButtonAction = OnBackButtonClick;
+			_config = new ShellConfiguration();
+			_config.BackButtonAction = OnBackButtonClick;
 		}
 
 		/// <summary>
@@ -55,6 +56,11 @@ namespace Cybelor.PriroDor.Mobile.Common.View.Sync
 		public override bool KeepRegistered
 		{
 			get { return true; }
+		}
+
+		public override ShellConfiguration ConfigureShell()
+		{
+			return _config;
 		}
 		#region sync methods
 
