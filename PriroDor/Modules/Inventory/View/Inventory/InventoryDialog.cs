@@ -19,6 +19,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory
     {
         public InventoryDialog( InventoryPackage inventoryItem ) {
             InventoryData = inventoryItem;
+            RetainInstance = true;
         }
 
         public InventoryPackage InventoryData { get; set; }
@@ -88,6 +89,13 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory
             builder.SetView(view);
 
             return builder.Show();
+        }
+
+        public override void OnDestroyView() {
+            if ( Dialog != null && RetainInstance ) {
+                Dialog.SetDismissMessage(null);
+            }
+            base.OnDestroyView();
         }
 
         private void OnActionButtonClick( object sender, EventArgs e ) {
