@@ -92,7 +92,7 @@ namespace Cybelor.PriroDor.Mobile.Modules.Inventory.View.Inventory
         }
 
         public override void OnDestroyView() {
-            if ( Dialog != null && RetainInstance ) {
+            if ( Dialog != null ) {
                 Dialog.SetDismissMessage(null);
             }
             base.OnDestroyView();
